@@ -1,0 +1,9 @@
+public class AddCard : EventResult
+{
+    public Card Card;
+
+    public override void Activate()
+    {
+        CardManager.Add(Card);
+    }
+}

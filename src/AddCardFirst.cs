@@ -1,0 +1,9 @@
+public class AddCardFirst : EventResult
+{
+    public Card Card;
+
+    public override void Activate()
+    {
+        CardManager.AddFirst(Card);
+    }
+}

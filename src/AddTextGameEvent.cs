@@ -1,0 +1,8 @@
+public class AddTextGameEvent : EventResult
+{
+    public TextGameEvent textGameEvent;
+    public override void Activate()
+    {
+        TextGameEventController.Instance.AddTextGameEvent(textGameEvent);
+    }
+}

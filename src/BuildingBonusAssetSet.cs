@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "BuildingBonusAssetSet", menuName = "Technotopia/BonusAsset/BuildingBonusAssetSet")]
+public class BuildingBonusAssetSet : BonusAssetSet
+{
+    public UpgradableBuildingBonusAssetSet BonusSet;
+}

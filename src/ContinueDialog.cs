@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ContinueDialog : EventResult
+{
+    [SerializeField]
+    private DialogPart dialogPart;
+
+    public override void Activate()
+    {
+        DialogController.Instance.ContinueDialog(dialogPart);
+    }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class DirectionToMainCamera : MonoBehaviour
+{
+    float maxSize = 0.01f;
+    Transform target;
+    Vector3 baseScale;
+
+    void Start()
+    {
+        target = CameraController.Instance.TargetTransform;
+        baseScale = transform.localScale;
+
+        transform.parent.position += Vector3.up * 12;
+    }
+
+    void Update()
+    {
+        transform.LookAt(target);
+
+        var distance = target.position - transform.position;
+        float size = 1 / distance.magnitude;
+        float scale = size < maxSize ? 1f : maxSize / size;
+        transform.localScale = baseScale * scale;
+    }
+}

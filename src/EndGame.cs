@@ -1,0 +1,7 @@
+public class EndGame : EventResult
+{
+    public override void Activate()
+    {
+        EndGamePanel.Instance.TutorShow();
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class NewsArchivePanel : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,7 @@
+public class OpenDeleteCardPannel : EventResult
+{
+    public override void Activate()
+    {
+        UIDeckPanel.Instance.ShowPanel(true);
+    }
+}

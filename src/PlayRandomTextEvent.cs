@@ -1,0 +1,7 @@
+public class PlayRandomTextEvent : EventResult
+{
+    public override void Activate()
+    {
+        TextGameEventController.Instance.PlayRandomEvent();
+    }
+}

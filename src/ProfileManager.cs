@@ -1,0 +1,265 @@
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public class ProfileManager
+{
+    private static string fullPath;
+    private static GameValue[] copiedGameValue;
+
+    private static Dictionary<string, Task> saveTasks = new Dictionary<string, Task>();
+    private static ConcurrentQueue<ExceptionContainer> gloabalExceptions = new ConcurrentQueue<ExceptionContainer>();
+
+    private static Dictionary<string, Func<string>> needToSaveData = new Dictionary<string, Func<string>>();
+
+    public static void Instantiate(MonoBehaviour monoBehaviour)
+    {
+        copiedGameValue = Resources.LoadAll<GameValue>("GameValue/SettingsValue/Copied");
+
+        monoBehaviour.StartCoroutine(SaveLoging());
+    }
+
+    internal static Task FirstLoad()
+    {
+        // ReSharper disable once UnusedVariable 
+        // need for static initialization for serializator
+        var loadhack = GameSerializer.GetLoadedTypes;
+        return Task.Run(() => GameSerializer.Deserialize(null));
+    }
+
+    static ProfileManager()
+    {
+        fullPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData).Replace("Roaming", "LocalLow");
+        fullPath = Path.Combine(fullPath, Application.companyName);
+        fullPath = Path.Combine(fullPath, Application.productName);
+        fullPath = Path.Combine(fullPath, "Saves");
+        Directory.CreateDirectory(fullPath);
+    }
+
+    internal static void Remove(string name)
+    {
+        string fullPathSave = Path.Combine(fullPath, name + ".save");
+        string fullPathPriv = Path.Combine(fullPath, name + ".priv");
+
+        if (File.Exists(fullPathSave)) File.Delete(fullPathSave);
+        if (File.Exists(fullPathPriv)) File.Delete(fullPathPriv);
+    }
+
+    public static void Create()
+    {
+        var doubles = copiedGameValue.Select(v => v.Get()).ToArray();
+        GameSerializer.Deserialize("");
+        for (int i = 0; i < doubles.Length; i++)
+        {
+            copiedGameValue[i].Set(doubles[i]);
+        }
+
+        Save();
+    }
+
+    public static void Load(string name = null)
+    {  
+        if (name == null)
+        {
+            name = PlayerPrefs.GetString("CurrentPlayer", "");
+        }
+        else
+        {
+            PlayerPrefs.SetString("CurrentPlayer", name);
+        }
+
+        Debug.Log("Load '" + name + "'");
+
+        string fullPathSave = Path.Combine(fullPath, name + ".save");
+        
+        if (File.Exists(fullPathSave))
+        {
+            var reader = new StreamReader(fullPathSave); 
+            GameSerializer.Deserialize(reader.ReadToEnd()); 
+            reader.Close();
+        }
+        else Create();
+    }
+
+    public static void SaveNow()
+    {
+        string name = PlayerPrefs.GetString("CurrentPlayer", "Player");
+        Debug.Log("SaveNow " + name);
+
+        string fullPathSave = Path.Combine(fullPath, name + ".save");
+        string fullPathPriv = Path.Combine(fullPath, name + ".priv");
+        string fullPathTemp = Path.Combine(fullPath, Path.GetTempFileName());
+
+        var text = GameSerializer.Serialize();
+
+        var writer = new StreamWriter(fullPathTemp);
+        writer.Write(text);
+        writer.Flush();
+        writer.Close(); 
+
+        if (File.Exists(fullPathSave))
+        {
+            File.Replace(fullPathTemp, fullPathSave, fullPathPriv); 
+        }
+        else
+        {
+            File.Move(fullPathTemp, fullPathSave);
+        }
+    }
+
+
+    public static void SaveAs(string name)
+    {
+        PlayerPrefs.SetString("CurrentPlayer", name);
+        Save();
+    }
+
+    public static void Save()
+    {
+        string name = PlayerPrefs.GetString("CurrentPlayer", "Player");
+        Debug.Log("Save "+ name);
+        Func<string> getSaveData = GameSerializer.AsyncSerialize();
+        Save(name, getSaveData);
+    }
+
+    private static void Save(string name, Func<string> getSavedData)
+    {
+        if (saveTasks.TryGetValue(name, out Task task) && task.IsCompleted == false)
+        {
+            Debug.Log("Save is delaued");
+            needToSaveData[name] = getSavedData;
+            return;
+        }
+
+        saveTasks[name] = Task.Run(() => SaveHeavy(name, getSavedData));
+    }
+
+    private static IEnumerator SaveLoging()
+    {
+        while (true)
+        {
+            yield return null;
+            if (gloabalExceptions.Count > 0)
+            {
+                if (gloabalExceptions.TryDequeue(out ExceptionContainer exceptionContaner))
+                {
+                    if (exceptionContaner.Exception == null)
+                    {
+                        Debug.Log("Save Ok " + exceptionContaner.SaveName);
+                        SaveIfNeeded(exceptionContaner.SaveName);
+                    }
+                    else
+                    {
+                        Debug.Log("Save Not Ok " + exceptionContaner.SaveName);
+                        Debug.LogException(exceptionContaner.Exception);
+                    }
+                }
+            }
+        }
+    }
+
+    private static void SaveHeavy(string name, Func<string> getFileText)
+    {
+        string fullPathSave = Path.Combine(fullPath, name + ".save");
+        string fullPathPriv = Path.Combine(fullPath, name + ".priv");
+        string fullPathTemp = Path.Combine(fullPath, Path.GetTempFileName());
+
+        TryRemoveReadOnlySetting(fullPathSave);
+        TryRemoveReadOnlySetting(fullPathPriv);
+
+        string text = getFileText();
+
+        var writer = new StreamWriter(fullPathTemp);
+        writer.Write(text);
+        writer.Flush();
+        writer.Close();
+
+        while (true)
+        {
+            try
+            {
+                if (File.Exists(fullPathSave))
+                {
+                    File.Replace(fullPathTemp, fullPathSave, fullPathPriv);
+                }
+                else
+                {
+                    File.Move(fullPathTemp, fullPathSave);
+                }
+            }
+            catch (Exception e)
+            {
+                gloabalExceptions.Enqueue(new ExceptionContainer(e, name));
+                Thread.Sleep(100);
+                continue;
+            }
+
+            break;
+        }
+
+        gloabalExceptions.Enqueue(new ExceptionContainer(null, name));
+    }
+
+    private static void SaveIfNeeded(string saveName)
+    {
+        if (needToSaveData.TryGetValue(saveName, out Func<string> getFileText))
+        {
+            Debug.Log("Needed Save");
+            needToSaveData.Remove(saveName);
+            Save(saveName, getFileText);
+        }
+    }
+
+    private static void TryRemoveReadOnlySetting(string filePath)
+    {
+        if (!File.Exists(filePath)) 
+            return;
+        FileAttributes fileAttributes = File.GetAttributes(filePath);
+        if ((fileAttributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
+        {
+            File.SetAttributes(filePath, fileAttributes & ~FileAttributes.ReadOnly);
+            Debug.Log("The " + filePath + " file is no longer RO.");
+        }
+    }
+
+    public static string[] GetAllSavesName() => 
+        Directory.EnumerateFiles(fullPath, "*.save")
+            .OrderByDescending(f => File.GetCreationTime(f))
+            .Select(f => Path.GetFileNameWithoutExtension(f)).ToArray();
+
+    public static bool IsValidName(string name) => name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0;
+
+
+    public static void SaveToFile(string fileName, string text) => 
+        File.WriteAllText(Path.Combine(fullPath, fileName), text);
+
+
+    public static string LoadFromFile(string fileName)
+    {
+        string filePath = Path.Combine(fullPath, fileName);
+        if (!File.Exists(filePath)) 
+            return null;
+
+        return File.ReadAllText(filePath);
+    }
+
+    private struct ExceptionContainer
+    {
+        public Exception Exception;
+        public string SaveName;
+
+        public ExceptionContainer(Exception exception, string saveName)
+        {
+            Exception = exception;
+            SaveName = saveName;
+        }
+    }
+
+}

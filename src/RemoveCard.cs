@@ -1,0 +1,9 @@
+public class RemoveCard : EventResult
+{
+    public Card Card;
+
+    public override void Activate()
+    {
+        CardManager.RemoveCard(Card);
+    }
+}

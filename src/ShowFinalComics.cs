@@ -1,0 +1,7 @@
+public class ShowFinalComics : EventResult
+{
+    public override void Activate()
+    {
+        SecondComicsHardcodePanel.Instance.ShowComics();
+    }
+}
