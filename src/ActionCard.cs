@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
-using static UnityEngine.Rendering.HableCurve;
 using UnityEngine.Localization;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;

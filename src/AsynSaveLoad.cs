@@ -23,6 +23,6 @@ public class AsynSaveLoad : MonoBehaviour
     {
         ProfileManager.Save();
 
-        await Task.Yield();
+        await System.Threading.Tasks.Task.Yield();
     }
 }

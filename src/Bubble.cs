@@ -1,5 +1,4 @@
 using TMPro;
-using Unity.Localization;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
 using UnityEngine.SceneManagement;

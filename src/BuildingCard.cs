@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
-using static UnityEngine.Rendering.HableCurve;
 
 [CreateAssetMenu(fileName = "Card", menuName = "Technotopia/Card/Building", order = 1)]
 public class BuildingCard : Card, IGameValueListener

@@ -51,7 +51,7 @@ public class BuildingManager
 
     public static Vector2Int[] GetInactivePositions(ActivateBuildingType type)
     {
-        return ActivateBuildingType.GetCels(reversed: false)
+        return ActivateBuildingType.GetCels(isEnable: false)
             .Where(c => type.Contains(c))
             .Select(c => c.position)
             .ToArray();

@@ -315,7 +315,7 @@ public class CameraController : MonoBehaviour
 
     private bool IsMouseOnUI()
     {
-        return EventSystem.current.IsPointerOverGameObject();
+        return UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject();
     }
 
 

@@ -9,6 +9,8 @@ public abstract class Card : SerializedScriptableObject
     public String ButtonText;
     public bool IsSingleUse;
     public bool IsMonumental;
+    public bool isCardTieToDistrict;
+    public DistrictType districtType;
     public Sprite CardBackSprite;
     public Sprite CardFormSprite;
 

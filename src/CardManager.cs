@@ -4,6 +4,7 @@ public class CardManager
 {
     private static CardPool basePool = new CardPool();
     private static CardPool monumentalPool = new CardPool();
+    public static int commerceValueTieToDistrict, politicValueTieToDistrict, workersValueTieToDistrict, plantValueTieToDistrict, warehouseValueTieToDistrict;
 
     public static void Add(Card card)
     {

@@ -1,5 +1,4 @@
 using System;
-using MarkupAttributes;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -11,7 +11,7 @@ public class FlyingObject : MonoBehaviour
     public TMPro.TextMeshProUGUI text;
     private Sequence sequence;
 
-    public void Fly(Vector3 startPosition, Transform finishPosition, System.Action onFlyingEnded, float seconds, float endScale = 0.8f)
+    public void Fly(Vector3 startPosition, Transform finishPosition, System.Action onFlyingEnded, float seconds = 0f, float endScale = 0.8f)
     {
         gameObject.SetActive(true);
         IsFlying = true;

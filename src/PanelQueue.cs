@@ -14,11 +14,13 @@ public sealed class PanelQueue : MonoBehaviour
     private static PanelQueue defaultPanel = null;
     public static bool LevelLoad = false;
 
-    public void TryShow(Action activate, int priority = 0)
+    public enum Arrangement { first, last }
+
+    public void TryShow(Action activate, int priority = 0, Arrangement arrangement = Arrangement.first)
     {
         if (LevelLoad)
             return;
-        requesteQueue.Add(new Request() { Action = activate, Requstor = this, Priority = priority });
+        requesteQueue.Insert(arrangement == Arrangement.last ? 0 : requesteQueue.Count, new Request() { Action = activate, Requstor = this, Priority = priority });
         Debug.Log("Add to Q " + name);
         if (curentPanel == defaultPanel)
             transform.parent.GetComponent<MonoBehaviour>().StartCoroutine(WaitOthers());

@@ -14,7 +14,7 @@ public class ProfileManager
     private static string fullPath;
     private static GameValue[] copiedGameValue;
 
-    private static Dictionary<string, Task> saveTasks = new Dictionary<string, Task>();
+    private static Dictionary<string, System.Threading.Tasks.Task> saveTasks = new Dictionary<string, System.Threading.Tasks.Task>();
     private static ConcurrentQueue<ExceptionContainer> gloabalExceptions = new ConcurrentQueue<ExceptionContainer>();
 
     private static Dictionary<string, Func<string>> needToSaveData = new Dictionary<string, Func<string>>();
@@ -26,12 +26,12 @@ public class ProfileManager
         monoBehaviour.StartCoroutine(SaveLoging());
     }
 
-    internal static Task FirstLoad()
+    internal static System.Threading.Tasks.Task FirstLoad()
     {
         // ReSharper disable once UnusedVariable 
         // need for static initialization for serializator
         var loadhack = GameSerializer.GetLoadedTypes;
-        return Task.Run(() => GameSerializer.Deserialize(null));
+        return System.Threading.Tasks.Task.Run(() => GameSerializer.Deserialize(null));
     }
 
     static ProfileManager()
@@ -131,14 +131,14 @@ public class ProfileManager
 
     private static void Save(string name, Func<string> getSavedData)
     {
-        if (saveTasks.TryGetValue(name, out Task task) && task.IsCompleted == false)
+        if (saveTasks.TryGetValue(name, out System.Threading.Tasks.Task task) && task.IsCompleted == false)
         {
             Debug.Log("Save is delaued");
             needToSaveData[name] = getSavedData;
             return;
         }
 
-        saveTasks[name] = Task.Run(() => SaveHeavy(name, getSavedData));
+        saveTasks[name] = System.Threading.Tasks.Task.Run(() => SaveHeavy(name, getSavedData));
     }
 
     private static IEnumerator SaveLoging()

@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using TMPro;
-using Unity.Localization;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Localization.Settings;

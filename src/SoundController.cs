@@ -9,8 +9,12 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Audio;
 
+public enum SoundType { PatternApply = 1, Rotate = 3 }
+
 public class SoundController : MonoBehaviour
 {
+    public static class SFX { public const int Rotate = (int)SoundType.Rotate; }
+
     private static AudioSource musicSource;
     private static AudioSource sfxSource;
     private static AudioSource textTypingSource;

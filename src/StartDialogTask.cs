@@ -1,6 +1,5 @@
 using DG.Tweening;
 using TMPro;
-using Unity.Localization;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
 using UnityEngine.Events;

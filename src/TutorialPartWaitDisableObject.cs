@@ -14,7 +14,7 @@ public class TutorialPartWaitDisableObject : TutorialPartTask
     {
         if (targetObject)
         {
-            Destroy(targetObject.GetComponent<Watcher>());
+            UnityEngine.Object.Destroy(targetObject.GetComponent<Watcher>());
         }
     }
 

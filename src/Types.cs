@@ -17,6 +17,12 @@ public enum ETileVisibility
     Revealed
 }
 
+public enum DayPhases
+{
+    Day,
+    Evening
+}
+
 public enum ECardinal
 {
     East,

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using System.Collections.Generic;
 using System.Linq;
-using Unity.Localization;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
 

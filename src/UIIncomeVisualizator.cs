@@ -7,7 +7,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
-using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 
 public class UIIncomeVisualizator : SerializedMonoBehaviour
@@ -41,13 +40,13 @@ public class UIIncomeVisualizator : SerializedMonoBehaviour
         return gameValues[gameValue];
     }
 
-    public void VisualizeIncomeGameValue(Vector3Int gridPosition, GameValue gameValue, float value, Action onAnimationFinished)
+    public void VisualizeIncomeGameValue(Vector3Int gridPosition, GameValue gameValue, float value, Action onAnimationFinished = null)
     {
         Vector3 startPosition = Camera.main.WorldToScreenPoint(grid.CellToWorld(gridPosition));
         VisualizeIncomeGameValue(startPosition, gameValue, value, onAnimationFinished);
     }
 
-    public void VisualizeIncomeGameValue(Vector3 startPosition, GameValue gameValue, float value, Action onAnimationFinished)
+    public void VisualizeIncomeGameValue(Vector3 startPosition, GameValue gameValue, float value, Action onAnimationFinished = null)
     {
         if (value == 0)
             return;

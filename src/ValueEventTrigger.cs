@@ -22,7 +22,7 @@ public class ValueEventTrigger : EventTrigger, IGameValueListener
         Results().FirstOrDefault(b => b == any) ?? !any;
 
     private IEnumerable<bool?> Results() =>
-        gameValues.Select(v => v.Get() < value ^ !less);
+        gameValues.Select(v => (bool?)(v.Get() < value ^ !less));
 
     private System.Collections.IEnumerator Start()
     {

@@ -8,7 +8,6 @@
  */
 using System;
 using System.Collections;
-using Save;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Localization;

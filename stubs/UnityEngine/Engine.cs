@@ -1,0 +1,284 @@
+// Stand-in for the Unity engine's services: Time, Input, Screen, Application, Debug, PlayerPrefs,
+// QualitySettings, Camera, Grid and the attributes the game's fields carry.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float timeScale = 1;
+        public static int frameCount { get; private set; }
+        public static float deltaTime => Player.FrameTime * timeScale;
+        public static float unscaledDeltaTime => Player.FrameTime;
+        public static float time { get; private set; }
+        public static float unscaledTime => frameCount * Player.FrameTime;
+        public static float realtimeSinceStartup => unscaledTime;
+        public static float fixedDeltaTime = 0.02f;
+        internal static void Advance() { frameCount++; time += deltaTime; }
+    }
+
+    public enum KeyCode
+    {
+        None, Backspace, Tab, Return, Escape, Space, Delete,
+        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow, DownArrow, RightArrow, LeftArrow, LeftShift, RightShift, LeftControl, RightControl, LeftAlt, RightAlt,
+        F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        Mouse0, Mouse1, Mouse2, KeypadEnter, Plus, Minus, Equals, KeypadPlus, KeypadMinus, BackQuote, Tilde
+    }
+
+    /// <summary>Keys and mouse buttons pressed by the console; each press lasts one frame.</summary>
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> pressNext = new HashSet<KeyCode>();
+        public static Vector3 mousePosition;
+        public static Vector2 mouseScrollDelta;
+        static Vector2 scrollNext;
+
+        /// <summary>The key is down for the next frame, then up.</summary>
+        public static void Press(KeyCode key) => pressNext.Add(key);
+        public static void Scroll(float amount) => scrollNext = new Vector2(0, amount);
+
+        internal static void BeginFrame()
+        {
+            foreach (var k in held.ToList()) { held.Remove(k); up.Add(k); }
+            foreach (var k in pressNext) { down.Add(k); held.Add(k); }
+            pressNext.Clear();
+            mouseScrollDelta = scrollNext;
+            scrollNext = Vector2.zero;
+        }
+        internal static void EndFrame() { down.Clear(); up.Clear(); }
+
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+        public static bool GetKey(KeyCode key) => held.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
+        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
+        public static bool anyKeyDown => down.Count > 0;
+    }
+
+    public struct Resolution
+    {
+        public int width, height;
+        public RefreshRate refreshRateRatio;
+        public override string ToString() => $"{width} x {height}";
+    }
+    public struct RefreshRate { public uint numerator, denominator; public double value => denominator == 0 ? 0 : (double)numerator / denominator; }
+    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
+
+    public static class Screen
+    {
+        public static readonly Resolution[] resolutions =
+        {
+            new Resolution { width = 1280, height = 720 }, new Resolution { width = 1600, height = 900 },
+            new Resolution { width = 1920, height = 1080 }, new Resolution { width = 2560, height = 1440 }
+        };
+        public static Resolution currentResolution { get; private set; } = resolutions[2];
+        public static int width => currentResolution.width;
+        public static int height => currentResolution.height;
+        public static bool fullScreen = true;
+        public static int sleepTimeout;
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            currentResolution = new Resolution { width = width, height = height };
+            fullScreen = fullscreen;
+        }
+        public static void SetResolution(int width, int height, FullScreenMode mode) => SetResolution(width, height, mode != FullScreenMode.Windowed);
+    }
+
+    public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
+
+    public static class QualitySettings
+    {
+        public static int vSyncCount;
+        public static int antiAliasing;
+        public static object renderPipeline;
+    }
+
+    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer }
+
+    public static class Application
+    {
+        class Settings { public string companyName = "", productName = "", version = ""; }
+        static Settings settings;
+        static Settings Current => settings ??= File.Exists(SettingsPath)
+            ? JsonConvert.DeserializeObject<Settings>(File.ReadAllText(SettingsPath)) : new Settings();
+        /// <summary>The one settings file with company, product and version.</summary>
+        public static string SettingsPath => Path.Combine(AppContext.BaseDirectory, "Resources", "ProjectSettings.json");
+
+        public static string companyName => Current.companyName;
+        public static string productName => Current.productName;
+        public static string version => Current.version;
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static bool isFocused = true;
+        public static int targetFrameRate = -1;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static bool runInBackground;
+        public static bool IsQuitting => Player.quitting;
+        public static string persistentDataPath
+        {
+            get
+            {
+                var root = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+                if (string.IsNullOrEmpty(root)) root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config");
+                var dir = Path.Combine(root, "unity3d", companyName, productName);
+                Directory.CreateDirectory(dir);
+                return dir;
+            }
+        }
+        public static string dataPath => AppContext.BaseDirectory;
+        public static void Quit() => Player.Quit();
+        public static void OpenURL(string url) => Console.WriteLine("open url: " + url);
+        public static event Action quitting;
+        internal static void RaiseQuitting() => quitting?.Invoke();
+    }
+
+    public static class Debug
+    {
+        /// <summary>Where log lines go; standard error unless a test points it elsewhere.</summary>
+        public static TextWriter Out = Console.Error;
+        public static readonly List<string> Errors = new List<string>();
+        public static void Log(object message) => Out.WriteLine(message);
+        public static void Log(object message, Object context) => Log(message);
+        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void LogWarning(object message) => Out.WriteLine("warning: " + message);
+        public static void LogWarning(object message, Object context) => LogWarning(message);
+        public static void LogError(object message)
+        {
+            Errors.Add(message?.ToString());
+            Out.WriteLine("error: " + message);
+        }
+        public static void LogError(object message, Object context) => LogError(message);
+        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+        public static void LogException(Exception e) => LogError(e?.ToString());
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0) { }
+    }
+
+    /// <summary>Player preferences kept in a JSON file in the persistent data folder.</summary>
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> values;
+        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+        static Dictionary<string, object> Values => values ??= File.Exists(FilePath)
+            ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath)) : new Dictionary<string, object>();
+        static void Set(string key, object value) { Values[key] = value; Save(); }
+        public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
+        public static void Reload() => values = null;
+        public static bool HasKey(string key) => Values.ContainsKey(key);
+        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+        public static void DeleteAll() { Values.Clear(); Save(); }
+        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
+        public static void SetString(string key, string value) => Set(key, value);
+        public static void SetInt(string key, int value) => Set(key, value);
+        public static void SetFloat(string key, float value) => Set(key, value);
+    }
+
+    public struct LayerMask
+    {
+        public int value;
+        public static implicit operator int(LayerMask m) => m.value;
+        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
+    }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? FindObjectOfType<Camera>();
+        public float fieldOfView = 60, orthographicSize = 5, nearClipPlane = 0.3f, farClipPlane = 1000;
+        public bool orthographic;
+        public Color backgroundColor;
+        public int cullingMask = -1;
+        /// <summary>Looks straight down: screen x, y fall on world x, z.</summary>
+        public Ray ScreenPointToRay(Vector3 pos) => new Ray(new Vector3(pos.x, transform.position.y, pos.y), Vector3.down);
+        public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(p.x, p.z, transform.position.y - p.y);
+        public Vector3 ScreenToWorldPoint(Vector3 p) => new Vector3(p.x, transform.position.y - p.z, p.y);
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point;
+        public float distance;
+        public Transform transform => collider?.transform;
+        public Collider collider;
+    }
+    public class Collider : Component { public bool enabled = true; }
+    public class BoxCollider : Collider { public Vector3 center, size = Vector3.one; }
+    public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
+
+    public static class Physics
+    {
+        /// <summary>Hits the box colliders that the downward ray passes through, nearest first.</summary>
+        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity)
+        {
+            hit = default;
+            float best = maxDistance;
+            foreach (var c in Object.FindObjectsOfType<BoxCollider>().Where(c => c.enabled))
+            {
+                var ext = Vector3.Scale(c.size, c.transform.lossyScale) / 2;
+                var ctr = c.transform.TransformPoint(c.center);
+                var d = ctr - ray.origin;
+                float t = Vector3.Dot(d, ray.direction);
+                var p = ray.GetPoint(t);
+                if (t >= 0 && t < best && Mathf.Abs(p.x - ctr.x) <= ext.x && Mathf.Abs(p.z - ctr.z) <= ext.z)
+                {
+                    best = t;
+                    hit = new RaycastHit { point = p, distance = t, collider = c };
+                }
+            }
+            return hit.collider != null;
+        }
+        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask) => Raycast(ray, out hit, maxDistance);
+    }
+
+    public enum GridLayout_CellSwizzle { XYZ, XZY }
+
+    /// <summary>A grid of cells laid on the x-z plane.</summary>
+    public class Grid : Component
+    {
+        public Vector3 cellSize = Vector3.one;
+        public Vector3 cellGap;
+        public Vector3Int WorldToCell(Vector3 p)
+        {
+            var l = transform.InverseTransformPoint(p);
+            return new Vector3Int(Mathf.FloorToInt(l.x / (cellSize.x + cellGap.x)), Mathf.FloorToInt(l.z / (cellSize.y + cellGap.y)), 0);
+        }
+        public Vector3 CellToWorld(Vector3Int c) =>
+            transform.TransformPoint(new Vector3(c.x * (cellSize.x + cellGap.x), 0, c.y * (cellSize.y + cellGap.y)));
+        public Vector3 GetCellCenterWorld(Vector3Int c) =>
+            transform.TransformPoint(new Vector3((c.x + 0.5f) * (cellSize.x + cellGap.x), 0, (c.y + 0.5f) * (cellSize.y + cellGap.y)));
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
+    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class RequireComponent : Attribute
+    {
+        public Type m_Type0;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+    }
+    [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
+}
+
+namespace UnityEngine.Serialization
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
+}
