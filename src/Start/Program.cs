@@ -3,11 +3,19 @@
  * first scene and runs frames, reading console commands between them.
  */
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static class Program
 {
     public static void Main(string[] args)
     {
+        RegisterScenes();
         Player.Run(System.Console.In, System.Console.Out);
+    }
+
+    public static void RegisterScenes()
+    {
+        if (SceneManager.sceneCountInBuildSettings > 0) return;
+        SceneManager.Register(BootScene.Name, BootScene.Build);
     }
 }

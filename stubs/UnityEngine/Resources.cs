@@ -41,6 +41,7 @@ namespace UnityEngine
                 asset.name = Path.GetFileName(path);
                 loaded[path] = asset;
                 Fill(asset, json);
+                Defaults(asset);
                 if (asset is ScriptableObject) { Player.Call(asset, "Awake"); Player.Call(asset, "OnEnable"); }
                 return Fit(asset, type);
             }
@@ -99,6 +100,19 @@ namespace UnityEngine
                 var f = SerializedFields.Field(target.GetType(), p.Name);
                 if (f == null) { Debug.LogWarning($"{target.GetType().Name} has no field '{p.Name}'"); continue; }
                 f.SetValue(target, Convert(p.Value, f.FieldType));
+            }
+        }
+
+        /// <summary>As Unity's serializer does, a serializable class or list field it keeps is never left null.</summary>
+        static void Defaults(object target)
+        {
+            foreach (var f in SerializedFields.Fields(target.GetType()))
+            {
+                var t = f.FieldType;
+                if (f.GetValue(target) != null || f.IsNotSerialized || t.IsAbstract || t.IsInterface || typeof(Object).IsAssignableFrom(t) || t == typeof(string)) continue;
+                if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsClass && (t.IsSerializable || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) && t.GetConstructor(Type.EmptyTypes) != null)
+                    f.SetValue(target, Activator.CreateInstance(t));
             }
         }
 
