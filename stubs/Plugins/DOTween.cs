@@ -175,7 +175,8 @@ namespace DG.Tweening
             foreach (var t in Tween.running.ToList())
             {
                 if (t.target is UnityEngine.Object o && !o) { t.Kill(); continue; }
-                t.Tick(Time.deltaTime);
+                try { t.Tick(Time.deltaTime); }
+                catch (Exception e) { Debug.LogException(e); t.Kill(); }
             }
         }
     }

@@ -29,6 +29,7 @@ namespace UnityEngine
             {
                 try { Command(line, output); }
                 catch (Exception e) when (e is ArgumentException || e is FormatException) { output.WriteLine("error: " + e.Message); }
+                catch (Exception e) { Debug.LogException(e); }
             }
             Quit();
         }

@@ -28,7 +28,9 @@ namespace UnityEngine.Events
         {
             foreach (var p in persistent.ToList())
                 if (p.target) Player.Call(p.target, p.method, p.argument != null ? new[] { p.argument } : args);
-            foreach (var l in listeners.ToList()) l.DynamicInvoke(args);
+            foreach (var l in listeners.ToList())
+                try { l.DynamicInvoke(args); }
+                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
     }
 

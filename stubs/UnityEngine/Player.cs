@@ -176,8 +176,8 @@ namespace UnityEngine
         /// <summary>Runs frames for that much game time.</summary>
         public static void Wait(float seconds)
         {
-            float end = Time.time + seconds;
-            while (Time.time < end - 1e-4f && !quitting) Frame();
+            float end = Time.unscaledTime + seconds;
+            while (Time.unscaledTime < end - 1e-4f && !quitting) Frame();
         }
 
         internal static void Quit()
