@@ -101,11 +101,13 @@ namespace UnityEngine
             new AnimatorStateInfo { shortNameHash = StringToHash(currentState ?? "") };
     }
 
-    /// <summary>A legacy animation: plays for its clip's length (0 for a blank one).</summary>
+    /// <summary>A legacy animation: plays for its clip's length (0 for a blank one), from the start
+    /// when its object turns active if it plays automatically.</summary>
     public class Animation : Behaviour
     {
         float endTime = -1;
         public float clipLength;
+        public bool playAutomatically = true;
         public bool isPlaying => Time.time < endTime;
         public bool Play() { endTime = Time.time + clipLength; return true; }
         public bool Play(string animation) => Play();

@@ -55,6 +55,7 @@ namespace UnityEngine
             foreach (var t in go.transform.SelfAndDescendants().ToList())
             {
                 if (!t.gameObject.activeInHierarchy) continue;
+                foreach (var a in t.gameObject.components.OfType<Animation>()) if (a.enabled && a.playAutomatically) a.Play();
                 foreach (var mb in t.gameObject.components.OfType<MonoBehaviour>().ToList())
                 {
                     if (!mb.awoken) { if (holdAwake > 0) { if (!pendingAwake.Contains(mb)) pendingAwake.Add(mb); } else Wake(mb); }

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static UnityEngine.SceneBuilding;
+
+public class MetaProgression
+{
+    public MetaProgression()
+    {
+        Resources.Root = Path.Combine(AppContext.BaseDirectory, "Resources");
+        Program.RegisterScenes();
+        AllLoadedResources.Instance ??= Resources.Load<AllLoadedResources>("AllLoadedResources");
+        GameValueSaveSystem.Init();
+        if (sound) return;
+        sound = new GameObject("Sound");
+        UnityEngine.Object.DontDestroyOnLoad(sound);
+        sound.AddComponent<SoundController>().Init(Resources.Load<SoundControllerSettings>("Settings/SoundControllerSettings"));
+    }
+
+    static GameObject sound;
+
+    /// <summary>Loads a save as ProfileManager does: each loader's part holds that loader's list as JSON.</summary>
+    static void LoadSave(object values, object bonuses = null, object taskLines = null, object events = null) =>
+        GameSerializer.Deserialize(JsonConvert.SerializeObject(new Dictionary<string, string>
+        {
+            ["GameValueSaveSystemGameValue"] = JsonConvert.SerializeObject(values),
+            ["MetaProgressionBonusAsset"] = JsonConvert.SerializeObject(bonuses ?? new string[0]),
+            ["TaskManagerTaskLine"] = JsonConvert.SerializeObject(taskLines ?? new object[0]),
+            ["LastRunEventsViewTextGameEvent"] = JsonConvert.SerializeObject(events ?? new object[0]),
+        }));
+
+    static float Value(string path) => Resources.Load<GameValue>(path).Get();
+    static MetaProgressionBonusAsset Bonus(string name) => Resources.Load<MetaProgressionBonusAsset>("MetaBonuses/" + name);
+
+    static string Run(params string[] commands)
+    {
+        var screen = new StringWriter();
+        foreach (var command in commands) Player.Command(command, screen);
+        return screen.ToString();
+    }
+
+    [Fact]
+    public void AfterARunTheMetaSceneShowsTheRunAndUnlocksBonusesThatTheSaveKeepsForTheNextRun()
+    {
+        LoadSave(new[] { new { Key = "ScoreBusiness", Value = 160 }, new { Key = "ScoreWorker", Value = 20 } },
+            taskLines: new[] { new { Key = "QuestsBusiness", Value = 2 }, new { Key = "QuestsWorker", Value = 100000 } },
+            events: new[] { new { Key = "Strike", Value = 1 }, new { Key = "Investor", Value = 0 } });
+        Resources.Load<MetaDialogHolder>("Dialogs/MetaDialogHolder").dialog = Resources.Load<DialogPart>("Dialogs/End/Bankrupt");
+        SceneManager.Load(MetaProgressionScene.Name);
+        try
+        {
+            Assert.Contains("Replica \"Dialog_Bankrupt_Advisor_1\"", Run("wait 1", "screen"));
+            Assert.Contains("Replica \"Dialog_Bankrupt_Mayor_2\"", Run("key Space", "wait 1", "screen"));
+
+            var quests = Run("key Space", "wait 5", "screen");
+            Assert.DoesNotContain("DialogPanel", quests);
+            Assert.Contains("\"Task_Business_2\"", quests);
+            Assert.DoesNotContain("Task_Business_3", quests);
+            Assert.Contains("\"Task_Worker_4\"", quests);
+
+            var events = Run("mouse 0", "wait 4", "screen");
+            Assert.DoesNotContain("QuestProgress", events);
+            Assert.Contains("eventTitleText \"Event_Strike\"\n          eventSolutionText \"Event_Strike_Refuse\"", events);
+            Assert.Contains("eventSolutionText \"Event_Investor_Accept\"", events);
+            Assert.Contains("eventTitleText", Run("wait 10", "screen"));
+
+            var counting = Run("click Canvas/LastRunEvents/Continue", "wait 2.5", "screen");
+            Assert.DoesNotContain("LastRunEvents", counting);
+            Assert.DoesNotContain("Score \"160\"", counting);
+            Assert.Contains("Score \"160\"", Run("mouse 0", "mouse 0", "screen"));
+
+            var end = Run("wait 5", "screen");
+            Assert.Contains("Business [fill 0.6]", end);
+            Assert.Contains("Worker [fill 0.4]", end);
+            Assert.Contains("bonusTitleText \"Bonus_BusinessPatron\"", end);
+            Assert.Contains("bonusTitleText \"Bonus_BusinessMagnate\"", end);
+            Assert.DoesNotContain("Bonus_WorkerUnion", end);
+        }
+        finally
+        {
+            foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects()) UnityEngine.Object.DestroyImmediate(root);
+        }
+
+        var save = GameSerializer.Serialize();
+        GameSerializer.Deserialize("");
+        GameSerializer.Deserialize(save);
+        Assert.Equal(160, Value("GameValues/MetaValues/MetaBusiness"));
+        Assert.Equal(20, Value("GameValues/MetaValues/MetaWorker"));
+        Assert.Equal(0, Value("GameValues/LevelValues/Score/ScoreBusiness"));
+        Assert.True(Bonus("BusinessMagnate").IsActivated);
+        Assert.False(Bonus("WorkerUnion").IsActivated);
+        MetaProgressionBonusAsset.ApplyAllActive();
+        Assert.Equal(15, Value("GameValues/LevelValues/Score/ScoreBusiness"));
+    }
+
+    [Fact]
+    public void ABonusUnlocksOnceItsScoreIsPassedAndOnlyOnce()
+    {
+        LoadSave(new[] { new { Key = "MetaBusiness", Value = 75 }, new { Key = "MetaElite", Value = 80 } }, bonuses: new[] { "EliteSalon" });
+        MetaProgressionUI ui = null;
+        Player.Build(() =>
+        {
+            var prefabs = Make("Prefabs");
+            prefabs.SetActive(false);
+            ui = Make("Meta", null, typeof(MetaProgressionUI)).GetComponent<MetaProgressionUI>()
+                .Set("metaProgressionBonusAssets", new[] { Bonus("BusinessPatron"), Bonus("BusinessMagnate"), Bonus("EliteSalon") })
+                .Set("bonusRootTransform", Make("Bonuses").transform)
+                .Set("bonusPrefab", Make("Bonus", prefabs.transform, typeof(BonusUI)).GetComponent<BonusUI>().Views());
+            ui.enabled = false;
+        });
+        Player.Call(ui, "ShowBonuses");
+        Player.Wait(1);
+
+        Assert.True(Bonus("BusinessPatron").IsActivated);
+        Assert.False(Bonus("BusinessMagnate").IsActivated);
+        Assert.True(Bonus("EliteSalon").IsActivated);
+        Assert.Contains("Bonus_BusinessPatron", Player.Screen());
+        Assert.DoesNotContain("Bonus_EliteSalon", Player.Screen());
+        foreach (var name in new[] { "Meta", "Bonuses", "Prefabs" }) UnityEngine.Object.DestroyImmediate(GameObject.Find(name));
+    }
+
+    [Fact]
+    public void TheNextSceneIsTheFirstByPriorityThatMayFollowTheCurrentOneAndSingleUseScenesAreDropped()
+    {
+        Scene Make<T>(int priority, bool singleUse) where T : Scene, new() => new T().Set("priority", priority).Set("isSingleUse", singleUse);
+        var menu = Make<IntermediateScene>(0, false);
+        var firstRun = Make<GamePlayScene>(20, true);
+        var secondRun = Make<GamePlayScene>(10, true);
+        var meta = Make<MetaprogresScene>(5, false);
+        var scenes = (ISimpleCollection<Scene>)ProgressManager.GetSaveLoadedMediator();
+        scenes.Set(new[] { menu, secondRun, meta, firstRun });
+        var getNext = typeof(ProgressManager).GetMethod("GetNextScene", BindingFlags.NonPublic | BindingFlags.Static);
+
+        var order = new List<Scene>();
+        ProgressManager.OnLoad(menu);
+        for (int i = 0; i < 5; i++)
+        {
+            order.Add((Scene)getNext.Invoke(null, null));
+            ProgressManager.OnLoad(order[i]);
+        }
+
+        Assert.Equal(new[] { firstRun, meta, secondRun, meta, menu }, order);
+        Assert.Equal(new[] { menu, meta }, scenes.Get());
+        scenes.Set(new Scene[0]);
+    }
+}
