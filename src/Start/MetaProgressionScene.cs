@@ -40,7 +40,8 @@ public static class MetaProgressionScene
         eventContent.localPosition = new Vector3(0, -2000, 0);
         var scroll = Make("Scroll", eventContent, typeof(ScrollRect)).GetComponent<ScrollRect>();
         var eventView = Make("Event", scroll.transform, typeof(ShowedEventView)).GetComponent<ShowedEventView>().Views();
-        var eventsContinue = Button("Continue", events.transform, events, "Continue");
+        var eventsContinue = Make("Continue", events.transform, typeof(Image), typeof(Button)).transform;
+        eventsContinue.GetComponent<Button>().onClick.AddPersistentListener(events, "Continue");
         eventsContinue.localPosition = new Vector3(0, -200, 0);
         events.Set("contentTransform", eventContent)
             .Set("stripes", Make("Stripes", eventContent, typeof(Image)).GetComponent<Image>())
@@ -58,7 +59,8 @@ public static class MetaProgressionScene
             circle.fillAmount = 0;
         }
         var bonusPrefab = Make("Bonus", prefabs.transform, typeof(BonusUI)).GetComponent<BonusUI>().Views();
-        var next = Button("Continue", ui.transform, null, "Move", typeof(ButtonSceneMove));
+        var next = Make("Continue", ui.transform, typeof(Image), typeof(Button), typeof(ButtonSceneMove)).transform;
+        next.GetComponent<Button>().onClick.AddPersistentListener(next.GetComponent<ButtonSceneMove>(), "Move");
         next.localPosition = new Vector3(0, -200, 0);
         ui.Set("FractionLeadersRoot", leaders)
             .Set("fillCircles", circles)
@@ -67,8 +69,7 @@ public static class MetaProgressionScene
             .Set("gameValuesToCollect", Factions.Select(f => Resources.Load<GameValue>("GameValues/LevelValues/Score/Score" + f)).ToArray())
             .Set("metaScores", Factions.Select(f => Resources.Load<GameValue>("GameValues/MetaValues/Meta" + f)).ToArray())
             .Set("animationValues", new[] { 0f, 50f, 100f, 200f, 400f })
-            .Set("metaProgressionBonusAssets", new[] { "BusinessPatron", "BusinessMagnate", "EliteSalon", "GovernmentOffice", "WorkerUnion" }
-                .Select(b => Resources.Load<MetaProgressionBonusAsset>("MetaBonuses/" + b)).ToArray())
+            .Set("metaProgressionBonusAssets", Resources.LoadAll<MetaProgressionBonusAsset>("MetaBonuses"))
             .Set("bonusRootTransform", Make("Bonuses", ui.transform).transform)
             .Set("bonusPrefab", bonusPrefab)
             .Set("metaDialogHolder", Resources.Load<MetaDialogHolder>("Dialogs/MetaDialogHolder"))
@@ -86,14 +87,5 @@ public static class MetaProgressionScene
             .Views();
         panel.gameObject.SetActive(false);
         dialog.GetComponent<DialogController>().Set("dialogPanel", panel);
-    }
-
-    /// <summary>A button that calls the method of target, or of its own handler component when target is null.</summary>
-    static Transform Button(string name, Transform parent, Component target, string method, System.Type handler = null)
-    {
-        var button = Make(name, parent, typeof(Image), typeof(Button)).GetComponent<Button>();
-        if (handler != null) target = button.gameObject.AddComponent(handler);
-        button.onClick.AddPersistentListener(target, method);
-        return button.transform;
     }
 }
