@@ -14,11 +14,12 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float deltaTime => Player.FrameTime * timeScale;
         public static float unscaledDeltaTime => Player.FrameTime;
-        public static float time { get; private set; }
-        public static float unscaledTime => frameCount * Player.FrameTime;
+        static double scaledTime;
+        public static float time => (float)scaledTime;
+        public static float unscaledTime => (float)(frameCount / 60.0);
         public static float realtimeSinceStartup => unscaledTime;
         public static float fixedDeltaTime = 0.02f;
-        internal static void Advance() { frameCount++; time += deltaTime; }
+        internal static void Advance() { frameCount++; scaledTime += (double)timeScale / 60; }
     }
 
     public enum KeyCode
