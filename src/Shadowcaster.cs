@@ -51,15 +51,15 @@ public class Shadowcaster
                     }
                     if (!isFirstBlockInNext)
                     {
-                        if (currentBlockTileInNext && currentEmptyTileInNext)
+                        if (IsTileObstacle(lastBlockInNext) && currentEmptyTileInNext)
                         {
                             columnIterator.startSlope = GetQuadrantSlope(tileInNext);
                         }
-                        if (currentEmptyTileInNext && currentBlockTileInNext && columnIterator.IsProceedable())
+                        if (IsTileEmpty(lastBlockInNext) && currentBlockTileInNext && columnIterator.IsProceedable())
                         {
                             var unspottedSlope = GetQuadrantSlope(tileInNext);
                             var newColumnIterator = new ColumnIterator(columnIterator.depth, sightRange, columnIterator.startSlope, unspottedSlope);
-                            columnIterator.ProceedIfPossible();
+                            newColumnIterator.ProceedIfPossible();
                             columnIterators.Enqueue(newColumnIterator);
                         }
                     }

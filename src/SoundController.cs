@@ -105,7 +105,7 @@ public class SoundController : MonoBehaviour
 
     public static void EnergyCubeSfx()
     {
-        PlayRandom(sfxSource, settings.buildingSfx);
+        PlayRandom(sfxSource, settings.energyCubeSfx);
     }
     public static void QuestSfx()
     {
