@@ -39,13 +39,14 @@ public class ExtrasRules
 
         var afterLoad = Watching<AccumulateAchievement>(value, 5);
         afterLoad.Subscribe(null);
+        value.Set(101); // the first change only sets the baseline
         afterLoad.Unsubscribe();
-        value.Set(100); // not counted while unsubscribed, nor as the first change after
+        value.Set(150); // unseen while unsubscribed, as during a load
         afterLoad.Subscribe(null);
-        value.Set(104);
-        value.Set(108);
+        value.Set(152); // and the first change after it sets a new one
+        value.Set(156);
         Assert.False(afterLoad.isComplete);
-        value.Set(109);
+        value.Set(157);
         Assert.True(afterLoad.isComplete);
     }
 
