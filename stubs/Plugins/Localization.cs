@@ -1,6 +1,7 @@
 // Stand-in for Unity's Localization package: locales are Locale assets under
 // Resources/Localization/Locales, and each string table is a StringTable asset at
-// Resources/Localization/<locale>/<table>.json; a key with no entry gives the key back.
+// Resources/Localization/<locale>/<table>.json; a key with no entry gives the key back. A
+// LocalizeStringEvent hands its entry to its listeners when enabled and when the locale changes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +12,36 @@ namespace UnityEngine.Localization
     public class Locale : ScriptableObject
     {
         public override string ToString() => name;
+    }
+
+    [Serializable]
+    public class LocalizedString
+    {
+        public string TableReference = "", TableEntryReference = "";
+        public LocalizedString() { }
+        public LocalizedString(string table, string entry) { TableReference = table; TableEntryReference = entry; }
+        public string GetLocalizedString() => string.IsNullOrEmpty(TableReference)
+            ? Settings.LocalizationSettings.StringDatabase.GetLocalizedString(TableEntryReference)
+            : Settings.LocalizationSettings.StringDatabase.GetLocalizedString(TableReference, TableEntryReference);
+    }
+}
+
+namespace UnityEngine.Localization.Components
+{
+    public class LocalizeStringEvent : MonoBehaviour
+    {
+        public LocalizedString StringReference = new LocalizedString();
+        public Events.UnityEvent<string> OnUpdateString = new Events.UnityEvent<string>();
+
+        void OnEnable()
+        {
+            Settings.LocalizationSettings.SelectedLocaleChanged += LocaleChanged;
+            RefreshString();
+        }
+
+        void OnDisable() => Settings.LocalizationSettings.SelectedLocaleChanged -= LocaleChanged;
+        void LocaleChanged(Locale locale) => RefreshString();
+        public void RefreshString() => OnUpdateString.Invoke(StringReference.GetLocalizedString());
     }
 }
 

@@ -79,15 +79,20 @@ namespace UnityEngine
             new Resolution { width = 1280, height = 720 }, new Resolution { width = 1600, height = 900 },
             new Resolution { width = 1920, height = 1080 }, new Resolution { width = 2560, height = 1440 }
         };
-        public static Resolution currentResolution { get; private set; } = resolutions[2];
+        // As the player does, the last resolution and full-screen mode are kept in the player preferences for the next start.
+        public static Resolution currentResolution { get; private set; } = new Resolution
+            { width = PlayerPrefs.GetInt("Screenmanager Resolution Width", 1920), height = PlayerPrefs.GetInt("Screenmanager Resolution Height", 1080) };
         public static int width => currentResolution.width;
         public static int height => currentResolution.height;
-        public static bool fullScreen = true;
+        public static bool fullScreen = PlayerPrefs.GetInt("Screenmanager Fullscreen mode", 1) != 0;
         public static int sleepTimeout;
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             currentResolution = new Resolution { width = width, height = height };
             fullScreen = fullscreen;
+            PlayerPrefs.SetInt("Screenmanager Resolution Width", width);
+            PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
+            PlayerPrefs.SetInt("Screenmanager Fullscreen mode", fullscreen ? 1 : 0);
         }
         public static void SetResolution(int width, int height, FullScreenMode mode) => SetResolution(width, height, mode != FullScreenMode.Windowed);
     }

@@ -148,6 +148,12 @@ namespace UnityEngine
         /// <summary>Runs one frame: Start, Update, coroutines, tweens, LateUpdate, end of frame.</summary>
         public static void Frame()
         {
+            // While the game's own background work (a thread-pool task) runs, a frame lasts its real
+            // 1/60 s as in the player, so that the work ends within the frames it would take there.
+            System.Threading.ThreadPool.GetMaxThreads(out int maxThreads, out _);
+            System.Threading.ThreadPool.GetAvailableThreads(out int freeThreads, out _);
+            if (maxThreads - freeThreads > (System.Threading.Thread.CurrentThread.IsThreadPoolThread ? 1 : 0))
+                System.Threading.Thread.Sleep((int)(FrameTime * 1000));
             Time.Advance();
             Input.BeginFrame();
             SceneManagement.SceneManager.Update();
