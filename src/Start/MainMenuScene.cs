@@ -124,7 +124,7 @@ public static class MainMenuScene
             holders[i] = Make(pages[i] + "Page", panel.transform);
         }
 
-        var language = Make("Language", holders[0].transform, typeof(TMP_Dropdown)).GetComponent<TMP_Dropdown>();
+        var language = Control<TMP_Dropdown>(holders[0], "Language");
         language.AddOptions(LocalizationSettings.AvailableLocales.Locales.Select(l => l.name).ToList());
         var master = Control<Slider>(holders[1], "Master");
         master.gameObject.SetActive(false);

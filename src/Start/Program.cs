@@ -18,8 +18,8 @@ public static class Program
         if (SceneManager.sceneCountInBuildSettings > 0) return;
         SceneManager.Register(BootScene.Name, BootScene.Build);
         SceneManager.Register(MainMenuScene.Name, MainMenuScene.Build);
-        SceneManager.Register("GamePlay", () => { }); // placeholder: an empty scene until the game-play scene's builder is in
-        SceneManager.Register("MetaProgression", () => { }); // placeholder: an empty scene until the meta progression scene's builder is in
-        SceneManager.Register("TutorialScene", () => { }); // placeholder: an empty scene until the tutorial scene's builder is in
+        SceneManager.Register("GamePlay", () => new GameObject("GamePlay placeholder")); // placeholder: one marker object until the game-play scene's builder is in
+        SceneManager.Register("MetaProgression", () => new GameObject("MetaProgression placeholder")); // placeholder: one marker object until the meta progression scene's builder is in
+        SceneManager.Register("TutorialScene", () => new GameObject("TutorialScene placeholder")); // placeholder: one marker object until the tutorial scene's builder is in
     }
 }

@@ -148,12 +148,10 @@ namespace UnityEngine
         /// <summary>Runs one frame: Start, Update, coroutines, tweens, LateUpdate, end of frame.</summary>
         public static void Frame()
         {
-            // While the game's own background work (a thread-pool task) runs, a frame lasts its real
-            // 1/60 s as in the player, so that the work ends within the frames it would take there.
-            System.Threading.ThreadPool.GetMaxThreads(out int maxThreads, out _);
-            System.Threading.ThreadPool.GetAvailableThreads(out int freeThreads, out _);
-            if (maxThreads - freeThreads > (System.Threading.Thread.CurrentThread.IsThreadPoolThread ? 1 : 0))
-                System.Threading.Thread.Sleep((int)(FrameTime * 1000));
+            // Background work the game starts (a thread-pool task: loading, saving) is short and ends
+            // within a frame of the player; here a frame waits for it, up to 0.1 s, so runs repeat.
+            var waitUntil = DateTime.UtcNow.AddSeconds(0.1);
+            while (BackgroundWorkRuns() && DateTime.UtcNow < waitUntil) System.Threading.Thread.Sleep(1);
             Time.Advance();
             Input.BeginFrame();
             SceneManagement.SceneManager.Update();
@@ -177,6 +175,13 @@ namespace UnityEngine
                 DestroyNow(d.target);
             }
             Input.EndFrame();
+        }
+
+        static bool BackgroundWorkRuns()
+        {
+            System.Threading.ThreadPool.GetMaxThreads(out int maxThreads, out _);
+            System.Threading.ThreadPool.GetAvailableThreads(out int freeThreads, out _);
+            return maxThreads - freeThreads > (System.Threading.Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
         }
 
         /// <summary>Runs frames for that much game time.</summary>
