@@ -40,6 +40,7 @@ public class Engine
     [Fact]
     public void LifeCycleRunsInUnitysOrder()
     {
+        if (Isolated.Fork(this)) return;
         Recorder recorder = null;
         Player.Build(() =>
         {
@@ -60,6 +61,7 @@ public class Engine
     [Fact]
     public void CoroutinesResumeAfterTheirWaits()
     {
+        if (Isolated.Fork(this)) return;
         var recorder = SceneBuilding.Make("Waiter", null, typeof(Recorder)).GetComponent<Recorder>();
         int start = Time.frameCount;
         recorder.StartCoroutine(recorder.Waits());
@@ -73,6 +75,7 @@ public class Engine
     [Fact]
     public void InstantiateClonesTheTreeAndPointsItsReferencesAtTheClones()
     {
+        if (Isolated.Fork(this)) return;
         var original = SceneBuilding.Make("Flying", null, typeof(FlyingObject)).GetComponent<FlyingObject>().Views();
         var outside = SceneBuilding.Make("Outside", null, typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
         original.backImage = outside;

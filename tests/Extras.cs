@@ -20,6 +20,7 @@ public class Extras
     [Fact]
     public void TheBootSceneKeepsTheAchievementsWhileSteamRefusesTheLicence()
     {
+        if (Isolated.Fork(this)) return;
         using var game = new GameRun();
         var screen = game.Run("wait 1", "screen", "quit");
         Assert.Contains("\nAchievements", screen);
@@ -30,6 +31,7 @@ public class Extras
     [Fact]
     public void SoundPlaysMusicAndTheEffectsAskedForAndFollowsLoadsAndFocus()
     {
+        if (Isolated.Fork(this)) return;
         var settings = Resources.Load<SoundControllerSettings>("Settings/SoundControllerSettings");
         var sound = Make("T", null, typeof(SoundController));
         sound.GetComponent<SoundController>().Init(settings);
@@ -74,6 +76,7 @@ public class Extras
     [Fact]
     public void LinksCheatsAndTheFpsCounterDoWhatTheirCodeSays()
     {
+        if (Isolated.Fork(this)) return;
         var printed = new StringWriter();
         var console = Console.Out;
         Console.SetOut(printed);

@@ -20,6 +20,7 @@ public class ExtrasRules
     [Fact]
     public void EachKindOfAchievementCompletesAtItsThreshold()
     {
+        if (Isolated.Fork(this)) return;
         var value = ScriptableObject.CreateInstance<GameValue>();
         var total = ScriptableObject.CreateInstance<GameValue>();
         var reach = Watching<Achievement>(value, 10);
@@ -53,6 +54,7 @@ public class ExtrasRules
     [Fact]
     public void TheManagerCompletesTheUnfinishedLocallyWhileGalaxyKeepsThemBack()
     {
+        if (Isolated.Fork(this)) return;
         var buildings = Resources.Load<GameValue>("GameValues/Achievements/Buildings");
         var cubes = Resources.Load<GameValue>("GameValues/Achievements/DataCubes");
         var allRuns = Resources.Load<GameValue>("GameValues/Achievements/DataCubesAllRuns");
@@ -117,7 +119,8 @@ public class ExtrasRules
     [Fact]
     public void MusicGoesOnWithANewTrackNeverTheSameTwiceInARow()
     {
-        var tracks = Enumerable.Range(1, 3).Select(i => new AudioClip().Set("seconds", (float)i)).ToList();
+        if (Isolated.Fork(this)) return;
+        var tracks = Enumerable.Range(1, 3).Select(i => new AudioClip().Set("seconds", i + 0.5f)).ToList();
         var settings = ScriptableObject.CreateInstance<SoundControllerSettings>();
         settings.music = tracks;
         var sound = Make("T", null, typeof(SoundController));
@@ -138,6 +141,7 @@ public class ExtrasRules
     [Fact]
     public void ShadowcastingRevealsTheTilesInSightButNotThoseBehindObstacles()
     {
+        if (Isolated.Fork(this)) return;
         var map = new[]
         {
             ".........",

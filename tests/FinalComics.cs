@@ -17,6 +17,7 @@ public class FinalComics
     [Fact]
     public void TheFinalComicShowsItsCaptionsThenTheCreditsThenTheEndPanel()
     {
+        if (Isolated.Fork(this)) return;
         Resources.Root = Path.Combine(AppContext.BaseDirectory, "Resources");
         GameObject canvas = null;
         Player.Build(() =>

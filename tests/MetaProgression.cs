@@ -13,6 +13,7 @@ public class MetaProgression
 {
     public MetaProgression()
     {
+        if (!Isolated.Inside) return;
         Resources.Root = Path.Combine(AppContext.BaseDirectory, "Resources");
         Program.RegisterScenes();
         AllLoadedResources.Instance ??= Resources.Load<AllLoadedResources>("AllLoadedResources");
@@ -48,6 +49,7 @@ public class MetaProgression
     [Fact]
     public void AfterARunTheMetaSceneShowsTheRunAndUnlocksBonusesThatTheSaveKeepsForTheNextRun()
     {
+        if (Isolated.Fork(this)) return;
         LoadSave(new[] { new { Key = "ScoreBusiness", Value = 160 }, new { Key = "ScoreWorker", Value = 20 } },
             taskLines: new[] { new { Key = "QuestsBusiness", Value = 2 }, new { Key = "QuestsWorker", Value = 100000 } },
             events: new[] { new { Key = "Strike", Value = 1 }, new { Key = "Investor", Value = 0 } });
@@ -102,6 +104,7 @@ public class MetaProgression
     [Fact]
     public void ABonusUnlocksOnceItsScoreIsPassedAndOnlyOnce()
     {
+        if (Isolated.Fork(this)) return;
         LoadSave(new[] { new { Key = "MetaBusiness", Value = 75 }, new { Key = "MetaElite", Value = 80 } }, bonuses: new[] { "EliteSalon" });
         MetaProgressionUI ui = null;
         Player.Build(() =>
@@ -128,6 +131,7 @@ public class MetaProgression
     [Fact]
     public void TheNextSceneIsTheFirstByPriorityThatMayFollowTheCurrentOneAndSingleUseScenesAreDropped()
     {
+        if (Isolated.Fork(this)) return;
         Scene Make<T>(int priority, bool singleUse) where T : Scene, new() => new T().Set("priority", priority).Set("isSingleUse", singleUse);
         var menu = Make<IntermediateScene>(0, false);
         var firstRun = Make<GamePlayScene>(20, true);

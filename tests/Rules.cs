@@ -15,6 +15,7 @@ public class Rules
     [Fact]
     public void ThrowTriggerRunsAnEventOnlyWhenItsContextHolds()
     {
+        if (Isolated.Fork(this)) return;
         var money = Resources.Load<GameValue>("GameValues/Money");
         var workers = Resources.Load<GameValue>("GameValues/Workers");
         Resources.Load<GameEvent>("GameEvents/PayWorkers").Activate();

@@ -20,6 +20,7 @@ namespace UnityEngine
         /// <summary>Loads the first registered scene and runs the commands until quit or the end of input.</summary>
         public static void Run(TextReader input, TextWriter output)
         {
+            running = true;
             RunInitializers(System.Reflection.Assembly.GetEntryAssembly(), RuntimeInitializeLoadType.BeforeSceneLoad);
             SceneManager.Load(SceneManager.GetSceneByBuildIndex(0).name);
             RunInitializers(System.Reflection.Assembly.GetEntryAssembly(), RuntimeInitializeLoadType.AfterSceneLoad);

@@ -17,6 +17,7 @@ namespace UnityEngine
         static readonly List<(MonoBehaviour owner, float time, Action action)> delays = new List<(MonoBehaviour, float, Action)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static int holdAwake;
+        static bool running;
         internal static bool quitting;
 
         /// <summary>Runs a scene builder or a clone: components added inside wake only when it ends.</summary>
@@ -149,6 +150,10 @@ namespace UnityEngine
         /// <summary>Runs one frame: Start, Update, coroutines, tweens, LateUpdate, end of frame.</summary>
         public static void Frame()
         {
+            // Background work the game starts (a thread-pool task: loading, saving) is short and ends
+            // within a frame of the player; in the program a frame waits for it, up to 0.1 s, so runs repeat.
+            var waitUntil = DateTime.UtcNow.AddSeconds(0.1);
+            while (running && BackgroundWorkRuns() && DateTime.UtcNow < waitUntil) System.Threading.Thread.Sleep(1);
             Time.Advance();
             Input.BeginFrame();
             SceneManagement.SceneManager.Update();
@@ -172,6 +177,13 @@ namespace UnityEngine
                 DestroyNow(d.target);
             }
             Input.EndFrame();
+        }
+
+        static bool BackgroundWorkRuns()
+        {
+            System.Threading.ThreadPool.GetMaxThreads(out int maxThreads, out _);
+            System.Threading.ThreadPool.GetAvailableThreads(out int freeThreads, out _);
+            return maxThreads - freeThreads > (System.Threading.Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
         }
 
         /// <summary>Runs frames for that much game time.</summary>

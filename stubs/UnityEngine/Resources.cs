@@ -31,7 +31,7 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(path)) return null;
             path = path.Replace('\\', '/').Trim('/');
             if (path.EndsWith(".json")) path = path[..^5];
-            if (loaded.TryGetValue(path, out var cached) && cached) return Fit(cached, type);
+            if (loaded.TryGetValue(Root + ":" + path, out var cached) && cached) return Fit(cached, type);
             var file = Path.Combine(Root, path + ".json");
             if (File.Exists(file))
             {
@@ -39,7 +39,7 @@ namespace UnityEngine
                 var assetType = FindType((string)json["type"]) ?? throw new InvalidDataException($"{file}: unknown type '{json["type"]}'");
                 var asset = (Object)Activator.CreateInstance(assetType, true);
                 asset.name = Path.GetFileName(path);
-                loaded[path] = asset;
+                loaded[Root + ":" + path] = asset;
                 Fill(asset, json);
                 Defaults(asset);
                 if (asset is ScriptableObject) { Player.Call(asset, "Awake"); Player.Call(asset, "OnEnable"); }
@@ -49,7 +49,7 @@ namespace UnityEngine
             if (artType == null) return null;
             var placeholder = artType == typeof(GameObject) ? Prefab(path) : (Object)Activator.CreateInstance(type.IsAbstract ? artType : type, true);
             placeholder.name = Path.GetFileName(path);
-            loaded[path] = placeholder;
+            loaded[Root + ":" + path] = placeholder;
             return placeholder;
         }
 
@@ -78,13 +78,13 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
 
         /// <summary>Names an asset made in code (a prefab a builder makes) under a Resources path.</summary>
-        public static void Register(string path, Object asset) => loaded[path] = asset;
+        public static void Register(string path, Object asset) => loaded[Root + ":" + path] = asset;
 
         public static Type FindType(string name)
         {
             if (name == null) return null;
             if (types.TryGetValue(name, out var t)) return t;
-            t = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+            t = System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Object).Assembly).Assemblies.Where(a => !a.IsDynamic)
                 .SelectMany(a => { try { return a.GetTypes(); } catch { return new Type[0]; } })
                 .Where(x => x.FullName == name || x.FullName?.Replace('+', '.') == name || x.Name == name)
                 .OrderBy(x => x.Assembly == typeof(Object).Assembly || x.Namespace?.StartsWith("System") == true ? 1 : 0).FirstOrDefault();
