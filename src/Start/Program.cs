@@ -17,5 +17,6 @@ public static class Program
     {
         if (SceneManager.sceneCountInBuildSettings > 0) return;
         SceneManager.Register(BootScene.Name, BootScene.Build);
+        SceneManager.Register(GamePlayBuilder.Name, GamePlayBuilder.Build);
     }
 }

@@ -36,6 +36,7 @@ namespace UnityEngine
             if (File.Exists(file))
             {
                 var json = JObject.Parse(File.ReadAllText(file));
+                if (json["type"] == null) return null; // a settings file, not an asset
                 var assetType = FindType((string)json["type"]) ?? throw new InvalidDataException($"{file}: unknown type '{json["type"]}'");
                 var asset = (Object)Activator.CreateInstance(assetType, true);
                 asset.name = Path.GetFileName(path);
@@ -46,11 +47,12 @@ namespace UnityEngine
                 return Fit(asset, type);
             }
             var artType = art.FirstOrDefault(a => a == type || a.IsSubclassOf(type) && type != typeof(Object) || type.IsSubclassOf(a));
+            if (artType == null && typeof(Component).IsAssignableFrom(type)) artType = typeof(GameObject); // a prefab loaded as one of its components
             if (artType == null) return null;
             var placeholder = artType == typeof(GameObject) ? Prefab(path) : (Object)Activator.CreateInstance(type.IsAbstract ? artType : type, true);
             placeholder.name = Path.GetFileName(path);
             loaded[path] = placeholder;
-            return placeholder;
+            return Fit(placeholder, type);
         }
 
         static GameObject Prefab(string path)
@@ -127,6 +129,13 @@ namespace UnityEngine
             if (type.IsPrimitive || type == typeof(decimal)) return token.ToObject(type);
             var nullable = Nullable.GetUnderlyingType(type);
             if (nullable != null) return Convert(token, nullable);
+            if (type.IsArray && type.GetArrayRank() == 2)
+            {
+                var rows = ((JArray)token).Select(r => ((JArray)r).Select(i => Convert(i, type.GetElementType())).ToArray()).ToArray();
+                var grid = Array.CreateInstance(type.GetElementType(), rows.Length, rows.Length == 0 ? 0 : rows.Max(r => r.Length));
+                for (int i = 0; i < rows.Length; i++) for (int j = 0; j < rows[i].Length; j++) grid.SetValue(rows[i][j], i, j);
+                return grid;
+            }
             if (type.IsArray)
             {
                 var items = ((JArray)token).Select(i => Convert(i, type.GetElementType())).ToArray();
@@ -162,6 +171,7 @@ namespace UnityEngine
             var actual = jo["type"] != null ? FindType((string)jo["type"]) ?? throw new InvalidDataException($"unknown type '{jo["type"]}' at {token.Path}") : type;
             var obj = Activator.CreateInstance(actual, true);
             Fill(obj, jo);
+            Defaults(obj);
             return obj;
         }
     }
