@@ -101,8 +101,9 @@ public static class GamePlayBuilder
         dialogs.transform.Find("DialogPanel").position = new Vector3(0, -600, 0);
         dialogs.transform.Find("DialogPanel").gameObject.SetActive(false);
 
-        var flyingValue = Flying("FlyingValue", prefabs.transform);
-        var flyingCard = Flying("FlyingCard", prefabs.transform);
+        var flying = Make("Flying", canvas.transform);
+        var flyingValue = Flying("FlyingValue", flying.transform);
+        var flyingCard = Flying("FlyingCard", flying.transform);
         var values = Make("Values", canvas.transform);
         var valueTargets = new System.Collections.Generic.Dictionary<GameValue, Transform>();
         foreach (var name in Fractions)
@@ -202,8 +203,7 @@ public static class GamePlayBuilder
         deckPanel.GetComponent<UIDeckPanel>().Set("cardPrefab", deckCard).Set("cardPanelUI", cards.GetComponent<CardPanelUI>()).Views();
         deck.GetComponent<Button>().onClick.AddListener(deckPanel.GetComponent<UIDeckPanel>().ShowDeckButton);
         var endGame = Make("EndGamePanel", canvas.transform, typeof(EndGamePanel));
-        endGame.GetComponent<EndGamePanel>().Views();
-        endGame.SetActive(false);
+        endGame.GetComponent<EndGamePanel>().Set("resourses", Fractions.Select(f => Value(f)).ToArray()).Views();
 
         var pause = Make("PausePanel", canvas.transform, typeof(Image), typeof(PausePanel));
         var pauseRoot = Make("PanelRoot", pause.transform);
@@ -283,6 +283,7 @@ public static class GamePlayBuilder
         flying.image = Make("Image", flying.transform, typeof(Image)).GetComponent<Image>();
         flying.backImage = Make("Back", flying.transform, typeof(Image)).GetComponent<Image>();
         flying.text = Make("Text", flying.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+        flying.gameObject.SetActive(false);
         return flying;
     }
 
