@@ -48,6 +48,19 @@ public class GamePlay
     static float Value(string name) => Resources.Load<GameValue>("GameValues/" + name).Get();
 
     [Fact]
+    public void J5_TheIntroShowsTheComicsAndTheDialogThenStartsTheRun()
+    {
+        BuildingProgresSaver.Reset();
+        Resources.Load<GameValue>("GameValues/RunIndex").Set(0);
+        SceneManager.Load(IntroBuilder.Name);
+        var screen = Run("screen", "key Escape", "wait 16", "screen");
+        Assert.Contains("Text \"Comics_0\"", screen);
+        Assert.Contains("Line4 \"StartScreen_InitText_4_0\"", screen);
+        Run("wait 3", "mouse 0", "wait 1", "mouse 0", "wait 1", "mouse 0", "wait 4");
+        Assert.Equal(GamePlayBuilder.Name, SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void J6_TheRunStartsWithTheCityTheHeartAndTheHand()
     {
         var screen = NewRun("screen");

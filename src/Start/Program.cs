@@ -17,6 +17,7 @@ public static class Program
     {
         if (SceneManager.sceneCountInBuildSettings > 0) return;
         SceneManager.Register(BootScene.Name, BootScene.Build);
+        SceneManager.Register(IntroBuilder.Name, IntroBuilder.Build);
         SceneManager.Register(GamePlayBuilder.Name, GamePlayBuilder.Build);
     }
 }
