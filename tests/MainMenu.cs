@@ -35,10 +35,10 @@ public class MainMenuJobs
         Assert.DoesNotContain("    Window", screens[1]);
         Assert.Contains("AcceptWindow", screens[1]);
         Assert.DoesNotContain("AcceptWindow", screens[2]);
-        Assert.Contains("GamePlay placeholder", screens[3]);
+        Assert.Contains("  Comics", screens[3]);
         Assert.Contains("\\\"GamePlay\\\"", File.ReadAllText(Path.Combine(game.SavesFolder, "-1.save")));
 
-        Assert.Contains("GamePlay placeholder", game.Run(Boot, "click Canvas/Menu/Play", "wait 1", "screen", "quit"));
+        Assert.Contains("  Comics", game.Run(Boot, "click Canvas/Menu/Play", "wait 1", "screen", "quit"));
         Assert.Contains("TutorialScene placeholder", game.Run(Boot, "click Canvas/Menu/TutorialMenu/Tutorial", "wait 1", "screen", "quit"));
         Assert.Single(Screens(game.Run(Boot, "screen", "click Canvas/Menu/Exit", "screen")));
     }

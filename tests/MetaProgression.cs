@@ -68,7 +68,7 @@ public class MetaProgression
 
             var events = Run("mouse 0", "wait 4", "screen");
             Assert.DoesNotContain("QuestProgress", events);
-            Assert.Contains("eventTitleText \"Event_Strike\"\n          eventSolutionText \"Event_Strike_Refuse\"", events);
+            Assert.Contains("eventTitleText \"Strike_Title\"\n          eventSolutionText \"Strike_Refuse\"", events);
             Assert.Contains("eventSolutionText \"Event_Investor_Accept\"", events);
             Assert.Contains("eventTitleText", Run("wait 10", "screen"));
 

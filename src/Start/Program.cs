@@ -18,7 +18,8 @@ public static class Program
         if (SceneManager.sceneCountInBuildSettings > 0) return;
         SceneManager.Register(BootScene.Name, BootScene.Build);
         SceneManager.Register(MainMenuScene.Name, MainMenuScene.Build);
-        SceneManager.Register("GamePlay", () => new GameObject("GamePlay placeholder")); // placeholder: one marker object until the game-play scene's builder is in
+        SceneManager.Register(IntroBuilder.Name, IntroBuilder.Build);
+        SceneManager.Register(GamePlayBuilder.Name, GamePlayBuilder.Build);
         SceneManager.Register(MetaProgressionScene.Name, MetaProgressionScene.Build);
         SceneManager.Register("TutorialScene", () => new GameObject("TutorialScene placeholder")); // placeholder: one marker object until the tutorial scene's builder is in
     }
