@@ -55,8 +55,8 @@ public class ExtrasRules
     public void TheManagerCompletesTheUnfinishedLocallyWhileGalaxyKeepsThemBack()
     {
         if (Isolated.Fork(this)) return;
-        var buildings = Resources.Load<GameValue>("GameValues/Achievements/Buildings");
-        var cubes = Resources.Load<GameValue>("GameValues/Achievements/DataCubes");
+        var buildings = Resources.Load<GameValue>("GameValues/Day");
+        var cubes = Resources.Load<GameValue>("GameValues/DataCubes");
         var allRuns = Resources.Load<GameValue>("GameValues/Achievements/DataCubesAllRuns");
         var achievements = Resources.LoadAll<Achievement>("Achievements").ToDictionary(a => a.name);
         Assert.Equal(new[] { "Builder", "CityOfTen", "DataCollector", "DataHoarder" }, achievements.Keys.OrderBy(k => k));
