@@ -142,6 +142,34 @@ public class GamePlay
         Assert.Equal(103, Value("Bus"));
     }
 
+    [Fact]
+    public void J18_AResourceAtZeroEndsTheRunWithItsDialogThenTheMetaProgression()
+    {
+        if (Isolated.Fork(this)) return;
+        BuildingProgresSaver.Reset();
+        Resources.Load<Scene>("Scenes/Default/GamePlay").Load(); // as ProgressManager loads it
+        Run();
+        Assert.Equal(1, Value("GamePlayLoads"));
+        Resources.Load<GameValue>("GameValues/Work").Set(0);
+        Assert.Contains("EndGamePanel", Run("wait 1", "screen"));
+        Assert.Same(Resources.Load<DialogPart>("Dialogs/End/Riot"), Resources.Load<MetaDialogHolder>("Dialogs/MetaDialogHolder").dialog);
+        Assert.Equal(1, Value("EndDialogs/Riot"));
+        Run("click Canvas/EndGamePanel/Exit", "wait 4");
+        Assert.Equal(MetaProgressionScene.Name, SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void J20_TheFinalComicEndsWithTheEndPanelInTheRun()
+    {
+        if (Isolated.Fork(this)) return;
+        NewRun();
+        new ShowFinalComics().Activate();
+        Assert.Contains("Text \"FinalComics_1\"", Run("wait 0.5", "screen"));
+        var end = Run("key Escape", $"wait {FinalComicsPanel.CreditsSeconds + 1}", "screen");
+        Assert.DoesNotContain("FinalComics", end);
+        Assert.Contains("EndGamePanel", end);
+    }
+
     static Vector2Int[] Offsets(ConstructionPlan plan, int turns) =>
         ((System.Collections.Generic.IEnumerable<ConstructionPlan.OffsetTypePair>)typeof(ConstructionPlan)
             .GetMethod("GetOffsetTypePair", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)

@@ -203,7 +203,12 @@ public static class GamePlayBuilder
         deckPanel.GetComponent<UIDeckPanel>().Set("cardPrefab", deckCard).Set("cardPanelUI", cards.GetComponent<CardPanelUI>()).Views();
         deck.GetComponent<Button>().onClick.AddListener(deckPanel.GetComponent<UIDeckPanel>().ShowDeckButton);
         var endGame = Make("EndGamePanel", canvas.transform, typeof(EndGamePanel));
-        endGame.GetComponent<EndGamePanel>().Set("resourses", Fractions.Select(f => Value(f)).ToArray()).Views();
+        var endGamePanel = endGame.GetComponent<EndGamePanel>().Set("resourses", Fractions.Select(f => Value(f)).ToArray())
+            .Set("endDialogs", All<DialogPart>("Dialogs/End/Bankrupt", "Dialogs/End/Riot", "Dialogs/End/Scandal", "Dialogs/End/Exodus"))
+            .Set("endDialogsShowedCounters", All<GameValue>("GameValues/EndDialogs/Bankrupt", "GameValues/EndDialogs/Riot", "GameValues/EndDialogs/Scandal", "GameValues/EndDialogs/Exodus"))
+            .Set("dialogHolder", Load<MetaDialogHolder>("Dialogs/MetaDialogHolder")).Views();
+        Button(endGame.transform, "Exit", endGamePanel.Exit);
+        FinalComicsPanel.Build(canvas.transform);
 
         var pause = Make("PausePanel", canvas.transform, typeof(Image), typeof(PausePanel));
         var pauseRoot = Make("PanelRoot", pause.transform);
