@@ -21,6 +21,6 @@ public static class Program
         SceneManager.Register(IntroBuilder.Name, IntroBuilder.Build);
         SceneManager.Register(GamePlayBuilder.Name, GamePlayBuilder.Build);
         SceneManager.Register(MetaProgressionScene.Name, MetaProgressionScene.Build);
-        SceneManager.Register("TutorialScene", () => new GameObject("TutorialScene placeholder")); // placeholder: one marker object until the tutorial scene's builder is in
+        SceneManager.Register(TutorialScene.Name, TutorialScene.Build);
     }
 }
