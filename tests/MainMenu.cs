@@ -39,7 +39,7 @@ public class MainMenuJobs
         Assert.Contains("\\\"GamePlay\\\"", File.ReadAllText(Path.Combine(game.SavesFolder, "-1.save")));
 
         Assert.Contains("  Comics", game.Run(Boot, "click Canvas/Menu/Play", "wait 1", "screen", "quit"));
-        Assert.Contains("TutorialScene placeholder", game.Run(Boot, "click Canvas/Menu/TutorialMenu/Tutorial", "wait 1", "screen", "quit"));
+        Assert.Contains("TutorialBonusGenerator", game.Run(Boot, "click Canvas/Menu/TutorialMenu/Tutorial", "wait 1", "screen", "quit"));
         Assert.Single(Screens(game.Run(Boot, "screen", "click Canvas/Menu/Exit", "screen")));
     }
 
