@@ -232,7 +232,7 @@ public static class GamePlayBuilder
 
         rig.GetComponent<CameraController>()
             .Set("_adjuster", adjuster).Set("_setting", settings.GetComponent<SettingMenu>())
-            .Set("normalSpeed", 0.1f).Set("fastSpeed", 0.3f).Set("movementTime", 5f).Set("rotationAmount", 1f)
+            .Set("normalSpeed", 0.1f).Set("fastSpeed", 0.3f).Set("movementTime", 5f).Set("rotationAmount", 40f)
             .Set("rotationVerctical", new Vector2(-30, 30)).Set("zoomAmount", new Vector3(0, -1, 1))
             .Set("zoomMax", new Vector3(0, 40, -5)).Set("zoomMin", new Vector3(0, 5, -30))
             .Set("cameraTransform", camera.transform).Set("cameraSquareBorders", 10f).Set("grid", grid).Set("TargetTransform", camera.transform);
