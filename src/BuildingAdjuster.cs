@@ -28,6 +28,7 @@ public class BuildingAdjuster : MonoBehaviour
 
     internal static void ResetBuilding()
     {
+        currentPlan = null;
         Instance.StartRaycastBuildings();
     }
 

@@ -9,7 +9,7 @@ public class FixRandom
     public static FixRandom Create()
     {
         var runIndex = Resources.LoadAll<GameValue>("").First((v) => v.name == "RunIndex").Get();
-        var seed = PlayerPrefs.GetString("CurrentPlayer", "").GetHashCode() + (int)runIndex;
+        var seed = PlayerPrefs.GetString("CurrentPlayer", "").Aggregate(0, (hash, c) => hash * 31 + c) + (int)runIndex;
         return new FixRandom(seed);
     }
 

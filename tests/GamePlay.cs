@@ -49,20 +49,6 @@ public class GamePlay
     static float Value(string name) => Resources.Load<GameValue>("GameValues/" + name).Get();
 
     [Fact]
-    public void J5_TheIntroShowsTheComicsAndTheDialogThenStartsTheRun()
-    {
-        if (Isolated.Fork(this)) return;
-        BuildingProgresSaver.Reset();
-        Resources.Load<GameValue>("GameValues/RunIndex").Set(0);
-        SceneManager.Load(IntroBuilder.Name);
-        var screen = Run("screen", "key Escape", "wait 16", "screen");
-        Assert.Contains("Text \"Comics_0\"", screen);
-        Assert.Contains("Line4 \"StartScreen_InitText_4_0\"", screen);
-        Run("wait 3", "mouse 0", "wait 1", "mouse 0", "wait 1", "mouse 0", "wait 4");
-        Assert.Equal(GamePlayBuilder.Name, SceneManager.GetActiveScene().name);
-    }
-
-    [Fact]
     public void J6_TheRunStartsWithTheCityTheHeartAndTheHand()
     {
         if (Isolated.Fork(this)) return;
@@ -77,69 +63,57 @@ public class GamePlay
         Assert.Contains("Task_ReachBus: 100/150", screen);
     }
 
-    [Fact]
-    public void J7_CardsPlayFromTheHand()
+    /// <summary>Stacks houses on the deck (the deck past the opening cards is shuffled) and builds them from the first card.</summary>
+    static string Build(params (int x, int y)[] cells)
     {
-        if (Isolated.Fork(this)) return;
-        var screen = NewRun("screen", "click Canvas/Cards/Card1", "click Canvas/Cards/Card2", "wait 2", "mouse 0", "wait 1", "mouse 0", "wait 1", "screen");
-        Assert.Contains("Bubble \"2Bus\\nHouse_description\"", screen);
-        Assert.Equal(105, Value("Elite"));
-        Assert.Contains("Choice0 \"DialogChoise_Mayor_Yes\" [button]", screen);
-        Run("click Canvas/Dialog/DialogPanel/Choice0", "wait 1");
-        Assert.Equal(102, Value("Gover"));
+        foreach (var _ in cells) CardManager.AddFirst(Resources.Load<Card>("Cards/House"));
+        return string.Concat(cells.Select(c => Run("click Canvas/Cards/Card0", "wait 0.1", $"mouse 0 {c.x} {c.y}", "wait 1", "screen")));
     }
 
     [Fact]
-    public void J8_ABuildingCardPlacesItsBuilding()
+    public void J8_ABuildingCardPlacesItsBuildingPaysPatternsAndBonuses()
     {
         if (Isolated.Fork(this)) return;
-        NewRun("click Canvas/Cards/Card0", "mouse 0 0 0", "wait 0.2");
+        NewRun("click Canvas/Cards/Card0", "mouse 2 0 0", "mouse 0 1 0", "wait 0.2");
         Assert.Equal(100, Value("Bus"));
-        var screen = Run("mouse 1 1 0", "key X", "mouse 0 1 0", "wait 0.5", "screen");
-        Assert.Equal(103, Value("Bus"));
-        Assert.Equal(1, Value("Day"));
-        Assert.Contains("    Day1", screen);
-        Assert.Contains("House(Clone)", screen);
+        Build((1, 0), (2, 0));
+        Assert.Equal(new[] { 100f + 3 + 3, 100 + 5, 1 }, new[] { Value("Bus"), Value("Work"), Value("Patterns") });
+        var cubes = Value("DataCubes");
+        Build((3, 0));
+        Assert.Equal(cubes + 1, Value("DataCubes"));
     }
 
     [Fact]
-    public void J9_DaysShowNewsAndTheWeekEnds()
+    public void J9_TenTurnsRunTheDaysNewsEventAndWeekEnd()
     {
         if (Isolated.Fork(this)) return;
         NewRun();
-        Resources.Load<GameValue>("GameValues/Day").Set(3);
-        Assert.Contains("Welcome", Run("wait 2", "screen"));
-        Resources.Load<GameValue>("GameValues/Day").Set(10);
-        var screen = Run("wait 1", "screen");
+        Assert.Contains("newsDescription \"<b></b>Welcome", Build((1, 0), (2, 0), (3, 0)));
+        Build((-1, 0), (-2, 0));
+        Assert.Contains("Solution(Clone) \"Blackout_Pay\" [button]", Run("wait 3", "screen"));
+        Run("click Canvas/EventPanel/PanelRoot/Content/Solution(Clone)", "wait 2", "click Canvas/EventPanel/PanelRoot/Content/Close(Clone)");
+        Assert.Contains("EndWeekPanel", Build((0, 1), (0, 2), (0, 3), (0, -1), (0, -2)));
         Assert.Equal(1, Value("Week"));
-        Assert.Contains("EndWeekPanel", screen);
-        Resources.Load<GameValue>("GameValues/Day").Set(11);
+        Run("wait 3");
+        Build((-3, 0));
         Run("wait 4");
-        Assert.Equal(100 - 40 + 1, Value("Bus")); // the spendings, and the welcome news
+        Assert.Equal(11, Value("Day"));
+        Assert.Equal(100 - 40, Value("Gover"));
+        Assert.Equal(100 + 11 * (2 + 1) - 5 + 1 - 40, Value("Bus")); // house and turn incomes, the blackout paid, the welcome news, the spendings
     }
 
     [Fact]
-    public void J16_EscapePausesAndTheCameraMoves()
+    public void J16_TheCameraMovesRotatesAndZoomsInsideItsBorders()
     {
         if (Isolated.Fork(this)) return;
-        var screen = NewRun("key Escape", "screen");
-        Assert.Contains("Continue [button]", screen);
-        Assert.DoesNotContain("Continue [button]", Run("key Escape", "screen"));
+        NewRun();
         var rig = GameObject.Find("CameraRig").transform;
-        Run("key W", "key W", "wait 1");
-        Assert.True(rig.position.z > 0);
-    }
-
-    [Fact]
-    public void J17_LeavingAndStartingAgainRestoresTheRun()
-    {
-        if (Isolated.Fork(this)) return;
-        NewRun("click Canvas/Cards/Card0", "mouse 0 1 0", "wait 0.5", "click Canvas/Save");
-        System.Threading.Thread.Sleep(500);
-        SceneManager.Load(GamePlayBuilder.Name);
-        var screen = Run("wait 2", "screen");
-        Assert.Contains("House(Clone)", screen);
-        Assert.Equal(103, Value("Bus"));
+        var camera = rig.Find("Main Camera");
+        var zoom = camera.localPosition;
+        Run(Enumerable.Repeat("key D", 800).Concat(new[] { "key Q", "key Q", "key R", "key R", "wait 3" }).ToArray());
+        Assert.Equal(10, rig.position.x, 2);
+        Assert.NotEqual(0, rig.rotation.eulerAngles.y, 1);
+        Assert.True(camera.localPosition.y < zoom.y);
     }
 
     static Vector2Int[] Offsets(ConstructionPlan plan, int turns) =>

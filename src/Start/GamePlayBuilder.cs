@@ -243,7 +243,7 @@ public static class GamePlayBuilder
             .Set("RunIndex", Value("RunIndex"))
             .Set("startGameAnimator", startAnimation.GetComponent<Animator>())
             .Set("heartBuildingsController", heart)
-            .Set("PriorytyCards", All<Card>("Cards/House", "Cards/Grant", "Cards/MeetMayor"))
+            .Set("PriorytyCards", All<Card>("Cards/House", "Cards/Grant", "Cards/MeetMayor", "Cards/Festival"))
             .Set("Cards", All<Card>("Cards/House", "Cards/Factory", "Cards/Office", "Cards/Tax", "Cards/MeetUnion", "Cards/Protest", "Cards/Festival"))
             .Set("buildingPatterns", All<BuildingPattern>("Patterns/HouseRow"))
             .Set("buildingPatternsSets", All<BuildingPatternsSet>("PatternSets/Basic", "PatternSets/Extra"))
