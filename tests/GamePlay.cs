@@ -46,6 +46,8 @@ public class GamePlay
         return output.ToString();
     }
 
+    const string Event = "Canvas/EventPanel/PanelRoot/Content/";
+
     static float Value(string name) => Resources.Load<GameValue>("GameValues/" + name).Get();
 
     [Fact]
@@ -81,6 +83,17 @@ public class GamePlay
         var cubes = Value("DataCubes");
         Build((3, 0));
         Assert.Equal(cubes + 1, Value("DataCubes"));
+        Build((3, 1), (3, 2));
+        Run("wait 3", "click " + Event + "Solution(Clone)", "wait 2", "click " + Event + "Close(Clone)"); // the day-5 event
+        Build((3, 3), (4, 3), (5, 3), (6, 3), (7, 3));
+        Run("wait 3"); // the week end
+        Build((8, 3));
+        Run("wait 4"); // the spendings
+        var elite = Value("Elite");
+        Build((8, 4));
+        Assert.Equal(elite, Value("Elite")); // the heart's first sensor of two
+        Build((8, 5));
+        Assert.Equal(elite + 10, Value("Elite"));
     }
 
     [Fact]
@@ -91,7 +104,7 @@ public class GamePlay
         Assert.Contains("newsDescription \"<b></b>Welcome", Build((1, 0), (2, 0), (3, 0)));
         Build((-1, 0), (-2, 0));
         Assert.Contains("Solution(Clone) \"Blackout_Pay\" [button]", Run("wait 3", "screen"));
-        Run("click Canvas/EventPanel/PanelRoot/Content/Solution(Clone)", "wait 2", "click Canvas/EventPanel/PanelRoot/Content/Close(Clone)");
+        Run("click " + Event + "Solution(Clone)", "wait 2", "click " + Event + "Close(Clone)");
         Assert.Contains("EndWeekPanel", Build((0, 1), (0, 2), (0, 3), (0, -1), (0, -2)));
         Assert.Equal(1, Value("Week"));
         Run("wait 3");
