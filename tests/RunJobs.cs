@@ -57,6 +57,7 @@ public class RunJobs
         using var game = new GameRun();
         var left = Screens(game.Run(Then("click Canvas/Cards/Card0", "wait 0.1", "mouse 0 1 0", "wait 1", "screen")))[2];
         var save = Save(game);
+        Assert.Contains("\"Main\"", (string)save["TaskManagerTaskLine"]);
         var back = Screens(game.Run("wait 10", "click Canvas/Menu/Play", "wait 3", "screen", "quit"))[0];
         foreach (var shown in new[] { "House(Clone)", "Bus \"103\"", "text \"Festival\"", "text \"Grant\"", "text \"MeetMayor\"", "Task_ReachBus: 103/150" })
             Assert.Contains(shown, back);
