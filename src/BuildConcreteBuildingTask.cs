@@ -23,6 +23,7 @@ public class BuildConcreteBuildingTask : Task
     {
         base.StartTask(text, isLoad);
         targetCard.OnBuild += Complete;
+        Check();
     }
 
     /// <summary>

@@ -30,7 +30,8 @@ public class EventSystem
     public static void Add(IGameEvent gameEvent, float value)
     {
         var eventContextKey = gameEvent.GetContext().GetKey();
-        activeEventCollections.GetOrCreate(eventContextKey)[gameEvent] += value;
+        var events = activeEventCollections.GetOrCreate(eventContextKey);
+        events[gameEvent] = events.GetValueOrDefault(gameEvent) + value;
     }
 
     public static ISaveLoaded GetSaveLoadedMediator()

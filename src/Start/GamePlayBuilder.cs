@@ -202,6 +202,29 @@ public static class GamePlayBuilder
         var deckPanel = Make("DeckPanel", canvas.transform, typeof(UIDeckPanel));
         deckPanel.GetComponent<UIDeckPanel>().Set("cardPrefab", deckCard).Set("cardPanelUI", cards.GetComponent<CardPanelUI>()).Views();
         deck.GetComponent<Button>().onClick.AddListener(deckPanel.GetComponent<UIDeckPanel>().ShowDeckButton);
+        var deleteRoot = Make("DeleteConfirmation", deckPanel.transform);
+        deckPanel.GetComponent<UIDeckPanel>().Set("deleteConfirmationRoot", deleteRoot.transform)
+            .Set("deleteCardView", Make("DeleteCard", deleteRoot.transform, typeof(DeckCardView)).GetComponent<DeckCardView>().Views());
+        Button(deleteRoot.transform, "Yes", deckPanel.GetComponent<UIDeckPanel>().DeleteButtonYes);
+        Button(deleteRoot.transform, "No", deckPanel.GetComponent<UIDeckPanel>().DeleteButtonNo);
+        deleteRoot.SetActive(false);
+        var resetCards = Make("ResetCards", canvas.transform, typeof(Button), typeof(ResetCardButton));
+        resetCards.GetComponent<ResetCardButton>().Set("dayCounter", Value("Day")).Set("resetCardDayActive", Value("ResetCardDay"))
+            .Set("counterText", Make("Counter", resetCards.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>());
+        resetCards.GetComponent<Button>().onClick.AddListener(() => { foreach (var card in cards.GetComponentsInChildren<CardUI>()) card.ResetCard(); });
+
+        // The bonus choice offered as the data counters rise
+        var bonusCard = Make("Bonus", prefabs.transform, typeof(RectTransform), typeof(ChoosableBonusUI)).GetComponent<ChoosableBonusUI>().Views();
+        var bonuses = Make("Bonuses", canvas.transform, typeof(Image), typeof(BonusInGameUI));
+        Make("Title", bonuses.transform, typeof(TextMeshProUGUI));
+        bonuses.GetComponent<BonusInGameUI>().Set("choosableBonusPrefab", bonusCard).Set("choosableCardBonusPrefab", bonusCard)
+            .Set("bonusRootTransform", Make("Choice", bonuses.transform).transform);
+        Make("DataCubeCounter", canvas.transform, typeof(UIDataCubeCounter)).GetComponent<UIDataCubeCounter>().Views()
+            .Set("dataCubeCount", Value("DataCubes")).Set("dataHouseCount", Value("DataHouses"))
+            .Set("allDataCubeCount", Value("Bonuses/CubeBonuses")).Set("allDataHouseCount", Value("Bonuses/HouseBonuses"))
+            .Set("bonusInGameUI", bonuses.GetComponent<BonusInGameUI>())
+            .Set("cubeBonusAssetSets", All<BonusAssetSet>("BonusSets/CubesA", "BonusSets/CubesB"))
+            .Set("houseBonusAssetSets", All<BonusAssetSet>("BonusSets/CubesB"));
         var endGame = Make("EndGamePanel", canvas.transform, typeof(EndGamePanel));
         endGame.GetComponent<EndGamePanel>().Set("resourses", Fractions.Select(f => Value(f)).ToArray()).Views();
 

@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// A run's story in the game-play scene loaded in process: text and quick events, dialogs, news,
+/// quests, bonuses and the deck panel, driven by console commands.
+/// </summary>
+public class RunStory
+{
+    public RunStory()
+    {
+        if (!Isolated.Inside) return;
+        Resources.Root = Path.Combine(AppContext.BaseDirectory, "Resources");
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")));
+        Program.RegisterScenes();
+        AllLoadedResources.Instance = Resources.Load<AllLoadedResources>("AllLoadedResources");
+        try { GameSerializer.Deserialize(null); } catch (ArgumentNullException) { }
+        ProjectInitializer.Init();
+        ProgressManager.SetDefaultScenes();
+        PlayerPrefs.SetString("CurrentPlayer", "Player");
+        BuildingProgresSaver.Reset();
+        Resources.Load<GameValue>("GameValues/RunIndex").Set(0);
+        SceneManager.Load(GamePlayBuilder.Name);
+        Player.Frame();
+        Run("wait 1");
+    }
+
+    static string Run(params string[] commands)
+    {
+        var output = new StringWriter();
+        foreach (var command in commands) Player.Command(command, output);
+        return output.ToString();
+    }
+
+    static GameValue Value(string name) => Resources.Load<GameValue>("GameValues/" + name);
+
+    static T Field<T>(object target, string name) =>
+        (T)target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
+
+    [Fact]
+    public void J10_ATextEventOffersSolutionsAndAppliesTheResolve()
+    {
+        if (Isolated.Fork(this)) return;
+        TextGameEventController.Instance.PlayRandomEvent();
+        var screen = Run("wait 1", "screen");
+        Assert.Contains("EventText(Clone) \"Blackout_Title\"", screen);
+        Assert.Contains("Solution(Clone) \"Blackout_Wait\" [button]", screen);
+        screen = Run("click Canvas/EventPanel/PanelRoot/Content/Solution(Clone)", "wait 1", "screen");
+        Assert.Contains("\"Resolve_BlackoutPaid\\n\\nFractionPower: -<sprite name=Bus>", screen);
+        Assert.Equal(100, Value("Bus").Get());
+        Assert.DoesNotContain("Solution(Clone)", Run("click Canvas/EventPanel/PanelRoot/Content/Close(Clone)", "wait 2", "screen"));
+        Assert.Equal(95, Value("Bus").Get());
+    }
+
+    [Fact]
+    public void J11_ADialogTypesItsLinesAndItsChoiceRunsItsEvent()
+    {
+        if (Isolated.Fork(this)) return;
+        DialogController.Instance.StartDialog(Resources.Load<DialogPart>("DialogParts/Union"));
+        Assert.Contains("replicaText \"Dialog_Union_Union_0\"", Run("wait 1", "screen"));
+        var screen = Run("key Space", "wait 1", "key Space", "wait 1", "screen");
+        Assert.Contains("Choice0 \"DialogChoise_Union_Yes\" [button]", screen);
+        Assert.DoesNotContain("DialogPanel", Run("click Canvas/Dialog/DialogPanel/Choice0", "wait 2", "screen"));
+        Assert.Equal(102, Value("Work").Get());
+        Assert.Null(DialogController.Instance.CurrentDialog);
+    }
+
+    [Fact]
+    public void J12_EventNewsShowsAfterItsLatencyAndAppliesItsEffects()
+    {
+        if (Isolated.Fork(this)) return;
+        NewsController.Instance.AddEventNewsToPool(Resources.Load<EventNewsItem>("News/StrikeNews"));
+        NewsController.Instance.ShowFreshNews(1);
+        var screen = Run("wait 2", "screen");
+        Assert.Contains("newsDescription \"<b></b>Welcome", screen);
+        Assert.DoesNotContain("Strike_Title", screen);
+        NewsController.Instance.HideFreshNews();
+        Run("wait 2");
+        NewsController.Instance.ShowFreshNews(1);
+        Assert.Contains("newsDescription \"<b>Strike_Title\\n<color=#F4C09D>Strike_Refuse", Run("wait 2", "screen"));
+        Assert.Equal(100 + 1 - 2, Value("Work").Get()); // the harbor quest news, then the strike news
+        NewsController.Instance.HideFreshNews();
+        Assert.DoesNotContain("newsDescription", Run("wait 2", "screen"));
+    }
+
+    [Fact]
+    public void J13_AQuestLineShowsItsTasksAdvancesAndLeadsTheCamera()
+    {
+        if (Isolated.Fork(this)) return;
+        new ActivateQuestLine().Set("questLine", Resources.Load<TaskLine>("TaskLines/Build")).Activate();
+        Assert.Contains("Text \"Task_BuildHouse\"", Run("wait 1", "screen"));
+        Assert.Contains("Text \"Task_BuildFactories: 0/2\"", Run("click Canvas/Cards/Card0", "mouse 0 1 0", "wait 1", "screen"));
+        Run("click Canvas/Tasks/TaskView(Clone)", "wait 2");
+        Assert.NotEqual(Vector3.zero, GameObject.Find("CameraRig").transform.position);
+    }
+
+    [Fact]
+    public void J14_RisingDataCubesOfferABonusAndThePickAppliesIt()
+    {
+        if (Isolated.Fork(this)) return;
+        Value("DataCubes").Set(1);
+        var screen = Run("wait 1", "screen");
+        Assert.Contains("bonusTitleText \"Bonus_Overtime\"", screen);
+        Assert.Contains("bonusTitleText \"Bonus_Subsidy\"", screen);
+        Assert.DoesNotContain("Bonus(Clone)", Run("click Canvas/Bonuses/Choice/Bonus(Clone)", "wait 1", "screen"));
+        Assert.Equal(105, Value("Work").Get());
+        Assert.Equal(100, Value("Bus").Get());
+    }
+
+    [Fact]
+    public void J15_TheDeckPanelDeletesACardOnYesOnly()
+    {
+        if (Isolated.Fork(this)) return;
+        var pool = CardManager.GetBasePool();
+        int Count(string name) => pool.GetDeck().Concat(pool.GetRelease()).Count(c => c.name == name);
+        var factories = Count("Factory");
+        new OpenDeleteCardPannel().Activate();
+        var screen = Run("wait 1", "screen");
+        Assert.Contains("CardDeleteText", screen);
+        Assert.Contains("bonusTitleText \"Factory\"", screen); // sorted by name, Factory first
+        Assert.Contains("Yes [button]", Run("click Canvas/DeckPanel/contentRoot/DeckCard(Clone)", "screen"));
+        Run("click Canvas/DeckPanel/DeleteConfirmation/No");
+        Assert.Equal(factories, Count("Factory"));
+        Assert.DoesNotContain("DeckPanel", Run("click Canvas/DeckPanel/contentRoot/DeckCard(Clone)", "click Canvas/DeckPanel/DeleteConfirmation/Yes", "screen"));
+        Assert.Equal(factories - 1, Count("Factory"));
+    }
+}
