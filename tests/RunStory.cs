@@ -128,4 +128,61 @@ public class RunStory
         Assert.DoesNotContain("DeckPanel", Run("click Canvas/DeckPanel/contentRoot/DeckCard(Clone)", "click Canvas/DeckPanel/DeleteConfirmation/Yes", "screen"));
         Assert.Equal(factories - 1, Count("Factory"));
     }
+
+    [Fact]
+    public void TextEventsAreDrawnByWeightIntoTheGraveyardWhichRefillsWhenNothingCanBeDrawn()
+    {
+        if (Isolated.Fork(this)) return;
+        var controller = TextGameEventController.Instance;
+        var deck = Field<System.Collections.Generic.List<TextGameEvent>>(controller, "textGameEvents");
+        var graveyard = Field<System.Collections.Generic.List<TextGameEvent>>(controller, "graveyard");
+        Value("LevelValues/Statuses/Crime").Set(2); // the strike's weight 2 - Crime is 0
+        controller.PlayRandomEvent();
+        Assert.Equal(new[] { "Strike" }, deck.Select(e => e.name));
+        Assert.Equal(new[] { "Blackout" }, graveyard.Select(e => e.name));
+        controller.PlayRandomEvent();
+        Assert.Equal(new[] { "Strike" }, deck.Select(e => e.name));
+        Assert.Equal(new[] { "Blackout" }, graveyard.Select(e => e.name));
+    }
+
+    [Fact]
+    public void ATaskLineEndsWithItsDialogTask()
+    {
+        if (Isolated.Fork(this)) return;
+        var line = Resources.Load<TaskLine>("TaskLines/Build");
+        new ActivateQuestLine().Set("questLine", line).Activate();
+        line.GetCurrentTask().ForceComplete();
+        line.GetCurrentTask().ForceComplete();
+        Assert.Contains("Text \"Task_TalkToUnion\"", Run("wait 1", "screen"));
+        DialogController.Instance.StartDialog(Resources.Load<DialogPart>("DialogParts/Union"));
+        Run("wait 1", "key Space", "wait 1", "key Space", "wait 1", "click Canvas/Dialog/DialogPanel/Choice1", "wait 2");
+        Assert.Equal(100000, line.GetTaskIndex());
+        Assert.DoesNotContain("Task_TalkToUnion", Run("screen"));
+    }
+
+    [Fact]
+    public void EachNewDataCubeStepOffersTheNextBonusSetOnce()
+    {
+        if (Isolated.Fork(this)) return;
+        Value("DataCubes").Set(1);
+        Run("wait 1", "click Canvas/Bonuses/Choice/Bonus(Clone)", "wait 1");
+        Value("DataCubes").Set(1);
+        Assert.DoesNotContain("Bonus(Clone)", Run("wait 1", "screen"));
+        Value("DataCubes").Set(2);
+        var screen = Run("wait 1", "screen");
+        Assert.Contains("bonusTitleText \"Bonus_Police\"", screen);
+        Assert.Equal(2, Value("Bonuses/CubeBonuses").Get());
+    }
+
+    [Fact]
+    public void TheCardResetWaitsForItsCooldown()
+    {
+        if (Isolated.Fork(this)) return;
+        var reset = GameObject.Find("Canvas/ResetCards").GetComponent<UnityEngine.UI.Button>();
+        Assert.False(reset.enabled);
+        Value("Day").Set(4);
+        Assert.True(reset.enabled);
+        Assert.Contains("Counter \"4\"", Run("click Canvas/ResetCards", "screen"));
+        Assert.False(reset.enabled);
+    }
 }
