@@ -54,6 +54,9 @@ public class RunStory
         Assert.Equal(100, Value("Bus").Get());
         Assert.DoesNotContain("Solution(Clone)", Run("click Canvas/EventPanel/PanelRoot/Content/Close(Clone)", "wait 2", "screen"));
         Assert.Equal(95, Value("Bus").Get());
+        TextGameEventController.Instance.PlayQuickEvent(Resources.Load<QuickTextGameEvent>("QuickEvents/Protest"));
+        Run("wait 1", "click Canvas/EventPanel/PanelRoot/Content/Solution(Clone)", "wait 1", "click Canvas/EventPanel/PanelRoot/Content/Close(Clone)", "wait 2");
+        Assert.Equal(97, Value("Gover").Get());
     }
 
     [Fact]
