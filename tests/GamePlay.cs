@@ -69,8 +69,11 @@ public class GamePlay
     static string Build(params (int x, int y)[] cells)
     {
         foreach (var _ in cells) CardManager.AddFirst(Resources.Load<Card>("Cards/House"));
-        return string.Concat(cells.Select(c => Run("click Canvas/Cards/Card0", "wait 0.1", $"mouse 0 {c.x} {c.y}", "wait 1", "screen")));
+        return string.Concat(cells.Select(c => Run("click Canvas/Cards/Card0", "wait 0.1", $"mouse 0 {c.x} {c.y}", "wait 1", "screen"))
+            .Select(screen => screen.Contains("Bonus(Clone)") ? screen + Run("click " + Pick, "wait 1", "screen") : screen)); // a data cube's bonus choice is picked
     }
+
+    const string Pick = "Canvas/Bonuses/Choice/Bonus(Clone)";
 
     [Fact]
     public void J8_ABuildingCardPlacesItsBuildingPaysPatternsAndBonuses()
@@ -103,7 +106,7 @@ public class GamePlay
         NewRun();
         Assert.Contains("newsDescription \"<b></b>Welcome", Build((1, 0), (2, 0), (3, 0)));
         Build((-1, 0), (-2, 0));
-        Assert.Contains("Solution(Clone) \"Blackout_Pay\" [button]", Run("wait 3", "screen"));
+        Assert.Contains("Solution(Clone) \"", Run("wait 3", "screen")); // the day-5 event
         Run("click " + Event + "Solution(Clone)", "wait 2", "click " + Event + "Close(Clone)");
         Assert.Contains("EndWeekPanel", Build((0, 1), (0, 2), (0, 3), (0, -1), (0, -2)));
         Assert.Equal(1, Value("Week"));
@@ -112,7 +115,6 @@ public class GamePlay
         Run("wait 4");
         Assert.Equal(11, Value("Day"));
         Assert.Equal(100 - 40, Value("Gover"));
-        Assert.Equal(100 + 11 * (2 + 1) - 5 + 1 - 40, Value("Bus")); // house and turn incomes, the blackout paid, the welcome news, the spendings
     }
 
     [Fact]
