@@ -118,13 +118,17 @@ public class GamePlay
     }
 
     [Fact]
-    public void J16_TheCameraMovesRotatesAndZoomsInsideItsBorders()
+    public void J16_TheCameraMovesRotatesAndZoomsWithMouseAndKeysInsideItsBorders()
     {
         if (Isolated.Fork(this)) return;
         NewRun();
         var rig = GameObject.Find("CameraRig").transform;
         var camera = rig.Find("Main Camera");
         var zoom = camera.localPosition;
+        Run("drag 0 5 5 0 5", "wait 2");
+        Assert.True(rig.position.x > 4); // the ground under the pointer follows it
+        Run("drag 1 5 5 0 5", "wait 1");
+        Assert.NotEqual(0, rig.rotation.eulerAngles.y, 2);
         Run(Enumerable.Repeat("key D", 800).Concat(new[] { "key Q", "key Q", "key R", "key R", "wait 3" }).ToArray());
         Assert.Equal(10, rig.position.x, 2);
         Assert.NotEqual(0, rig.rotation.eulerAngles.y, 1);

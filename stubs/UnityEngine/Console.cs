@@ -1,5 +1,5 @@
 // Stand-in for the Unity player's window and input: the console. Between frames it reads commands
-// from a reader, one a line (click, key, mouse, set, wait, screen, quit), and `screen` prints the
+// from a reader, one a line (click, key, mouse, drag, scroll, set, wait, screen, quit), and `screen` prints the
 // active objects of the loaded scenes as an indented tree with their texts and control values.
 using System;
 using System.Globalization;
@@ -53,6 +53,16 @@ namespace UnityEngine
                     Frame();
                     break;
                 case "scroll": Input.Scroll(Number(rest)); Frame(); break;
+                case "drag":
+                    var d = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Vector3 from = new Vector3(Number(d[1]), Number(d[2]), 0), to = new Vector3(Number(d[3]), Number(d[4]), 0);
+                    EventSystem.pointerOverUI = false;
+                    Input.mousePosition = from;
+                    Input.Hold(KeyCode.Mouse0 + int.Parse(d[0]), true);
+                    for (int i = 0; i <= 10; i++) { Input.mousePosition = Vector3.Lerp(from, to, i / 10f); Frame(); }
+                    Input.Hold(KeyCode.Mouse0 + int.Parse(d[0]), false);
+                    Frame();
+                    break;
                 case "set":
                     int space = rest.LastIndexOf(' ');
                     if (space < 0) throw new ArgumentException("set PATH VALUE");

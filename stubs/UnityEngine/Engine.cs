@@ -36,7 +36,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> pressNext = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> pressNext = new HashSet<KeyCode>(), kept = new HashSet<KeyCode>();
         public static Vector3 mousePosition;
         public static Vector2 mouseScrollDelta;
         static Vector2 scrollNext;
@@ -44,10 +44,16 @@ namespace UnityEngine
         /// <summary>The key is down for the next frame, then up.</summary>
         public static void Press(KeyCode key) => pressNext.Add(key);
         public static void Scroll(float amount) => scrollNext = new Vector2(0, amount);
+        /// <summary>The key goes down at the next frame and stays held until let go.</summary>
+        public static void Hold(KeyCode key, bool hold)
+        {
+            if (hold) { pressNext.Add(key); kept.Add(key); }
+            else kept.Remove(key);
+        }
 
         internal static void BeginFrame()
         {
-            foreach (var k in held.ToList()) { held.Remove(k); up.Add(k); }
+            foreach (var k in held.Where(k => !kept.Contains(k)).ToList()) { held.Remove(k); up.Add(k); }
             foreach (var k in pressNext) { down.Add(k); held.Add(k); }
             pressNext.Clear();
             mouseScrollDelta = scrollNext;
