@@ -78,14 +78,20 @@ namespace UnityEngine
 
         static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-        /// <summary>The active object at a path of names from a scene root.</summary>
+        /// <summary>The active object at a path of names from a scene root; NAME#N is the Nth active one of that name.</summary>
         public static GameObject Find(string path)
         {
-            var names = path.Split('/');
-            var found = GameObject.all.Where(g => g && g.transform.parent == null && g.activeInHierarchy && g.name == names[0])
-                .Select(g => names.Length == 1 ? g.transform : g.transform.Find(string.Join("/", names.Skip(1))))
-                .FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
-            return found?.gameObject ?? throw new ArgumentException("no active object at " + path);
+            var level = GameObject.all.Where(g => g && g.transform.parent == null).Select(g => g.transform);
+            Transform found = null;
+            foreach (var part in path.Split('/'))
+            {
+                var name = part.Split('#');
+                found = level.Where(t => t.gameObject.activeInHierarchy && t.gameObject.name == name[0])
+                    .Skip(name.Length > 1 ? int.Parse(name[1]) - 1 : 0).FirstOrDefault();
+                if (found == null) throw new ArgumentException("no active object at " + path);
+                level = found.children.ToList();
+            }
+            return found.gameObject;
         }
 
         /// <summary>What a click on that object does: the pointer enters, presses, releases and clicks.</summary>
