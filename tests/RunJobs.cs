@@ -32,7 +32,7 @@ public class RunJobs
     {
         using var game = new GameRun();
         var screens = Screens(game.Run(Then("click Canvas/Cards/Card1", "click Canvas/Cards/Card2", "wait 2", "mouse 0", "wait 1", "mouse 0", "wait 1",
-            "click Canvas/Dialog/DialogPanel/Choice0", "wait 1", "click Canvas/Cards/Card1", "wait 2", "screen",
+            "click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)", "wait 1", "click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2", "wait 1", "click Canvas/Cards/Card1", "wait 2", "screen",
             "click Canvas/EventPanel/PanelRoot/Content/Solution(Clone)", "wait 2", "screen")));
         Assert.Contains("Elite \"105\"", screens[2]);
         Assert.Contains("Gover \"102\"", screens[2]);

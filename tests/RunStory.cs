@@ -63,12 +63,13 @@ public class RunStory
     public void J11_ADialogTypesItsLinesAndItsChoiceRunsItsEvent()
     {
         if (Isolated.Fork(this)) return;
-        DialogController.Instance.StartDialog(Resources.Load<DialogPart>("DialogParts/Union"));
-        Assert.Contains("replicaText \"Dialog_Union_Union_0\"", Run("wait 1", "screen"));
+        new StartDialog().Set("dialogPart", Resources.Load<DialogPart>("DialogParts/Union")).Activate();
+        Assert.Contains("Replica(Clone) \"Dialog_Union_Union_0\"", Run("wait 2", "screen"));
         var screen = Run("key Space", "wait 1", "key Space", "wait 1", "screen");
-        Assert.Contains("Choice0 \"DialogChoise_Union_Yes\" [button]", screen);
-        Assert.DoesNotContain("DialogPanel", Run("click Canvas/Dialog/DialogPanel/Choice0", "wait 2", "screen"));
+        Assert.Contains("DialogButton(Clone) \"DialogChoise_Union_No\" [button]", screen);
+        Assert.Contains("DialogButton(Clone) \"Close\" [button]", Run("click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)", "wait 1", "screen"));
         Assert.Equal(102, Value("Work").Get());
+        Run("click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2"); // Close, after the hidden choice
         Assert.Null(DialogController.Instance.CurrentDialog);
     }
 
@@ -158,7 +159,10 @@ public class RunStory
         line.GetCurrentTask().ForceComplete();
         Assert.Contains("Text \"Task_TalkToUnion\"", Run("wait 1", "screen"));
         DialogController.Instance.StartDialog(Resources.Load<DialogPart>("DialogParts/Union"));
-        Run("wait 1", "key Space", "wait 1", "key Space", "wait 1", "click Canvas/Dialog/DialogPanel/Choice1", "wait 2");
+        Run("wait 2", "key Space", "wait 1", "key Space", "wait 1");
+        Player.Click(GameObject.Find("Canvas/Dialog/DialogPanel/Content").transform.GetChild(3).gameObject); // the second choice
+        Player.Click(GameObject.Find("Canvas/Dialog/DialogPanel/Content").transform.GetChild(4).gameObject); // Close
+        Run("wait 2");
         Assert.Equal(100000, line.GetTaskIndex());
         Assert.DoesNotContain("Task_TalkToUnion", Run("screen"));
     }

@@ -21,6 +21,7 @@ public class Tutorial
         commands.AddRange(Enumerable.Repeat(new[] { "key Q", "wait 0.2" }, 10).SelectMany(c => c));
         commands.Add("wait 1");
         commands.AddRange(Enumerable.Repeat(new[] { "key Space", "wait 1" }, 12).SelectMany(c => c));
+        commands.AddRange(new[] { "click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)", "wait 1" });
         commands.Add("screen");
         commands.AddRange(Build((2, 2), (1, 2), (3, 2), (0, 2), (2, 3), (1, 3)));
         commands.AddRange(new[] { "wait 2", "screen", "click Canvas/Hint", "wait 3", "screen", "quit" });

@@ -94,12 +94,14 @@ public static class GamePlayBuilder
         var canvas = Make("Canvas", null, typeof(Canvas), typeof(AsynSaveLoad), typeof(GameTimeCounter));
         canvas.GetComponent<GameTimeCounter>().Set("timeOfRun", Value("TimeOfRun")).Set("allTime", Value("AllTime"));
         var dialogs = Make("Dialog", canvas.transform, typeof(Image), typeof(DialogController));
-        Make("DialogPanel", dialogs.transform, typeof(DialogPanel)).GetComponent<DialogPanel>().Views()
-            .Set("choiseButtons", Choices(dialogs.transform.Find("DialogPanel"), 2))
-            .Set("speakerImages", new[] { Make("Speaker0", dialogs.transform.Find("DialogPanel"), typeof(Image)).GetComponent<Image>(), Make("Speaker1", dialogs.transform.Find("DialogPanel"), typeof(Image)).GetComponent<Image>() });
-        dialogs.GetComponent<DialogController>().Set("dialogPanel", dialogs.GetComponentInChildren<DialogPanel>());
-        dialogs.transform.Find("DialogPanel").position = new Vector3(0, -600, 0);
-        dialogs.transform.Find("DialogPanel").gameObject.SetActive(false);
+        var dialogPanel = Make("DialogPanel", dialogs.transform, typeof(DialogInGamePanel)).GetComponent<DialogInGamePanel>();
+        dialogPanel.Set("contentTransform", Make("Content", dialogPanel.transform).transform)
+            .Set("replicaTextPrefab", Make("Replica", prefabs.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>())
+            .Set("buttonPrefab", Make("DialogButton", prefabs.transform, typeof(TextMeshProUGUI), typeof(Button)).GetComponent<Button>())
+            .Set("speakerImages", Enumerable.Range(0, 2).Select(i => Speaker("Speaker" + i, dialogPanel.transform)).ToList())
+            .Set("flyingCardsRoot", Make("FlyingCards", dialogPanel.transform).transform);
+        dialogs.GetComponent<DialogController>().Set("dialogInGamePanel", dialogPanel);
+        dialogPanel.transform.localPosition = new Vector3(1730, 0, 0); // off screen until a dialog slides it in
 
         var flying = Make("Flying", canvas.transform);
         var flyingValue = Flying("FlyingValue", flying.transform);
@@ -135,6 +137,7 @@ public static class GamePlayBuilder
             .Set("scoreValues", Fractions.Select(f => Value(f)).ToArray())
             .Set("spendingValues", Fractions.Select(f => Value("Spendings/" + f + "Spending")).ToArray());
         var deck = Make("Deck", canvas.transform, typeof(Button));
+        dialogPanel.Set("flyingCardPrefab", flyingCard).Set("deckTransform", deck.transform).Views();
         Make("IncomeVisualizator", canvas.transform, typeof(UIIncomeVisualizator)).GetComponent<UIIncomeVisualizator>()
             .Set("gameValues", valueTargets).Set("deckTransform", deck.transform).Set("grid", grid)
             .Set("flyingObjectsGameValue", new[] { flyingValue }).Set("flyingObjectsCards", new[] { flyingCard })
@@ -323,11 +326,17 @@ public static class GamePlayBuilder
             .Set("spendingsValues", Fractions.Select(f => Value(f)).ToArray());
     }
 
+    static Image Speaker(string name, Transform parent)
+    {
+        var speaker = Make(name, parent);
+        Make("Name", speaker.transform, typeof(TextMeshProUGUI));
+        var image = Make("Image", speaker.transform, typeof(Image)).GetComponent<Image>();
+        image.sprite = Load<Sprite>("Sprites/Speakers/Blank");
+        return image;
+    }
+
     static TextMeshProUGUI Titled(string name, Transform parent) =>
         Make("Text", Make(name, parent).transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
-
-    static TextMeshProUGUI[] Choices(Transform parent, int count) =>
-        Enumerable.Range(0, count).Select(i => Make("Choice" + i, parent, typeof(TextMeshProUGUI), typeof(Button)).GetComponent<TextMeshProUGUI>()).ToArray();
 
     static void Button(Transform parent, string name, UnityEngine.Events.UnityAction action)
     {

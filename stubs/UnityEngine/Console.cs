@@ -73,7 +73,8 @@ namespace UnityEngine
         {
             var names = path.Split('/');
             var found = GameObject.all.Where(g => g && g.transform.parent == null && g.activeInHierarchy && g.name == names[0])
-                .Select(g => names.Length == 1 ? g.transform : g.transform.Find(string.Join("/", names.Skip(1))))
+                .Select(g => names.Skip(1).Aggregate(g.transform, (t, n) => t?.children.Where(c => c.gameObject.name == n.Split('#')[0])
+                    .ElementAtOrDefault(n.Contains('#') ? int.Parse(n.Split('#')[1]) : 0))) // name#k: the k-th child of that name
                 .FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
             return found?.gameObject ?? throw new ArgumentException("no active object at " + path);
         }
