@@ -102,7 +102,6 @@ namespace DG.Tweening
             playing = true;
         }
         public bool IsActive() => active;
-        public bool IsPlaying() => active && playing;
         public YieldInstruction WaitForCompletion() => new WaitCondition(() => active && !completed);
     }
 
@@ -135,8 +134,6 @@ namespace DG.Tweening
         public Sequence Join(Tween t) => Add(lastAppend, t, null);
         public Sequence Insert(float at, Tween t) => Add(at, t, null);
         public Sequence AppendInterval(float interval) { items.Add((Duration() + interval, null, null)); return this; }
-        public Sequence AppendCallback(TweenCallback callback) => Add(Duration(), null, callback);
-        public Sequence InsertCallback(float at, TweenCallback callback) => Add(at, null, callback);
 
         internal override void Apply(float time, float d)
         {
@@ -159,15 +156,12 @@ namespace DG.Tweening
     public static class DOTween
     {
         public static Sequence Sequence() => new Sequence();
-        public static Tweener To(Func<float> getter, Action<float> setter, float endValue, float duration) =>
-            new Tweener(null, duration, () => { float from = getter(); return p => setter(from + (endValue - from) * p); });
         public static int Kill(object target, bool complete = false)
         {
             var list = Tween.running.Where(t => Equals(t.target, target)).ToList();
             foreach (var t in list) t.Kill(complete);
             return list.Count;
         }
-        public static void KillAll(bool complete = false) { foreach (var t in Tween.running.ToList()) t.Kill(complete); }
 
         /// <summary>Called by the player each frame.</summary>
         internal static void Tick()

@@ -13,7 +13,7 @@ namespace Steamworks
         public static readonly AppId_t Invalid = new AppId_t(0);
     }
 
-    public struct UserStatsReceived_t { public ulong m_nGameID; public int m_eResult; }
+    public struct UserStatsReceived_t { }
 
     public delegate void SteamAPIWarningMessageHook_t(int nSeverity, StringBuilder pchDebugText);
 

@@ -8,15 +8,11 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public enum TextAlignmentOptions { Left, Center, Right, Justified }
-
     public abstract class TMP_Text : MaskableGraphic
     {
         [SerializeField] protected string m_text = "";
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
         public float fontSize = 36;
-        public TextAlignmentOptions alignment;
-        public int maxVisibleCharacters = 99999;
         public void SetText(string value) => text = value;
     }
 
@@ -25,11 +21,10 @@ namespace TMPro
 
     public class TMP_Dropdown : Selectable
     {
-        [Serializable] public class OptionData { public string text; public Sprite image; public OptionData(string text) { this.text = text; } }
+        [Serializable] public class OptionData { public string text; public OptionData(string text) { this.text = text; } }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
         public List<OptionData> options = new List<OptionData>();
         public DropdownEvent onValueChanged = new DropdownEvent();
-        public TMP_Text captionText;
         [SerializeField] int m_Value;
         public int value
         {
@@ -39,23 +34,18 @@ namespace TMPro
                 value = Mathf.Clamp(value, 0, Math.Max(0, options.Count - 1));
                 if (m_Value == value) return;
                 m_Value = value;
-                RefreshShownValue();
                 onValueChanged.Invoke(value);
             }
         }
-        public void SetValueWithoutNotify(int v) => m_Value = v;
         public void AddOptions(List<string> texts) { foreach (var t in texts) options.Add(new OptionData(t)); }
-        public void AddOptions(List<OptionData> list) => options.AddRange(list);
         public void ClearOptions() { options.Clear(); m_Value = 0; }
-        public void RefreshShownValue() { if (captionText != null && m_Value < options.Count) captionText.text = options[m_Value].text; }
+        public void RefreshShownValue() { }
     }
 
     public class TMP_InputField : Selectable
     {
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
         [SerializeField] string m_Text = "";
         public string text { get => m_Text; set { if (m_Text == value) return; m_Text = value ?? ""; onValueChanged.Invoke(m_Text); } }
     }

@@ -6,13 +6,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Texture : Object { public int width, height; }
-    public class Texture2D : Texture { }
-    public class Sprite : Object
-    {
-        public Texture2D texture;
-        public Rect rect;
-    }
+    public class Texture : Object { }
+    public class Sprite : Object { }
     public class Material : Object
     {
         public Color color = Color.white;
@@ -20,7 +15,6 @@ namespace UnityEngine
         public Material(Material source) { color = source.color; name = source.name; }
     }
     public class Mesh : Object { }
-    public class TextAsset : Object { public string text = ""; }
 
     /// <summary>A sound: its length in seconds comes from its data file, 0 for a blank one.</summary>
     public class AudioClip : Object
@@ -33,20 +27,14 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material = new Material();
-        public Material sharedMaterial;
-        public Material[] materials = new Material[0];
         public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
-    public class LineRenderer : Renderer { }
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
-    public class MeshFilter : Component { public Mesh mesh, sharedMesh; }
 
     public enum LightType { Spot, Directional, Point }
     public class Light : Behaviour
@@ -60,7 +48,6 @@ namespace UnityEngine
     {
         bool playing;
         public bool isPlaying => playing;
-        public bool isStopped => !playing;
         public void Play() => playing = true;
         public void Play(bool withChildren) => playing = true;
         public void Stop() => playing = false;
@@ -68,37 +55,14 @@ namespace UnityEngine
         public void Clear() { }
     }
 
-    public struct AnimatorStateInfo
-    {
-        public int fullPathHash, shortNameHash;
-        public float normalizedTime, length;
-        public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash;
-    }
-
-    public class RuntimeAnimatorController : Object { }
+    public struct AnimatorStateInfo { }
 
     /// <summary>Keeps the parameters and triggers the game sets; state machines are not run.</summary>
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public readonly List<string> firedTriggers = new List<string>();
-        public float speed = 1;
-        public RuntimeAnimatorController runtimeAnimatorController;
-        public bool keepAnimatorStateOnDisable;
-        public static int StringToHash(string name) => name.GetHashCode();
-        public void SetTrigger(string name) { parameters[name] = true; firedTriggers.Add(name); }
-        public void ResetTrigger(string name) => parameters[name] = false;
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
+        public void SetTrigger(string name) => parameters[name] = true;
         public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) ? (int)v : 0;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? (float)v : 0;
-        public void Play(string stateName) => currentState = stateName;
-        public void Play(string stateName, int layer, float normalizedTime) => currentState = stateName;
-        public string currentState;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) =>
-            new AnimatorStateInfo { shortNameHash = StringToHash(currentState ?? "") };
     }
 
     /// <summary>A legacy animation: plays for its clip's length (0 for a blank one), from the start
@@ -119,9 +83,7 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public RenderMode renderMode;
-        public int sortingOrder;
         public static void ForceUpdateCanvases() { }
     }
     public static class GUI { public static int depth; }
-    public class CanvasGroup : Component { public float alpha = 1; public bool interactable = true, blocksRaycasts = true; }
 }

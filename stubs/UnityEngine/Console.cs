@@ -97,7 +97,7 @@ namespace UnityEngine
         /// <summary>What a click on that object does: the pointer enters, presses, releases and clicks.</summary>
         public static void Click(GameObject target)
         {
-            var data = new PointerEventData { pointerEnter = target, pointerPress = target };
+            var data = new PointerEventData();
             if (hovered != target && hovered) foreach (var h in hovered.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
             if (hovered != target) foreach (var h in target.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
             hovered = target;
@@ -116,7 +116,6 @@ namespace UnityEngine
             if (target.GetComponent<Slider>() is Slider s) s.value = Number(value);
             else if (target.GetComponent<Toggle>() is Toggle t) t.isOn = bool.Parse(value);
             else if (target.GetComponent<TMP_Dropdown>() is TMP_Dropdown d) d.value = Option(d.options.Select(o => o.text).ToList(), value);
-            else if (target.GetComponent<Dropdown>() is Dropdown d2) d2.value = Option(d2.options.Select(o => o.text).ToList(), value);
             else if (target.GetComponent<TMP_InputField>() is TMP_InputField i) i.text = value;
             else throw new ArgumentException(target.name + " has no control to set");
         }
@@ -141,7 +140,6 @@ namespace UnityEngine
                 switch (c)
                 {
                     case TMP_Text text: sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"'); break;
-                    case Text text: sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"'); break;
                     case Button b: sb.Append(b.interactable ? " [button]" : " [button, disabled]"); break;
                     case Toggle tg: sb.Append(" [toggle ").Append(tg.isOn ? "on" : "off").Append(']'); break;
                     case Slider s: sb.Append(" [slider ").Append(s.value.ToString(CultureInfo.InvariantCulture)).Append(']'); break;

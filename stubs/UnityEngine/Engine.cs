@@ -18,7 +18,6 @@ namespace UnityEngine
         public static float time => (float)scaledTime;
         public static float unscaledTime => (float)(frameCount / 60.0);
         public static float realtimeSinceStartup => unscaledTime;
-        public static float fixedDeltaTime = 0.02f;
         internal static void Advance() { frameCount++; scaledTime += (double)timeScale / 60; }
     }
 
@@ -67,7 +66,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static bool anyKeyDown => down.Count > 0;
     }
 
     public struct Resolution
@@ -77,7 +75,6 @@ namespace UnityEngine
         public override string ToString() => $"{width} x {height}";
     }
     public struct RefreshRate { public uint numerator, denominator; public double value => denominator == 0 ? 0 : (double)numerator / denominator; }
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
 
     public static class Screen
     {
@@ -101,19 +98,15 @@ namespace UnityEngine
             PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
             PlayerPrefs.SetInt("Screenmanager Fullscreen mode", fullscreen ? 1 : 0);
         }
-        public static void SetResolution(int width, int height, FullScreenMode mode) => SetResolution(width, height, mode != FullScreenMode.Windowed);
     }
 
-    public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
+    public static class SleepTimeout { public const int NeverSleep = -1; }
 
     public static class QualitySettings
     {
         public static int vSyncCount;
-        public static int antiAliasing;
-        public static object renderPipeline;
     }
 
-    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer }
 
     public static class Application
     {
@@ -129,11 +122,7 @@ namespace UnityEngine
         public static string version => Current.version;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isFocused = true;
         public static int targetFrameRate = -1;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool runInBackground;
-        public static bool IsQuitting => Player.quitting;
         public static string persistentDataPath
         {
             get
@@ -145,33 +134,23 @@ namespace UnityEngine
                 return dir;
             }
         }
-        public static string dataPath => AppContext.BaseDirectory;
         public static void Quit() => Player.Quit();
         public static void OpenURL(string url) => Console.WriteLine("open url: " + url);
-        public static event Action quitting;
-        internal static void RaiseQuitting() => quitting?.Invoke();
     }
 
     public static class Debug
     {
         /// <summary>Where log lines go; standard error unless a test points it elsewhere.</summary>
         public static TextWriter Out = Console.Error;
-        public static readonly List<string> Errors = new List<string>();
         public static void Log(object message) => Out.WriteLine(message);
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Out.WriteLine("warning: " + message);
         public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogError(object message)
-        {
-            Errors.Add(message?.ToString());
-            Out.WriteLine("error: " + message);
-        }
+        public static void LogError(object message) => Out.WriteLine("error: " + message);
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception e) => LogError(e?.ToString());
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0) { }
     }
 
     /// <summary>Player preferences kept in a JSON file in the persistent data folder.</summary>
@@ -183,10 +162,6 @@ namespace UnityEngine
             ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath)) : new Dictionary<string, object>();
         static void Set(string key, object value) { Values[key] = value; Save(); }
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
-        public static void Reload() => values = null;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
@@ -195,24 +170,12 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => Set(key, value);
     }
 
-    public struct LayerMask
-    {
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-    }
-
     public class Camera : Behaviour
     {
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? FindObjectOfType<Camera>();
-        public float fieldOfView = 60, orthographicSize = 5, nearClipPlane = 0.3f, farClipPlane = 1000;
-        public bool orthographic;
-        public Color backgroundColor;
-        public int cullingMask = -1;
         /// <summary>Looks straight down: screen x, y fall on world x, z.</summary>
         public Ray ScreenPointToRay(Vector3 pos) => new Ray(new Vector3(pos.x, transform.position.y, pos.y), Vector3.down);
         public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(p.x, p.z, transform.position.y - p.y);
-        public Vector3 ScreenToWorldPoint(Vector3 p) => new Vector3(p.x, transform.position.y - p.z, p.y);
     }
 
     public struct RaycastHit
@@ -248,10 +211,7 @@ namespace UnityEngine
             }
             return hit.collider != null;
         }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask) => Raycast(ray, out hit, maxDistance);
     }
-
-    public enum GridLayout_CellSwizzle { XYZ, XZY }
 
     /// <summary>A grid of cells laid on the x-z plane.</summary>
     public class Grid : Component
@@ -273,24 +233,12 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
     [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
         public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
     }
-    [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-}
-
-namespace UnityEngine.Serialization
-{
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
 }

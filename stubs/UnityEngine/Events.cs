@@ -21,7 +21,6 @@ namespace UnityEngine.Events
         /// <summary>What a scene file would hold: call that method of that object, with an optional fixed argument.</summary>
         public void AddPersistentListener(Object target, string method, object argument = null) =>
             persistent.Add(new Persistent { target = target, method = method, argument = argument });
-        public int GetPersistentEventCount() => persistent.Count;
         public void RemoveAllListeners() => listeners.Clear();
 
         protected void Raise(object[] args)

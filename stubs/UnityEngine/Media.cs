@@ -10,7 +10,7 @@ namespace UnityEngine
         float playingUntil = -1;
         public AudioClip clip;
         public float volume = 1, pitch = 1;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
         /// <summary>The last clip started.</summary>
         public AudioClip lastPlayed { get; private set; }
@@ -31,7 +31,6 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static bool pause;
-        public static float volume = 1;
     }
 }
 
@@ -59,7 +58,6 @@ namespace UnityEngine.Video
     {
         public VideoClip clip;
         public float targetCameraAlpha = 1;
-        public bool isLooping, playOnAwake = true;
         public double length => clip == null ? 0 : clip.length;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
@@ -81,9 +79,5 @@ namespace UnityEngine.Rendering.Universal
         public AntialiasingMode antialiasing;
     }
 
-    public class UniversalRenderPipelineAsset : RenderPipelineAsset
-    {
-        public int msaaSampleCount = 1;
-        public float renderScale = 1;
-    }
+    public class UniversalRenderPipelineAsset : RenderPipelineAsset { }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
 {
     public enum FindObjectsSortMode { None, InstanceID }
     public enum FindObjectsInactive { Exclude, Include }
-    public enum HideFlags { None = 0, DontSave = 52 }
 
     public class Object
     {
@@ -18,10 +17,8 @@ namespace UnityEngine
         readonly int id = ++nextId;
         string objectName;
         internal bool destroyed;
-        public HideFlags hideFlags;
 
         public virtual string name { get => objectName ?? ""; set => objectName = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => $"{name} ({GetType().Name})";
         public override int GetHashCode() => id;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
@@ -105,7 +102,6 @@ namespace UnityEngine
     {
         internal bool awoken, started, startQueued;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        public bool useGUILayout;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -127,7 +123,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) =>
             Player.Delay(this, time, () => Player.Call(this, methodName));
-        public void CancelInvoke() => Player.CancelDelays(this);
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -146,8 +141,6 @@ namespace UnityEngine
     public class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     public sealed class GameObject : Object
@@ -178,7 +171,7 @@ namespace UnityEngine
         {
             if (activeSelfValue == value) return;
             bool wasActive = activeInHierarchy;
-            if (!value) Player.Deactivate(this, true);
+            if (!value) Player.Deactivate(this);
             activeSelfValue = value;
             if (value && !wasActive && activeInHierarchy) Player.Activate(this);
         }
@@ -258,12 +251,11 @@ namespace UnityEngine
                 localScale = new Vector3(Div(s.x, ps.x), Div(s.y, ps.y), Div(s.z, ps.z));
             }
             bool isActive = gameObject.activeInHierarchy;
-            if (wasActive && !isActive) Player.Deactivate(gameObject, false);
+            if (wasActive && !isActive) Player.Deactivate(gameObject);
             if (!wasActive && isActive) Player.Activate(gameObject);
         }
         static float Div(float a, float b) => b == 0 ? a : a / b;
 
-        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (parentTransform == null) return;
@@ -271,7 +263,6 @@ namespace UnityEngine
             parentTransform.children.Insert(Math.Clamp(index, 0, parentTransform.children.Count), this);
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public Transform Find(string path)
         {
@@ -300,7 +291,6 @@ namespace UnityEngine
             set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;

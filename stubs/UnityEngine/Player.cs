@@ -39,8 +39,14 @@ namespace UnityEngine
         internal static void Added(MonoBehaviour mb)
         {
             behaviours.Add(mb);
-            if (holdAwake > 0) pendingAwake.Add(mb);
-            else Wake(mb);
+            WakeOrHold(mb);
+        }
+
+        /// <summary>Wakes a component now, or when the build under way ends.</summary>
+        static void WakeOrHold(MonoBehaviour mb)
+        {
+            if (holdAwake == 0) Wake(mb);
+            else if (!pendingAwake.Contains(mb)) pendingAwake.Add(mb);
         }
 
         static void Wake(MonoBehaviour mb)
@@ -59,13 +65,13 @@ namespace UnityEngine
                 foreach (var a in t.gameObject.components.OfType<Animation>()) if (a.enabled && a.playAutomatically) a.Play();
                 foreach (var mb in t.gameObject.components.OfType<MonoBehaviour>().ToList())
                 {
-                    if (!mb.awoken) { if (holdAwake > 0) { if (!pendingAwake.Contains(mb)) pendingAwake.Add(mb); } else Wake(mb); }
+                    if (!mb.awoken) WakeOrHold(mb);
                     else if (mb.enabled && !mb.destroyed) Call(mb, "OnEnable");
                 }
             }
         }
 
-        internal static void Deactivate(GameObject go, bool includeSelf)
+        internal static void Deactivate(GameObject go)
         {
             if (!go.activeInHierarchy) return;
             foreach (var t in go.transform.SelfAndDescendants().ToList())
@@ -106,7 +112,7 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
-                Deactivate(go, true);
+                Deactivate(go);
                 foreach (var t in go.transform.SelfAndDescendants().Reverse().ToList())
                     foreach (var c in t.gameObject.components.ToList()) Kill(c);
                 go.transform.parent?.children.Remove(go.transform);
@@ -214,8 +220,6 @@ namespace UnityEngine
                 if (a != null && a.loadType == when) m.Invoke(null, null);
             }
         }
-
-        internal static IEnumerable<MonoBehaviour> Behaviours => behaviours;
     }
 
     public class YieldInstruction { }

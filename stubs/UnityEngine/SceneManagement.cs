@@ -13,8 +13,6 @@ namespace UnityEngine.SceneManagement
     {
         internal int handle;
         public string name => handle > 0 ? SceneManager.names[handle - 1] : handle < 0 ? "DontDestroyOnLoad" : "";
-        public int buildIndex => handle > 0 ? handle - 1 : -1;
-        public bool isLoaded => handle != 0 && (handle < 0 || SceneManager.activeHandle == handle);
         public bool IsValid() => handle != 0;
         public GameObject[] GetRootGameObjects()
         {

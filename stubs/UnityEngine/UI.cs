@@ -7,13 +7,8 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.EventSystems
 {
-    public class BaseEventData { }
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
-        public enum InputButton { Left, Right, Middle }
-        public Vector2 position;
-        public InputButton button;
-        public GameObject pointerEnter, pointerPress;
     }
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
@@ -42,9 +37,8 @@ namespace UnityEngine.UI
         public Color color = Color.white;
         public bool raycastTarget = true;
         public RectTransform rectTransform => transform as RectTransform;
-        public Material material;
     }
-    public abstract class MaskableGraphic : Graphic { public bool maskable = true; }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
@@ -52,16 +46,11 @@ namespace UnityEngine.UI
         public Sprite sprite;
         public Type type;
         public float fillAmount = 1;
-        public bool preserveAspect;
         public void SetNativeSize() { }
     }
-    public class RawImage : MaskableGraphic { public Texture texture; }
-    public class Text : MaskableGraphic { public string text = ""; }
-
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
         public void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
     }
 
@@ -76,71 +65,36 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
-        public ToggleGroup group;
         [SerializeField] bool m_IsOn;
         public bool isOn { get => m_IsOn; set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); } }
-        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
         public void OnPointerClick(PointerEventData eventData) { if (isActiveAndEnabled && interactable) isOn = !isOn; }
     }
-    public class ToggleGroup : UIBehaviour { public bool allowSwitchOff; }
 
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
         public float minValue = 0, maxValue = 1;
-        public bool wholeNumbers;
         [SerializeField] float m_Value;
         public float value
         {
             get => m_Value;
             set
             {
-                var v = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, minValue, maxValue);
+                var v = Mathf.Clamp(value, minValue, maxValue);
                 if (v == m_Value) return;
                 m_Value = v;
                 onValueChanged.Invoke(v);
             }
         }
-        public float normalizedValue { get => Mathf.InverseLerp(minValue, maxValue, value); set => this.value = Mathf.Lerp(minValue, maxValue, value); }
-        public void SetValueWithoutNotify(float v) => m_Value = Mathf.Clamp(v, minValue, maxValue);
     }
 
-    public class Scrollbar : Selectable { public float value, size; }
 
     public class ScrollRect : UIBehaviour
     {
-        public RectTransform content;
         public Vector2 normalizedPosition;
-        public float verticalNormalizedPosition { get => normalizedPosition.y; set => normalizedPosition.y = value; }
-        public float horizontalNormalizedPosition { get => normalizedPosition.x; set => normalizedPosition.x = value; }
     }
 
-    public class Dropdown : Selectable
-    {
-        [Serializable] public class OptionData { public string text; public Sprite image; public OptionData(string text) { this.text = text; } }
-        [Serializable] public class DropdownEvent : UnityEvent<int> { }
-        public List<OptionData> options = new List<OptionData>();
-        public DropdownEvent onValueChanged = new DropdownEvent();
-        [SerializeField] int m_Value;
-        public int value { get => m_Value; set { if (m_Value == value) return; m_Value = value; onValueChanged.Invoke(value); } }
-        public void AddOptions(List<string> texts) { foreach (var t in texts) options.Add(new OptionData(t)); }
-        public void ClearOptions() => options.Clear();
-        public void RefreshShownValue() { }
-    }
 
-    public class LayoutGroup : UIBehaviour { }
-    public class HorizontalLayoutGroup : LayoutGroup { }
-    public class VerticalLayoutGroup : LayoutGroup { }
-    public class GridLayoutGroup : LayoutGroup { }
-    public class ContentSizeFitter : UIBehaviour { }
-    public class LayoutElement : UIBehaviour { }
-    public class Mask : UIBehaviour { }
-    public class CanvasScaler : UIBehaviour { }
     public class GraphicRaycaster : UIBehaviour { }
-
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-    }
 }
