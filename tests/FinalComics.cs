@@ -3,17 +3,11 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Commands;
 using static UnityEngine.SceneBuilding;
 
 public class FinalComics
 {
-    static string Run(params string[] commands)
-    {
-        var screen = new StringWriter();
-        foreach (var command in commands) Player.Command(command, screen);
-        return screen.ToString();
-    }
-
     [Fact]
     public void TheFinalComicShowsItsCaptionsThenTheCreditsThenTheEndPanel()
     {

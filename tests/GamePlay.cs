@@ -39,12 +39,7 @@ public class GamePlay
         return Run(commands);
     }
 
-    static string Run(params string[] commands)
-    {
-        var output = new StringWriter();
-        foreach (var command in new[] { "wait 1" }.Concat(commands)) Player.Command(command, output);
-        return output.ToString();
-    }
+    static string Run(params string[] commands) => Commands.Run(new[] { "wait 1" }.Concat(commands).ToArray());
 
     const string Event = "Canvas/EventPanel/PanelRoot/Content/";
 

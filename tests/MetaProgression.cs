@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Commands;
 using static UnityEngine.SceneBuilding;
 
 public class MetaProgression
@@ -38,13 +39,6 @@ public class MetaProgression
 
     static float Value(string path) => Resources.Load<GameValue>(path).Get();
     static MetaProgressionBonusAsset Bonus(string name) => Resources.Load<MetaProgressionBonusAsset>("MetaBonuses/" + name);
-
-    static string Run(params string[] commands)
-    {
-        var screen = new StringWriter();
-        foreach (var command in commands) Player.Command(command, screen);
-        return screen.ToString();
-    }
 
     [Fact]
     public void AfterARunTheMetaSceneShowsTheRunAndUnlocksBonusesThatTheSaveKeepsForTheNextRun()

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Commands;
 
 /// <summary>
 /// A run's story in the game-play scene loaded in process: text and quick events, dialogs, news,
@@ -27,13 +28,6 @@ public class RunStory
         SceneManager.Load(GamePlayBuilder.Name);
         Player.Frame();
         Run("wait 1");
-    }
-
-    static string Run(params string[] commands)
-    {
-        var output = new StringWriter();
-        foreach (var command in commands) Player.Command(command, output);
-        return output.ToString();
     }
 
     static GameValue Value(string name) => Resources.Load<GameValue>("GameValues/" + name);
