@@ -61,7 +61,7 @@ public class GamePlay
     }
 
     /// <summary>Stacks houses on the deck (the deck past the opening cards is shuffled) and builds them from the first card.</summary>
-    static string Build(params (int x, int y)[] cells)
+    internal static string Build(params (int x, int y)[] cells)
     {
         foreach (var _ in cells) CardManager.AddFirst(Resources.Load<Card>("Cards/House"));
         return string.Concat(cells.Select(c => Run("click Canvas/Cards/Card0", "wait 0.1", $"mouse 0 {c.x} {c.y}", "wait 1", "screen"))

@@ -68,6 +68,32 @@ public class RunStory
     }
 
     [Fact]
+    public void J11_ABonusPersonTakesItsCardAndStartsItsDialogWhenBuiltOn()
+    {
+        if (Isolated.Fork(this)) return;
+        var mayor = Resources.Load<PersonBonus>("BuildingTypes/Mayor");
+        new StartBonusPerson { Person = mayor, Dialog = Resources.Load<DialogPart>("DialogParts/Mayor") }.Activate();
+        new AddCard { Card = Resources.Load<Card>("Cards/MeetMayor") }.Activate();
+        Run("wait 1");
+        Assert.Equal(new[] { new Vector2Int(1, 4) }, BuildingManager.GetPositions(mayor));
+        var pool = CardManager.GetBasePool();
+        Assert.DoesNotContain(pool.GetDeck().Concat(pool.GetRelease()), c => c.name == "MeetMayor");
+        Assert.Contains("Replica(Clone) \"Dialog_Mayor_Mayor_0\"", GamePlay.Build((0, 1), (0, 2), (0, 3), (0, 4), (1, 4)));
+        Assert.NotEqual(new Vector2Int(1, 4), Assert.Single(BuildingManager.GetPositions(mayor))); // back elsewhere with the card
+    }
+
+    [Fact]
+    public void AChoiceContinuesTheDialogWithTheNextPart()
+    {
+        if (Isolated.Fork(this)) return;
+        DialogController.Instance.StartDialog(Resources.Load<DialogPart>("DialogParts/Mayor"));
+        Run("wait 2", "key Space", "wait 1", "key Space", "wait 1", "click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2", "wait 2");
+        Assert.Contains("Replica(Clone) \"Dialog_Start_Mayor_1\"", Run("key Space", "wait 1", "key Space", "wait 1", "screen"));
+        Assert.Equal("Start", DialogController.Instance.CurrentDialog.name);
+        Assert.Equal(102, Value("Elite").Get());
+    }
+
+    [Fact]
     public void J12_EventNewsShowsAfterItsLatencyAndAppliesItsEffects()
     {
         if (Isolated.Fork(this)) return;
@@ -97,6 +123,32 @@ public class RunStory
     }
 
     [Fact]
+    public void QuestProgressSurvivesAReloadOfTheRun()
+    {
+        if (Isolated.Fork(this)) return;
+        new ActivateQuestLine().Set("questLine", Resources.Load<TaskLine>("TaskLines/Build")).Activate();
+        Run("wait 1", "click Canvas/Cards/Card0", "mouse 0 1 0", "wait 1");
+        SceneManager.Load(GamePlayBuilder.Name);
+        Assert.Contains("Text \"Task_BuildFactories: 0/2\"", Run("wait 3", "screen"));
+    }
+
+    [Fact]
+    public void CollectAndActivationTasksCountFromTheirStartAndTheLastEndsTheLine()
+    {
+        if (Isolated.Fork(this)) return;
+        var line = Resources.Load<TaskLine>("TaskLines/Main");
+        Value("Work").Set(130);
+        line.GetCurrentTask().ForceComplete();
+        Assert.Contains("Text \"Task_CollectWork: 0/20\"", Run("wait 1", "screen"));
+        Value("Work").Add(15);
+        Assert.Contains("Text \"Task_CollectWork: 15/20\"", Run("wait 1", "screen"));
+        Value("Work").Add(5);
+        Assert.Contains("Text \"Task_WakeHeart: 0/1\"", Run("wait 1", "screen"));
+        Resources.Load<ActivateBuildingType>("BuildingTypes/HeartA").OnBuildingActivated.Invoke();
+        Assert.Equal(100000, line.GetTaskIndex());
+    }
+
+    [Fact]
     public void J14_RisingDataCubesOfferABonusAndThePickAppliesIt()
     {
         if (Isolated.Fork(this)) return;
@@ -107,6 +159,45 @@ public class RunStory
         Assert.DoesNotContain("Bonus(Clone)", Run("click Canvas/Bonuses/Choice/Bonus(Clone)", "wait 1", "screen"));
         Assert.Equal(105, Value("Work").Get());
         Assert.Equal(100, Value("Bus").Get());
+    }
+
+    [Fact]
+    public void J14_BonusEventsPlaceBuildingsAndWeeksPlaceDataCubes()
+    {
+        if (Isolated.Fork(this)) return;
+        var factories = Resources.Load<BuildingType>("BuildingTypes/Factory");
+        var cubes = Resources.Load<BuildingType>("BuildingTypes/DataCube");
+        new StartBonusBuilding { Plan = Resources.Load<ConstructionPlan>("Plans/Factory") }.Activate();
+        new StartForceBonusBuilding { Plan = Resources.Load<ConstructionPlan>("Plans/Factory"), Position = new Vector2Int(-6, -6) }.Activate();
+        Run("wait 1");
+        Assert.Equal(4, BuildingManager.GetPositions(factories).Length);
+        Assert.Contains(new Vector2Int(-6, -6), BuildingManager.GetPositions(factories));
+        var cubeCount = BuildingManager.GetPositions(cubes).Length;
+        Value("Week").Set(1);
+        Run("wait 1");
+        Assert.Equal(cubeCount + 2, BuildingManager.GetPositions(cubes).Length);
+    }
+
+    [Fact]
+    public void J14_ChoiceEventsOfferBonusesAndCardsPreviewedOnHover()
+    {
+        if (Isolated.Fork(this)) return;
+        new ShowBonusesChoise().Set("bonusTitleKey", "Title_Bonus").Set("bonusAssets", Resources.Load<BonusAssetSet>("BonusSets/CubesA").Get().ToList()).Activate();
+        Assert.Contains("bonusTitleText \"Bonus_Police\"", Run("wait 1", "screen"));
+        Run("click Canvas/Bonuses/Choice/Bonus(Clone)", "wait 1");
+        Assert.Equal(110, Value("Bus").Get());
+        var choice = new ShowCardBonusesChoise { cards = { Resources.Load<Card>("Cards/Office"), Resources.Load<Card>("Cards/Tax") } };
+        choice.Set("bonusTitleKey", "Title_Card").Activate();
+        Assert.Contains("Title \"Title_Card\"", Run("wait 1", "screen"));
+        var tax = GameObject.Find("Canvas/Bonuses/Choice").transform.GetChild(1).GetComponent<ChoosableBonusUI>();
+        tax.OnPointerEnter(null);
+        Assert.Contains("coliderImage", Run("wait 1", "screen"));
+        Assert.Equal(40, tax.transform.position.y);
+        tax.OnPointerExit(null);
+        Run("wait 1");
+        Assert.Equal(0, tax.transform.position.y);
+        Run("click Canvas/Bonuses/Choice/Bonus(Clone)#2", "wait 1");
+        Assert.Equal("Tax", CardManager.GetBasePool().GetDeck().First().name);
     }
 
     [Fact]

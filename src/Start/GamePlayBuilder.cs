@@ -218,6 +218,7 @@ public static class GamePlayBuilder
 
         // The bonus choice offered as the data counters rise
         var bonusCard = Make("Bonus", prefabs.transform, typeof(RectTransform), typeof(ChoosableBonusUI)).GetComponent<ChoosableBonusUI>().Views();
+        bonusCard.transform.Find("coliderImage").gameObject.SetActive(false); // the hover highlight
         var bonuses = Make("Bonuses", canvas.transform, typeof(Image), typeof(BonusInGameUI));
         Make("Title", bonuses.transform, typeof(TextMeshProUGUI));
         bonuses.GetComponent<BonusInGameUI>().Set("choosableBonusPrefab", bonusCard).Set("choosableCardBonusPrefab", bonusCard)

@@ -101,7 +101,7 @@ namespace UnityEngine.SceneManagement
 
         static void Load(int handle)
         {
-            foreach (var go in GameObject.all.Where(g => g && g.transform.parent == null && g.scene.handle != -1).ToList())
+            foreach (var go in GameObject.all.Where(g => g && g.transform.parent == null && g.scene.handle != -1).Reverse().ToList())
                 Player.DestroyNow(go);
             activeHandle = handle;
             Player.Build(builders[handle - 1]);

@@ -32,6 +32,7 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
