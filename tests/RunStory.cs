@@ -74,12 +74,13 @@ public class RunStory
         var mayor = Resources.Load<PersonBonus>("BuildingTypes/Mayor");
         new StartBonusPerson { Person = mayor, Dialog = Resources.Load<DialogPart>("DialogParts/Mayor") }.Activate();
         new AddCard { Card = Resources.Load<Card>("Cards/MeetMayor") }.Activate();
+        new ForseBonusPerson { Person = mayor, Dialog = Resources.Load<DialogPart>("DialogParts/Mayor"), Position = new Vector2Int(-1, 1) }.Activate();
         Run("wait 1");
         Assert.Equal(new[] { new Vector2Int(1, 4) }, BuildingManager.GetPositions(mayor));
         var pool = CardManager.GetBasePool();
         Assert.DoesNotContain(pool.GetDeck().Concat(pool.GetRelease()), c => c.name == "MeetMayor");
         Assert.Contains("Replica(Clone) \"Dialog_Mayor_Mayor_0\"", GamePlay.Build((0, 1), (0, 2), (0, 3), (0, 4), (1, 4)));
-        Assert.NotEqual(new Vector2Int(1, 4), Assert.Single(BuildingManager.GetPositions(mayor))); // back elsewhere with the card
+        Assert.Equal(new Vector2Int(-1, 1), Assert.Single(BuildingManager.GetPositions(mayor))); // back at the forced place, with the card
     }
 
     [Fact]
