@@ -57,7 +57,7 @@ public class GamePlay
         Assert.Contains("text \"House\"", screen);
         Assert.Contains("text \"Grant\"", screen);
         Assert.Contains("Bus \"100\"", screen);
-        Assert.Contains("Task_ReachBus: 100/150", screen);
+        Assert.Contains("Reach business: 100/150", screen);
     }
 
     /// <summary>Stacks houses on the deck (the deck past the opening cards is shuffled) and builds them from the first card.</summary>
@@ -99,7 +99,7 @@ public class GamePlay
     {
         if (Isolated.Fork(this)) return;
         NewRun();
-        Assert.Contains("newsDescription \"<b></b>Welcome", Build((1, 0), (2, 0), (3, 0)));
+        Assert.Contains("newsDescription \"<b></b>The new city opens its doors.", Build((1, 0), (2, 0), (3, 0)));
         Build((-1, 0), (-2, 0));
         Assert.Contains("Solution(Clone) \"", Run("wait 3", "screen")); // the day-5 event
         Run("click " + Event + "Solution(Clone)", "wait 2", "click " + Event + "Close(Clone)");

@@ -62,8 +62,8 @@ public class MetaProgression
 
             var events = Run("mouse 0", "wait 4", "screen");
             Assert.DoesNotContain("QuestProgress", events);
-            Assert.Contains("eventTitleText \"Strike_Title\"\n          eventSolutionText \"Strike_Refuse\"", events);
-            Assert.Contains("eventSolutionText \"Event_Investor_Accept\"", events);
+            Assert.Contains("eventTitleText \"Strike\"\n          eventSolutionText \"Refuse\"", events);
+            Assert.Contains("eventSolutionText \"Accept\"", events);
             Assert.Contains("eventTitleText", Run("wait 10", "screen"));
 
             var counting = Run("click Canvas/LastRunEvents/Continue", "wait 2.5", "screen");

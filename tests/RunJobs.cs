@@ -36,8 +36,8 @@ public class RunJobs
             "click Canvas/EventPanel/PanelRoot/Content/Solution(Clone)", "wait 2", "screen")));
         Assert.Contains("Elite \"105\"", screens[2]);
         Assert.Contains("Gover \"102\"", screens[2]);
-        Assert.Contains("EventText(Clone) \"Festival_Text\"", screens[2]);
-        Assert.Contains("Resolve_Festival", screens[3]);
+        Assert.Contains("EventText(Clone) \"The city celebrates.\"", screens[2]);
+        Assert.Contains("Everyone had a good time.", screens[3]);
     }
 
     [Fact]
@@ -59,7 +59,7 @@ public class RunJobs
         var save = Save(game);
         Assert.Contains("\"Main\"", (string)save["TaskManagerTaskLine"]);
         var back = Screens(game.Run("wait 10", "click Canvas/Menu/Play", "wait 3", "screen", "quit"))[0];
-        foreach (var shown in new[] { "House(Clone)", "Bus \"103\"", "text \"Festival\"", "text \"Grant\"", "text \"MeetMayor\"", "Task_ReachBus: 103/150" })
+        foreach (var shown in new[] { "House(Clone)", "Bus \"103\"", "text \"Festival\"", "text \"Grant\"", "text \"Meet the mayor\"", "Reach business: 103/150" })
             Assert.Contains(shown, back);
         Assert.Equal(left.Split("\n").Count(l => l.Contains("text \"")), back.Split("\n").Count(l => l.Contains("text \"")));
         foreach (var key in new[] { "Scene", "TaskManagerTaskLine", "BuildingProgresSaverConstructionPlan", "BuildingProgresSaverDeckSaver", "TextGameEventControllerSaveLoaderDeck" })

@@ -41,10 +41,10 @@ public class RunStory
         if (Isolated.Fork(this)) return;
         TextGameEventController.Instance.PlayRandomEvent();
         var screen = Run("wait 1", "screen");
-        Assert.Contains("EventText(Clone) \"Blackout_Title\"", screen);
-        Assert.Contains("Solution(Clone) \"Blackout_Wait\" [button]", screen);
+        Assert.Contains("EventText(Clone) \"Blackout\"", screen);
+        Assert.Contains("Solution(Clone) \"Wait it out\" [button]", screen);
         screen = Run("click Canvas/EventPanel/PanelRoot/Content/Solution(Clone)", "wait 1", "screen");
-        Assert.Contains("\"Resolve_BlackoutPaid\\n\\nFractionPower: -<sprite name=Bus>", screen);
+        Assert.Contains("\"The lights are back on.\\n\\nInfluence: -<sprite name=Bus>", screen);
         Assert.Equal(100, Value("Bus").Get());
         Assert.DoesNotContain("Solution(Clone)", Run("click Canvas/EventPanel/PanelRoot/Content/Close(Clone)", "wait 2", "screen"));
         Assert.Equal(95, Value("Bus").Get());
@@ -58,9 +58,9 @@ public class RunStory
     {
         if (Isolated.Fork(this)) return;
         new StartDialog().Set("dialogPart", Resources.Load<DialogPart>("DialogParts/Union")).Activate();
-        Assert.Contains("Replica(Clone) \"Dialog_Union_Union_0\"", Run("wait 2", "screen"));
+        Assert.Contains("Replica(Clone) \"The workers need better pay.\"", Run("wait 2", "screen"));
         var screen = Run("key Space", "wait 1", "key Space", "wait 1", "screen");
-        Assert.Contains("DialogButton(Clone) \"DialogChoise_Union_No\" [button]", screen);
+        Assert.Contains("DialogButton(Clone) \"No\" [button]", screen);
         Assert.Contains("DialogButton(Clone) \"Close\" [button]", Run("click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)", "wait 1", "screen"));
         Assert.Equal(102, Value("Work").Get());
         Run("click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2"); // Close, after the hidden choice
@@ -79,7 +79,7 @@ public class RunStory
         Assert.Equal(new[] { new Vector2Int(1, 4) }, BuildingManager.GetPositions(mayor));
         var pool = CardManager.GetBasePool();
         Assert.DoesNotContain(pool.GetDeck().Concat(pool.GetRelease()), c => c.name == "MeetMayor");
-        Assert.Contains("Replica(Clone) \"Dialog_Mayor_Mayor_0\"", GamePlay.Build((0, 1), (0, 2), (0, 3), (0, 4), (1, 4)));
+        Assert.Contains("Replica(Clone) \"I have a proposal.\"", GamePlay.Build((0, 1), (0, 2), (0, 3), (0, 4), (1, 4)));
         Assert.Equal(new Vector2Int(-1, 1), Assert.Single(BuildingManager.GetPositions(mayor))); // back at the forced place, with the card
     }
 
@@ -89,7 +89,7 @@ public class RunStory
         if (Isolated.Fork(this)) return;
         DialogController.Instance.StartDialog(Resources.Load<DialogPart>("DialogParts/Mayor"));
         Run("wait 2", "key Space", "wait 1", "key Space", "wait 1", "click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2", "wait 2");
-        Assert.Contains("Replica(Clone) \"Dialog_Start_Mayor_1\"", Run("key Space", "wait 1", "key Space", "wait 1", "screen"));
+        Assert.Contains("Replica(Clone) \"Build it up with your cards.\"", Run("key Space", "wait 1", "key Space", "wait 1", "screen"));
         Assert.Equal("Start", DialogController.Instance.CurrentDialog.name);
         Assert.Equal(102, Value("Elite").Get());
     }
@@ -101,12 +101,12 @@ public class RunStory
         NewsController.Instance.AddEventNewsToPool(Resources.Load<EventNewsItem>("News/StrikeNews"));
         NewsController.Instance.ShowFreshNews(1);
         var screen = Run("wait 2", "screen");
-        Assert.Contains("newsDescription \"<b></b>Welcome", screen);
-        Assert.DoesNotContain("Strike_Title", screen);
+        Assert.Contains("newsDescription \"<b></b>The new city opens its doors.", screen);
+        Assert.DoesNotContain("<b>Strike", screen);
         NewsController.Instance.HideFreshNews();
         Run("wait 2");
         NewsController.Instance.ShowFreshNews(1);
-        Assert.Contains("newsDescription \"<b>Strike_Title\\n<color=#F4C09D>Strike_Refuse", Run("wait 2", "screen"));
+        Assert.Contains("newsDescription \"<b>Strike\\n<color=#F4C09D>Refuse", Run("wait 2", "screen"));
         Assert.Equal(100 + 1 - 2, Value("Work").Get()); // the harbor quest news, then the strike news
         NewsController.Instance.HideFreshNews();
         Assert.DoesNotContain("newsDescription", Run("wait 2", "screen"));
@@ -117,8 +117,8 @@ public class RunStory
     {
         if (Isolated.Fork(this)) return;
         new ActivateQuestLine().Set("questLine", Resources.Load<TaskLine>("TaskLines/Build")).Activate();
-        Assert.Contains("Text \"Task_BuildHouse\"", Run("wait 1", "screen"));
-        Assert.Contains("Text \"Task_BuildFactories: 0/2\"", Run("click Canvas/Cards/Card0", "mouse 0 1 0", "wait 1", "screen"));
+        Assert.Contains("Text \"Build a house\"", Run("wait 1", "screen"));
+        Assert.Contains("Text \"Build factories: 0/2\"", Run("click Canvas/Cards/Card0", "mouse 0 1 0", "wait 1", "screen"));
         Run("click Canvas/Tasks/TaskView(Clone)", "wait 2");
         Assert.NotEqual(Vector3.zero, GameObject.Find("CameraRig").transform.position);
     }
@@ -130,7 +130,7 @@ public class RunStory
         new ActivateQuestLine().Set("questLine", Resources.Load<TaskLine>("TaskLines/Build")).Activate();
         Run("wait 1", "click Canvas/Cards/Card0", "mouse 0 1 0", "wait 1");
         SceneManager.Load(GamePlayBuilder.Name);
-        Assert.Contains("Text \"Task_BuildFactories: 0/2\"", Run("wait 3", "screen"));
+        Assert.Contains("Text \"Build factories: 0/2\"", Run("wait 3", "screen"));
     }
 
     [Fact]
@@ -140,11 +140,11 @@ public class RunStory
         var line = Resources.Load<TaskLine>("TaskLines/Main");
         Value("Work").Set(130);
         line.GetCurrentTask().ForceComplete();
-        Assert.Contains("Text \"Task_CollectWork: 0/20\"", Run("wait 1", "screen"));
+        Assert.Contains("Text \"Gain workers: 0/20\"", Run("wait 1", "screen"));
         Value("Work").Add(15);
-        Assert.Contains("Text \"Task_CollectWork: 15/20\"", Run("wait 1", "screen"));
+        Assert.Contains("Text \"Gain workers: 15/20\"", Run("wait 1", "screen"));
         Value("Work").Add(5);
-        Assert.Contains("Text \"Task_WakeHeart: 0/1\"", Run("wait 1", "screen"));
+        Assert.Contains("Text \"Wake the heart: 0/1\"", Run("wait 1", "screen"));
         Resources.Load<ActivateBuildingType>("BuildingTypes/HeartA").OnBuildingActivated.Invoke();
         Assert.Equal(100000, line.GetTaskIndex());
     }
@@ -155,8 +155,8 @@ public class RunStory
         if (Isolated.Fork(this)) return;
         Value("DataCubes").Set(1);
         var screen = Run("wait 1", "screen");
-        Assert.Contains("bonusTitleText \"Bonus_Overtime\"", screen);
-        Assert.Contains("bonusTitleText \"Bonus_Subsidy\"", screen);
+        Assert.Contains("bonusTitleText \"Overtime\"", screen);
+        Assert.Contains("bonusTitleText \"Subsidy\"", screen);
         Assert.DoesNotContain("Bonus(Clone)", Run("click Canvas/Bonuses/Choice/Bonus(Clone)", "wait 1", "screen"));
         Assert.Equal(105, Value("Work").Get());
         Assert.Equal(100, Value("Bus").Get());
@@ -184,7 +184,7 @@ public class RunStory
     {
         if (Isolated.Fork(this)) return;
         new ShowBonusesChoise().Set("bonusTitleKey", "Title_Bonus").Set("bonusAssets", Resources.Load<BonusAssetSet>("BonusSets/CubesA").Get().ToList()).Activate();
-        Assert.Contains("bonusTitleText \"Bonus_Police\"", Run("wait 1", "screen"));
+        Assert.Contains("bonusTitleText \"Police\"", Run("wait 1", "screen"));
         Run("click Canvas/Bonuses/Choice/Bonus(Clone)", "wait 1");
         Assert.Equal(110, Value("Bus").Get());
         var choice = new ShowCardBonusesChoise { cards = { Resources.Load<Card>("Cards/Office"), Resources.Load<Card>("Cards/Tax") } };
@@ -243,14 +243,14 @@ public class RunStory
         new ActivateQuestLine().Set("questLine", line).Activate();
         line.GetCurrentTask().ForceComplete();
         line.GetCurrentTask().ForceComplete();
-        Assert.Contains("Text \"Task_TalkToUnion\"", Run("wait 1", "screen"));
+        Assert.Contains("Text \"Talk to the union\"", Run("wait 1", "screen"));
         DialogController.Instance.StartDialog(Resources.Load<DialogPart>("DialogParts/Union"));
         Run("wait 2", "key Space", "wait 1", "key Space", "wait 1");
         Player.Click(GameObject.Find("Canvas/Dialog/DialogPanel/Content").transform.GetChild(3).gameObject); // the second choice
         Player.Click(GameObject.Find("Canvas/Dialog/DialogPanel/Content").transform.GetChild(4).gameObject); // Close
         Run("wait 2");
         Assert.Equal(100000, line.GetTaskIndex());
-        Assert.DoesNotContain("Task_TalkToUnion", Run("screen"));
+        Assert.DoesNotContain("Talk to the union", Run("screen"));
     }
 
     [Fact]
@@ -263,7 +263,7 @@ public class RunStory
         Assert.DoesNotContain("Bonus(Clone)", Run("wait 1", "screen"));
         Value("DataCubes").Set(2);
         var screen = Run("wait 1", "screen");
-        Assert.Contains("bonusTitleText \"Bonus_Police\"", screen);
+        Assert.Contains("bonusTitleText \"Police\"", screen);
         Assert.Equal(2, Value("Bonuses/CubeBonuses").Get());
     }
 
