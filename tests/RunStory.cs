@@ -39,7 +39,7 @@ public class RunStory
     public void J10_ATextEventOffersSolutionsAndAppliesTheResolve()
     {
         if (Isolated.Fork(this)) return;
-        TextGameEventController.Instance.PlayRandomEvent();
+        new PlayRandomTextEvent().Activate();
         var screen = Run("wait 1", "screen");
         Assert.Contains("EventText(Clone) \"Blackout\"", screen);
         Assert.Contains("Solution(Clone) \"Wait it out\" [button]", screen);
@@ -134,12 +134,12 @@ public class RunStory
     }
 
     [Fact]
-    public void CollectAndActivationTasksCountFromTheirStartAndTheLastEndsTheLine()
+    public void ValueAndActivationTasksCompleteInTurnAndTheLastEndsTheLine()
     {
         if (Isolated.Fork(this)) return;
         var line = Resources.Load<TaskLine>("TaskLines/Main");
         Value("Work").Set(130);
-        line.GetCurrentTask().ForceComplete();
+        Value("Bus").Set(150); // the bus task reached
         Assert.Contains("Text \"Gain workers: 0/20\"", Run("wait 1", "screen"));
         Value("Work").Add(15);
         Assert.Contains("Text \"Gain workers: 15/20\"", Run("wait 1", "screen"));
@@ -233,6 +233,9 @@ public class RunStory
         controller.PlayRandomEvent();
         Assert.Equal(new[] { "Strike" }, deck.Select(e => e.name));
         Assert.Equal(new[] { "Blackout" }, graveyard.Select(e => e.name));
+        new AddTextGameEvent { textGameEvent = Resources.Load<TextGameEvent>("TextGameEvents/Blackout") }.Activate();
+        controller.PlayRandomEvent();
+        Assert.Equal(new[] { "Blackout", "Blackout" }, graveyard.Select(e => e.name));
     }
 
     [Fact]
