@@ -117,8 +117,12 @@ public class RunStory
     {
         if (Isolated.Fork(this)) return;
         new ActivateQuestLine().Set("questLine", Resources.Load<TaskLine>("TaskLines/Build")).Activate();
+        CardManager.AddFirst(Resources.Load<Card>("Cards/Factory"));
+        CardManager.AddFirst(Resources.Load<Card>("Cards/Factory"));
         Assert.Contains("Text \"Build a house\"", Run("wait 1", "screen"));
         Assert.Contains("Text \"Build factories: 0/2\"", Run("click Canvas/Cards/Card0", "mouse 0 1 0", "wait 1", "screen"));
+        Assert.Contains("Text \"Build factories: 1/2\"", Run("click Canvas/Cards/Card0", "mouse 0 -1 0", "wait 1", "screen"));
+        Assert.Contains("Text \"Talk to the union\"", Run("click Canvas/Cards/Card0", "mouse 0 -2 0", "wait 1", "screen"));
         Run("click Canvas/Tasks/TaskView(Clone)", "wait 2");
         Assert.NotEqual(Vector3.zero, GameObject.Find("CameraRig").transform.position);
     }
