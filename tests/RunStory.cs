@@ -65,6 +65,7 @@ public class RunStory
         Assert.Equal(102, Value("Work").Get());
         Run("click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2"); // Close, after the hidden choice
         Assert.Null(DialogController.Instance.CurrentDialog);
+        Assert.Equal(101, Value("Gover").Get()); // the end event
     }
 
     [Fact]
@@ -253,9 +254,7 @@ public class RunStory
         Assert.Contains("Text \"Talk to the union\"", Run("wait 1", "screen"));
         DialogController.Instance.StartDialog(Resources.Load<DialogPart>("DialogParts/Union"));
         Run("wait 2", "key Space", "wait 1", "key Space", "wait 1");
-        Player.Click(GameObject.Find("Canvas/Dialog/DialogPanel/Content").transform.GetChild(3).gameObject); // the second choice
-        Player.Click(GameObject.Find("Canvas/Dialog/DialogPanel/Content").transform.GetChild(4).gameObject); // Close
-        Run("wait 2");
+        Run("click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2", "click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2", "wait 2"); // the second choice, then Close
         Assert.Equal(100000, line.GetTaskIndex());
         Assert.DoesNotContain("Talk to the union", Run("screen"));
     }
