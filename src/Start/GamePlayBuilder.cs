@@ -173,8 +173,8 @@ public static class GamePlayBuilder
         var eventPanel = events.GetComponent<UIEventPanel>();
         var eventRoot = Make("PanelRoot", events.transform);
         eventPanel.Set("panelRoot", eventRoot.transform)
-            .Set("eventImage", Make("EventImage", eventRoot.transform, typeof(RectTransform), typeof(Image)).GetComponent<Image>())
-            .Set("eventImageSmall", Make("EventImageSmall", eventRoot.transform, typeof(RectTransform), typeof(Image)).GetComponent<Image>())
+            .Set("eventImage", Make("EventImage", eventRoot.transform, typeof(Image)).GetComponent<Image>())
+            .Set("eventImageSmall", Make("EventImageSmall", eventRoot.transform, typeof(Image)).GetComponent<Image>())
             .Set("eventTitle", Titled("Title", eventRoot.transform)).Set("eventTitleSmall", Titled("TitleSmall", eventRoot.transform))
             .Set("contentTransform", Make("Content", eventRoot.transform).transform)
             .Set("eventTextPreafab", Make("EventText", prefabs.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>())
@@ -301,7 +301,7 @@ public static class GamePlayBuilder
     static void Card(string name, Transform parent, BubbleCard bubbleCard)
     {
         var card = Make(name, parent, typeof(Button), typeof(CardUI));
-        var bubble = Make("Bubble", card.transform, typeof(RectTransform), typeof(TextMeshProUGUI), typeof(Bubble)).GetComponent<Bubble>();
+        var bubble = Make("Bubble", card.transform, typeof(TextMeshProUGUI), typeof(Bubble)).GetComponent<Bubble>();
         bubble.Set("bubbleText", bubble.GetComponent<TextMeshProUGUI>())
             .Set("bubbleCardPrefab", bubbleCard).Set("fractionColorDictionary", Load<FractionColorDictionary>("FractionColors"));
         card.GetComponent<CardUI>().Set("bubble", bubble).Set("button", card.GetComponent<Button>())
