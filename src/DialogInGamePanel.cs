@@ -113,7 +113,7 @@ public class DialogInGamePanel : MonoBehaviour
             speakerImages[i].transform.parent.gameObject.SetActive(true);
             speakerImages[i].sprite = currentSpeakers[i].Sprite;
             speakerImages[i].color = Color.white;
-            speakerImages[i].transform.parent.GetComponentInChildren<TextMeshProUGUI>().text = LocalizationSettings.StringDatabase.GetLocalizedString(currentSpeakers[i].name);
+            speakerImages[i].transform.parent.GetComponentInChildren<TextMeshProUGUI>(true).text = LocalizationSettings.StringDatabase.GetLocalizedString(currentSpeakers[i].name);
         }
     }
 

@@ -66,6 +66,8 @@ public class RunStory
         Run("click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2"); // Close, after the hidden choice
         Assert.Null(DialogController.Instance.CurrentDialog);
         Assert.Equal(101, Value("Gover").Get()); // the end event
+        new StartDialog().Set("dialogPart", Resources.Load<DialogPart>("DialogParts/Mayor")).Activate(); // a second dialog in the run
+        Assert.Contains("Replica(Clone) \"I have a proposal.\"", Run("wait 2", "screen"));
     }
 
     [Fact]

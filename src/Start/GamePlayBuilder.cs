@@ -167,6 +167,7 @@ public static class GamePlayBuilder
         endWeek.GetComponent<EndWeekPanel>().Set("weekCounter", Value("Week")).Set("dayCounter", days.GetComponent<UIDayCounter>())
             .Set("endOfWeekKey", ContextKey.Get("EndOfWeek")).Set("EnableTime", 3f).Views();
         Make("Text", endWeek.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "Week over";
+        Button(endWeek.transform, "Exit", endWeek.GetComponent<EndWeekPanel>().Exit);
 
         // Events, quick events and news
         var events = Make("EventPanel", canvas.transform, typeof(Image), typeof(UIEventPanel));
