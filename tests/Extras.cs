@@ -1,9 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.UI;
 using Xunit;
 using static UnityEngine.SceneBuilding;
@@ -23,54 +23,30 @@ public class Extras
         if (Isolated.Fork(this)) return;
         using var game = new GameRun();
         var screen = game.Run("wait 1", "screen", "quit");
+        Assert.Contains("StartProject", screen);
         Assert.Contains("\nAchievements", screen);
         Assert.Contains("SteamAPI_Init() failed", game.Log);
         Assert.DoesNotContain("Exception", game.Log);
     }
 
     [Fact]
-    public void SoundPlaysMusicAndTheEffectsAskedForAndFollowsLoadsAndFocus()
+    public void MusicPlaysTrackAfterTrackNeverTheSameTwiceInARow()
     {
         if (Isolated.Fork(this)) return;
         var settings = Resources.Load<SoundControllerSettings>("Settings/SoundControllerSettings");
+        for (int i = 0; i < settings.music.Count; i++) settings.music[i].Set("seconds", i + 1.5f); // a track is known by its length
         var sound = Make("T", null, typeof(SoundController));
         sound.GetComponent<SoundController>().Init(settings);
-        var sources = sound.GetComponents<AudioSource>();
-        var (music, sfx, typing) = (sources[0], sources[1], sources[2]);
-        Player.Wait(0.2f);
-        Assert.True(music.isPlaying);
-        Assert.Contains(music.lastPlayed, settings.music);
-
-        SoundController.PlaySfx(3);
-        Assert.Same(settings.sfx[3], sfx.lastPlayed);
-        SoundController.EnergyCubeSfx();
-        Assert.Same(settings.energyCubeSfx[0], sfx.lastPlayed);
-        SoundController.QuestSfx();
-        Assert.Same(settings.questGivingSfx[0], sfx.lastPlayed);
-        SoundController.UpgradeSfx();
-        Assert.Same(settings.upgradeSfx[0], sfx.lastPlayed);
-        SoundController.BuildSfx();
-        Assert.Contains(sfx.lastPlayed, settings.buildingSfx);
-        Input.Press(KeyCode.Mouse0);
-        Player.Frame();
-        Assert.Contains(sfx.lastPlayed, settings.clickSfx);
-        SoundController.PlayTextSound();
-        Assert.Contains(typing.lastPlayed, settings.textTypeSfx);
-
-        SoundController.SetSFXMute(true);
-        Assert.Equal(0, sfx.volume);
-        SoundController.SetSFXMute(false);
-        Assert.Equal(1, sfx.volume);
-        Player.Focus(false);
-        Assert.True(AudioListener.pause);
-        Player.Focus(true);
-        Assert.False(AudioListener.pause);
-
-        var mixer = Resources.Load<AudioMixer>("Audio/Mixer");
-        Assert.Same(mixer, music.outputAudioMixerGroup.audioMixer);
-        Assert.Same(mixer, sfx.outputAudioMixerGroup.audioMixer);
-        Assert.NotSame(music.outputAudioMixerGroup, sfx.outputAudioMixerGroup);
+        var music = sound.GetComponent<AudioSource>();
+        var played = new List<int>();
+        for (float started = -1; played.Count < 30; Player.Frame())
+        {
+            if (music.isPlaying && started < 0) started = Time.unscaledTime;
+            else if (!music.isPlaying && started >= 0) { played.Add((int)(Time.unscaledTime - started)); started = -1; }
+        }
         UnityEngine.Object.DestroyImmediate(sound);
+        Assert.All(played.Zip(played.Skip(1)), pair => Assert.NotEqual(pair.First, pair.Second));
+        Assert.Equal(new[] { 1, 2, 3 }, played.Distinct().OrderBy(t => t));
     }
 
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static UnityEngine.SceneBuilding;
 
-/// <summary>The rules under achievements, music and the fog of war.</summary>
+/// <summary>The rules under achievements and the fog of war.</summary>
 public class ExtrasRules
 {
     public ExtrasRules()
@@ -114,28 +114,6 @@ public class ExtrasRules
             UnityEngine.Object.DestroyImmediate(galaxy.gameObject);
         }
         finally { Debug.Out = logOut; }
-    }
-
-    [Fact]
-    public void MusicGoesOnWithANewTrackNeverTheSameTwiceInARow()
-    {
-        if (Isolated.Fork(this)) return;
-        var tracks = Enumerable.Range(1, 3).Select(i => new AudioClip().Set("seconds", i + 0.5f)).ToList();
-        var settings = ScriptableObject.CreateInstance<SoundControllerSettings>();
-        settings.music = tracks;
-        var sound = Make("T", null, typeof(SoundController));
-        sound.GetComponent<SoundController>().Init(settings);
-        var music = sound.GetComponent<AudioSource>();
-        var played = new List<AudioClip>();
-        for (float until = 0; played.Count < 30; Player.Frame())
-        {
-            if (!music.isPlaying || Time.unscaledTime < until) continue;
-            played.Add(music.lastPlayed);
-            until = Time.unscaledTime + music.lastPlayed.length - 0.01f;
-        }
-        UnityEngine.Object.DestroyImmediate(sound);
-        Assert.All(played.Zip(played.Skip(1)), pair => Assert.NotSame(pair.First, pair.Second));
-        Assert.All(tracks, t => Assert.Contains(t, played));
     }
 
     [Fact]

@@ -71,7 +71,7 @@ public class GamePlay
     const string Pick = "Canvas/Bonuses/Choice/Bonus(Clone)";
 
     [Fact]
-    public void J8_ABuildingCardPlacesItsBuildingPaysPatternsAndBonuses()
+    public void J8_J9_BuildingsArePlacedAndPaidWhileTheDaysRunTheirNewsEventAndWeekEnd()
     {
         if (Isolated.Fork(this)) return;
         NewRun("click Canvas/Cards/Card0", "mouse 2 0 0", "mouse 0 1 0", "wait 0.2");
@@ -79,37 +79,24 @@ public class GamePlay
         Build((1, 0), (2, 0));
         Assert.Equal(new[] { 100f + 3 + 3, 100 + 5, 1 }, new[] { Value("Bus"), Value("Work"), Value("Patterns") });
         var cubes = Value("DataCubes");
-        Build((3, 0));
+        Assert.Contains("newsDescription \"<b></b>The new city opens its doors.", Build((3, 0)));
         Assert.Equal(cubes + 1, Value("DataCubes"));
         Build((3, 1), (3, 2));
-        Run("wait 3", "click " + Event + "Solution(Clone)", "wait 2", "click " + Event + "Close(Clone)"); // the day-5 event
-        Build((3, 3), (4, 3), (5, 3), (6, 3), (7, 3));
-        Run("wait 3"); // the week end
+        Assert.Contains("Solution(Clone) \"", Run("wait 3", "screen")); // the day-5 event
+        Run("click " + Event + "Solution(Clone)", "wait 2", "click " + Event + "Close(Clone)");
+        Assert.Contains("EndWeekPanel", Build((3, 3), (4, 3), (5, 3), (6, 3), (7, 3)));
+        Assert.Equal(1, Value("Week"));
+        Run("wait 3");
+        var gover = Value("Gover");
         Build((8, 3));
         Run("wait 4"); // the spendings
+        Assert.Equal(11, Value("Day"));
+        Assert.Equal(gover - 40, Value("Gover"));
         var elite = Value("Elite");
         Build((8, 4));
         Assert.Equal(elite, Value("Elite")); // the heart's first sensor of two
         Build((8, 5));
         Assert.Equal(elite + 10, Value("Elite"));
-    }
-
-    [Fact]
-    public void J9_TenTurnsRunTheDaysNewsEventAndWeekEnd()
-    {
-        if (Isolated.Fork(this)) return;
-        NewRun();
-        Assert.Contains("newsDescription \"<b></b>The new city opens its doors.", Build((1, 0), (2, 0), (3, 0)));
-        Build((-1, 0), (-2, 0));
-        Assert.Contains("Solution(Clone) \"", Run("wait 3", "screen")); // the day-5 event
-        Run("click " + Event + "Solution(Clone)", "wait 2", "click " + Event + "Close(Clone)");
-        Assert.Contains("EndWeekPanel", Build((0, 1), (0, 2), (0, 3), (0, -1), (0, -2)));
-        Assert.Equal(1, Value("Week"));
-        Run("wait 3");
-        Build((-3, 0));
-        Run("wait 4");
-        Assert.Equal(11, Value("Day"));
-        Assert.Equal(100 - 40, Value("Gover"));
     }
 
     [Fact]

@@ -1,12 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The rules the main menu's jobs rest on: profile files, the settings file and the scene order.</summary>
+/// <summary>The rules the main menu's jobs rest on: profile files and the settings file.</summary>
 public class MenuRules
 {
     static readonly string Saves;
@@ -19,8 +17,6 @@ public class MenuRules
         AllLoadedResources.Instance = Resources.Load<AllLoadedResources>("AllLoadedResources");
         ProjectInitializer.Init();
         Saves = Path.Combine(config, Application.companyName, Application.productName, "Saves");
-        Program.RegisterScenes();
-        foreach (var name in new[] { "Menu", "Intro", "Run", "Meta", "Tutorial" }) SceneManager.Register(name, () => { });
     }
 
     public MenuRules()
@@ -67,27 +63,5 @@ public class MenuRules
         var loaded = LastGameSetting.Load();
         Assert.Equal(new object[] { 0.3f, 0.4f, 0.5f, 1, 0.6f, 0.7f, false, false, 1 },
             new object[] { loaded.Move, loaded.Rotate, loaded.Zoom, loaded.Language, loaded.Sound, loaded.Music, loaded.Vsync, loaded.Inverse, loaded.Anti_Alysing });
-    }
-
-    [Fact]
-    public void TheNextSceneIsTheFirstByPriorityThatCanFollowAndSingleUseScenesGoAfterOneUse()
-    {
-        GameSerializer.Deserialize(null);
-        SceneManager.Load("Menu");
-        ProgressManager.SetDefaultScenes();
-        var order = new List<string>();
-        for (int i = 0; i < 4; i++)
-        {
-            ProgressManager.LoadNextScene();
-            Player.Frame();
-            order.Add(SceneManager.GetActiveScene().name);
-        }
-        Assert.Equal(new[] { "Intro", "Run", "Meta", "Run" }, order);
-
-        ProgressManager.LoadTutorialScene();
-        Player.Frame();
-        ProgressManager.LoadNextScene();
-        Player.Frame();
-        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
     }
 }

@@ -80,7 +80,7 @@ public class MetaProgression
         }
         finally
         {
-            foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects()) UnityEngine.Object.DestroyImmediate(root);
+            foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.gameObject.scene == SceneManager.GetActiveScene())) UnityEngine.Object.DestroyImmediate(t.gameObject);
         }
 
         var save = GameSerializer.Serialize();

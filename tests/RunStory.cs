@@ -128,6 +128,11 @@ public class RunStory
         Assert.Contains("Text \"Talk to the union\"", Run("click Canvas/Cards/Card0", "mouse 0 -2 0", "wait 1", "screen"));
         Run("click Canvas/Tasks/TaskView(Clone)", "wait 2");
         Assert.NotEqual(Vector3.zero, GameObject.Find("CameraRig").transform.position);
+        DialogController.Instance.StartDialog(Resources.Load<DialogPart>("DialogParts/Union"));
+        Run("wait 2", "key Space", "wait 1", "key Space", "wait 1");
+        Run("click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2", "click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2", "wait 2"); // the second choice, then Close
+        Assert.Equal(100000, Resources.Load<TaskLine>("TaskLines/Build").GetTaskIndex());
+        Assert.DoesNotContain("Talk to the union", Run("screen"));
     }
 
     [Fact]
@@ -243,22 +248,6 @@ public class RunStory
         new AddTextGameEvent { textGameEvent = Resources.Load<TextGameEvent>("TextGameEvents/Blackout") }.Activate();
         controller.PlayRandomEvent();
         Assert.Equal(new[] { "Blackout", "Blackout" }, graveyard.Select(e => e.name));
-    }
-
-    [Fact]
-    public void ATaskLineEndsWithItsDialogTask()
-    {
-        if (Isolated.Fork(this)) return;
-        var line = Resources.Load<TaskLine>("TaskLines/Build");
-        new ActivateQuestLine().Set("questLine", line).Activate();
-        line.GetCurrentTask().ForceComplete();
-        line.GetCurrentTask().ForceComplete();
-        Assert.Contains("Text \"Talk to the union\"", Run("wait 1", "screen"));
-        DialogController.Instance.StartDialog(Resources.Load<DialogPart>("DialogParts/Union"));
-        Run("wait 2", "key Space", "wait 1", "key Space", "wait 1");
-        Run("click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2", "click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2", "wait 2"); // the second choice, then Close
-        Assert.Equal(100000, line.GetTaskIndex());
-        Assert.DoesNotContain("Talk to the union", Run("screen"));
     }
 
     [Fact]

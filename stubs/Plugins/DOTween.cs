@@ -102,7 +102,6 @@ namespace DG.Tweening
             playing = true;
         }
         public bool IsActive() => active;
-        public YieldInstruction WaitForCompletion() => new WaitCondition(() => active && !completed);
     }
 
     public class Tweener : Tween
@@ -119,7 +118,7 @@ namespace DG.Tweening
     public sealed class Sequence : Tween
     {
         readonly List<(float at, Tween tween, TweenCallback callback)> items = new List<(float, Tween, TweenCallback)>();
-        float lastAppend, appliedTime = -1;
+        float appliedTime = -1;
         internal Sequence() { ease = Ease.Linear; }
         public override float Duration() => items.Count == 0 ? 0 : items.Max(i => i.at + (i.tween?.Length() ?? 0));
         internal override void Begin() { }
@@ -130,8 +129,7 @@ namespace DG.Tweening
             items.Add((at, tween, callback));
             return this;
         }
-        public Sequence Append(Tween t) { float at = Duration(); lastAppend = at; return Add(at, t, null); }
-        public Sequence Join(Tween t) => Add(lastAppend, t, null);
+        public Sequence Append(Tween t) => Add(Duration(), t, null);
         public Sequence Insert(float at, Tween t) => Add(at, t, null);
         public Sequence AppendInterval(float interval) { items.Add((Duration() + interval, null, null)); return this; }
 

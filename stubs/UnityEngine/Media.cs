@@ -12,8 +12,6 @@ namespace UnityEngine
         public float volume = 1, pitch = 1;
         public bool loop;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
-        /// <summary>The last clip started.</summary>
-        public AudioClip lastPlayed { get; private set; }
         public bool isPlaying => AudioListener.pause ? playingUntil >= 0 : Time.unscaledTime < playingUntil;
         public void Play() => Start(clip);
         public void PlayOneShot(AudioClip c) => Start(c);
@@ -23,7 +21,6 @@ namespace UnityEngine
         void Start(AudioClip c)
         {
             if (c == null) return;
-            lastPlayed = c;
             playingUntil = Time.unscaledTime + (loop ? float.PositiveInfinity : c.length);
         }
     }
@@ -36,13 +33,12 @@ namespace UnityEngine
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixerGroup : Object { public AudioMixer audioMixer; }
+    public class AudioMixerGroup : Object { }
 
     public class AudioMixer : Object
     {
         readonly Dictionary<string, float> values = new Dictionary<string, float>();
         public bool SetFloat(string name, float value) { values[name] = value; return true; }
-        public bool GetFloat(string name, out float value) => values.TryGetValue(name, out value);
     }
 }
 

@@ -206,11 +206,6 @@ namespace UnityEngine
             foreach (var mb in behaviours.ToList()) if (!mb.destroyed && mb.awoken) Call(mb, "OnApplicationQuit");
         }
 
-        public static void Focus(bool focus)
-        {
-            foreach (var mb in behaviours.ToList()) if (Live(mb)) Call(mb, "OnApplicationFocus", focus);
-        }
-
         /// <summary>Runs the [RuntimeInitializeOnLoadMethod] methods of the given assembly.</summary>
         public static void RunInitializers(Assembly assembly, RuntimeInitializeLoadType when)
         {
@@ -246,7 +241,6 @@ namespace UnityEngine
                 case WaitForSeconds _ when Time.time < resumeAt - 1e-4f: return;
                 case Coroutine c when !c.done: return;
                 case AsyncOperation op when !op.isDone: return;
-                case WaitCondition w when w.keepWaiting(): return;
             }
             Step();
         }
@@ -277,11 +271,6 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-    sealed class WaitCondition : YieldInstruction
-    {
-        internal readonly Func<bool> keepWaiting;
-        internal WaitCondition(Func<bool> keepWaiting) { this.keepWaiting = keepWaiting; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }

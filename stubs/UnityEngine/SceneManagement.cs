@@ -14,11 +14,6 @@ namespace UnityEngine.SceneManagement
         internal int handle;
         public string name => handle > 0 ? SceneManager.names[handle - 1] : handle < 0 ? "DontDestroyOnLoad" : "";
         public bool IsValid() => handle != 0;
-        public GameObject[] GetRootGameObjects()
-        {
-            var h = handle;
-            return GameObject.all.Where(g => g && g.transform.parent == null && g.scene.handle == h).ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public bool Equals(Scene other) => handle == other.handle;

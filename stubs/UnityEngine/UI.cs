@@ -24,9 +24,7 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current => FindObjectOfType<EventSystem>();
         public static bool pointerOverUI;
-        public GameObject currentSelectedGameObject { get; private set; }
         public bool IsPointerOverGameObject() => pointerOverUI;
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
     }
 }
 
@@ -52,7 +50,7 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
+        public void Select() { }
     }
 
     public class Button : Selectable, IPointerClickHandler
