@@ -32,6 +32,7 @@ class BonusGenerator : SerializedMonoBehaviour
     public Cell CheckBonus(Vector2Int position)
     {
         Cell cell;
+        if (random == null) { random = FixRandom.Create(); random.Skip(150); } // after GameStarter.Awake counts the run
         if (CheckPosition(position) && Instance.DataCubeBonus)
         {
             cell = new Cell(position, emptyBuilding);
@@ -68,8 +69,6 @@ class BonusGenerator : SerializedMonoBehaviour
     void Awake()
     {
         Instance = this;
-        random = FixRandom.Create();
-        random.Skip(150);
         AddBannedPlace(Vector2Int.zero);
         AddBannedPlace(Vector2Int.zero.Around());
     }

@@ -62,6 +62,7 @@ public class RunJobs
         foreach (var shown in new[] { "House(Clone)", "Bus \"103\"", "text \"Festival\"", "text \"Grant\"", "text \"Meet the mayor\"", "Reach business: 103/150" })
             Assert.Contains(shown, back);
         Assert.Equal(left.Split("\n").Count(l => l.Contains("text \"")), back.Split("\n").Count(l => l.Contains("text \"")));
+        Assert.Equal(left.Split("\n").Count(l => l.Contains("Gray(Clone)")), back.Split("\n").Count(l => l.Contains("Gray(Clone)"))); // the same map
         foreach (var key in new[] { "Scene", "TaskManagerTaskLine", "BuildingProgresSaverConstructionPlan", "BuildingProgresSaverDeckSaver", "TextGameEventControllerSaveLoaderDeck" })
             Assert.Equal(save[key], Save(game)[key]);
     }
