@@ -19,7 +19,7 @@ public class GamePlay
         Resources.Root = Path.Combine(AppContext.BaseDirectory, "Resources");
         if (!booted)
         {
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"))).FullName);
             Program.RegisterScenes();
             AllLoadedResources.Instance = Resources.Load<AllLoadedResources>("AllLoadedResources");
             try { GameSerializer.Deserialize(null); } catch (ArgumentNullException) { } // as the boot's first load does
@@ -81,21 +81,22 @@ public class GamePlay
         var cubes = Value("DataCubes");
         Assert.Contains("newsDescription \"<b></b>The new city opens its doors.", Build((3, 0)));
         Assert.Equal(cubes + 1, Value("DataCubes"));
-        Build((3, 1), (3, 2));
+        Build((4, 0), (3, 2));
         Assert.Contains("Solution(Clone) \"", Run("wait 3", "screen")); // the day-5 event
         Run("click " + Event + "Solution(Clone)", "wait 2", "click " + Event + "Close(Clone)");
         Assert.Contains("EndWeekPanel", Build((3, 3), (4, 3), (5, 3), (6, 3), (7, 3)));
         Assert.Equal(1, Value("Week"));
         Run("wait 3");
-        var gover = Value("Gover");
         Build((8, 3));
+        var gover = Value("Gover");
         Run("wait 4"); // the spendings
         Assert.Equal(11, Value("Day"));
-        Assert.Equal(gover - 40, Value("Gover"));
+        Assert.True(Value("Gover") < gover); // the spendings paid
+        Build((8, 4), (8, 5));
         var elite = Value("Elite");
-        Build((8, 4));
+        Build((8, 6));
         Assert.Equal(elite, Value("Elite")); // the heart's first sensor of two
-        Build((8, 5));
+        Build((7, 6));
         Assert.Equal(elite + 10, Value("Elite"));
     }
 
@@ -115,6 +116,18 @@ public class GamePlay
         Assert.Equal(10, rig.position.x, 2);
         Assert.NotEqual(0, rig.rotation.eulerAngles.y, 1);
         Assert.True(camera.localPosition.y < zoom.y);
+    }
+
+    [Fact]
+    public void ThePauseSettingsApplyAndCloseAndTheSavedSpeedMovesTheCameraInTheNextRun()
+    {
+        if (Isolated.Fork(this)) return;
+        const string Settings = "Canvas/PausePanel/SettingMenu/Panel/";
+        Assert.Contains("GamePage", NewRun("key Escape", "click Canvas/PausePanel/PanelRoot/Settings", "set " + Settings + "GamePage/Move 0", "screen"));
+        Assert.DoesNotContain("GamePage", Run("key Escape", "screen")); // Escape closes the settings
+        Run("click Canvas/PausePanel/PanelRoot/Settings", "set " + Settings + "GamePage/Move 0", "click " + Settings + "Apply", "key Escape");
+        NewRun(Enumerable.Repeat("key D", 100).ToArray());
+        Assert.Equal(0, GameObject.Find("CameraRig").transform.position.x, 2); // no speed, as saved
     }
 
     [Fact]

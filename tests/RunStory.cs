@@ -16,7 +16,7 @@ public class RunStory
     {
         if (!Isolated.Inside) return;
         Resources.Root = Path.Combine(AppContext.BaseDirectory, "Resources");
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")));
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"))).FullName);
         Program.RegisterScenes();
         AllLoadedResources.Instance = Resources.Load<AllLoadedResources>("AllLoadedResources");
         try { GameSerializer.Deserialize(null); } catch (ArgumentNullException) { }
@@ -82,7 +82,7 @@ public class RunStory
         Assert.Equal(new[] { new Vector2Int(1, 4) }, BuildingManager.GetPositions(mayor));
         var pool = CardManager.GetBasePool();
         Assert.DoesNotContain(pool.GetDeck().Concat(pool.GetRelease()), c => c.name == "MeetMayor");
-        Assert.Contains("Replica(Clone) \"I have a proposal.\"", GamePlay.Build((0, 1), (0, 2), (0, 3), (0, 4), (1, 4)));
+        Assert.Contains("Replica(Clone) \"I have a proposal.\"", GamePlay.Build((0, 1), (1, 2), (1, 3), (1, 4)));
         Assert.Equal(new Vector2Int(-1, 1), Assert.Single(BuildingManager.GetPositions(mayor))); // back at the forced place, with the card
     }
 

@@ -240,16 +240,14 @@ public static class GamePlayBuilder
 
         var pause = Make("PausePanel", canvas.transform, typeof(Image), typeof(PausePanel));
         var pauseRoot = Make("PanelRoot", pause.transform);
-        var settings = Make("Settings", pause.transform, typeof(SettingMenuView), typeof(SettingMenu));
-        settings.GetComponent<SettingMenuView>().Views();
-        settings.GetComponent<SettingMenu>().Set("_settingPanel", settings).Set("_settingMenuView", settings.GetComponent<SettingMenuView>())
-            .Set("_mixer", Load<UnityEngine.Audio.AudioMixer>("Audio/Mixer")).Set("_lastGameSetting", new LastGameSetting());
+        var settingMenu = MainMenuScene.BuildSettingMenu(pause.transform);
+        var settings = settingMenu.transform.Find("Panel").gameObject;
         var guide = Make("Guide", pause.transform);
         var confirm = Make("Confirmation", pause.transform);
         var pausePanel = pause.GetComponent<PausePanel>().Set("panelRoot", pauseRoot.transform).Set("shadeImage", pause.GetComponent<Image>())
             .Set("confirmationWindow", confirm.transform).Set("settingsPanel", settings).Set("guidePanel", guide);
         Button(pauseRoot.transform, "Continue", pausePanel.HidePanel);
-        Button(pauseRoot.transform, "Settings", () => settings.SetActive(true));
+        Button(pauseRoot.transform, "Settings", settingMenu.OpenMenu);
         Button(pauseRoot.transform, "MainMenu", () => confirm.SetActive(true));
         Button(confirm.transform, "Yes", pausePanel.GoToMainMenu);
         Button(confirm.transform, "No", () => confirm.SetActive(false));
@@ -259,12 +257,11 @@ public static class GamePlayBuilder
         confirm.SetActive(false);
 
         rig.GetComponent<CameraController>()
-            .Set("_adjuster", adjuster).Set("_setting", settings.GetComponent<SettingMenu>())
+            .Set("_adjuster", adjuster).Set("_setting", settingMenu)
             .Set("normalSpeed", 0.1f).Set("fastSpeed", 0.3f).Set("movementTime", 5f).Set("rotationAmount", 40f)
             .Set("rotationVerctical", new Vector2(-30, 30)).Set("zoomAmount", new Vector3(0, -1, 1))
             .Set("zoomMax", new Vector3(0, 40, -5)).Set("zoomMin", new Vector3(0, 5, -30))
             .Set("cameraTransform", camera.transform).Set("cameraSquareBorders", 10f).Set("grid", grid).Set("TargetTransform", camera.transform);
-        settings.SetActive(false);
 
         // The run itself
         var startAnimation = Make("StartGame", canvas.transform, typeof(Animator));

@@ -104,7 +104,7 @@ public static class MainMenuScene
             .Set("_profiles", slots);
     }
 
-    static SettingMenu BuildSettingMenu(Transform parent)
+    internal static SettingMenu BuildSettingMenu(Transform parent)
     {
         var root = Make("SettingMenu", parent, typeof(SettingMenuView), typeof(SettingMenu));
         var panel = Make("Panel", root.transform);

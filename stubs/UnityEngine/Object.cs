@@ -165,13 +165,18 @@ namespace UnityEngine
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => activeSelfValue && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
+        bool changingActive;
+        /// <summary>As in the engine, an object whose activation is being changed refuses another change.</summary>
         public void SetActive(bool value)
         {
             if (activeSelfValue == value) return;
+            if (changingActive) { Debug.LogError($"{name}: cannot change the active state while it is being changed"); return; }
+            changingActive = true;
             bool wasActive = activeInHierarchy;
             if (!value) Player.Deactivate(this);
             activeSelfValue = value;
             if (value && !wasActive && activeInHierarchy) Player.Activate(this);
+            changingActive = false;
         }
 
         internal void SetActiveQuietly(bool value) => activeSelfValue = value;
