@@ -11,6 +11,7 @@ public class CardUIForCheat : CardUI
         button = GetComponent<Button>();
         button.onClick.AddListener(OnClick);
     }
+    private void Start() { } // keeps the card the cheat menu gave, where CardUI's Start would draw one from the deck
     public void GetCard(Card setCard)
     {
         Card = setCard;

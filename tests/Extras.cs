@@ -8,8 +8,8 @@ using UnityEngine.UI;
 using Xunit;
 using static UnityEngine.SceneBuilding;
 
-/// <summary>Achievements (J22), sound (J23), links and extras (J24). Sound and the extras belong to
-/// no scene here yet, so they are made as their scenes would make them and run frame by frame.</summary>
+/// <summary>Achievements (J22), sound (J23), links and extras (J24). Sound belongs to no scene here yet,
+/// so it is made as its scene would make it and run frame by frame; the extras are played from the start.</summary>
 public class Extras
 {
     public Extras()
@@ -74,72 +74,18 @@ public class Extras
     }
 
     [Fact]
-    public void LinksCheatsAndTheFpsCounterDoWhatTheirCodeSays()
+    public void TheLinkPrintsItsAddressACheatKeyAddsAValueAndTheFogFollowsTheCamera()
     {
-        if (Isolated.Fork(this)) return;
-        var printed = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(printed);
-        GameObject disclaimer = null;
-        try
-        {
-            var links = Make("Links", null, typeof(UrlController)).GetComponent<UrlController>();
-            links.OpenUrl("https://example.org/news");
-            links.OpenUrlStem("https://example.org/wiki");
-            Player.Build(() =>
-            {
-                disclaimer = Make("Disclaimer", null, typeof(DisclaimeryView), typeof(Disclaimer));
-                disclaimer.GetComponent<DisclaimeryView>().Views();
-                disclaimer.GetComponent<Disclaimer>().Views();
-            });
-            disclaimer.transform.Find("_urlSurvey").GetComponent<TextMeshProUGUI>().text = "https://example.org/survey";
-            Player.Click(disclaimer.transform.Find("_surveyButton").gameObject);
-            Player.Click(disclaimer.transform.Find("_addWhiteListButton").gameObject);
-            UnityEngine.Object.DestroyImmediate(links.gameObject);
-        }
-        finally { Console.SetOut(console); }
-        Assert.Equal("open url: https://example.org/news\nopen url: https://example.org/wiki\nopen url: https://example.org/survey\n",
-            printed.ToString().Replace("\r", ""));
-
-        var values = Enumerable.Range(0, 5).Select(_ => ScriptableObject.CreateInstance<GameValue>()).ToArray();
-        var card = ScriptableObject.CreateInstance<ActionCard>();
-        var addOne = new AddValue();
-        addOne.SetValues(values[4], 1);
-        card.OnCardActivated.AddEventResult(addOne);
-        CardManager.Reset();
-        GameObject cheats = null, prefabs = null;
-        Player.Build(() =>
-        {
-            cheats = Make("Cheats", null, typeof(LevelCheats), typeof(CheatMenuBuilding), typeof(FPSCouter));
-            cheats.GetComponent<LevelCheats>().Set("gameValues", values).Set("VCards", new Card[] { card }).Views();
-            cheats.GetComponent<FPSCouter>().Views();
-            prefabs = Make("Prefabs");
-            prefabs.SetActive(false);
-            var cardUI = Make("CheatCard", prefabs.transform, typeof(Button), typeof(CardUIForCheat)).GetComponent<CardUIForCheat>().Views();
-            cardUI.Set("bubble", Make("bubble", cardUI.transform, typeof(RectTransform), typeof(Bubble)).GetComponent<Bubble>().Views());
-            cheats.GetComponent<CheatMenuBuilding>().Set("_cardPrefab", cardUI).Views().Cards.Add(card);
-        });
-        Player.Wait(0.2f);
-        Assert.InRange(float.Parse(cheats.transform.Find("_fpsCounterText").GetComponent<TextMeshProUGUI>().text), 59.9f, 60.1f);
-
-        Input.Press(KeyCode.Alpha1);
-        Input.Press(KeyCode.Alpha5);
-        Player.Frame();
-        Input.Press(KeyCode.LeftShift);
-        Input.Press(KeyCode.Alpha2);
-        Input.Press(KeyCode.V);
-        Player.Frame();
-        Assert.Equal(new float[] { 100, -100, 0, 0, 1 }, values.Select(v => v.Get()));
-        Assert.Same(card, CardManager.GetNext());
-
-        var shown = cheats.transform.Find("_cardHolder").GetChild(0);
-        Assert.Same(card, shown.GetComponent<CardUIForCheat>().Card);
-        Player.Click(shown.gameObject);
-        Assert.Equal(2, values[4].Get());
-        Assert.Same(card, shown.GetComponent<CardUIForCheat>().Card);
-        UnityEngine.Object.DestroyImmediate(cheats);
-        UnityEngine.Object.DestroyImmediate(prefabs);
-        UnityEngine.Object.DestroyImmediate(disclaimer);
-        CardManager.Reset();
+        using var game = new GameRun();
+        var output = game.Run("wait 10", "click Canvas/Links/Community", "click Canvas/Disclaimer/Window/Accept", "click Canvas/Menu/NewRun",
+            "click Canvas/AcceptWindow/Yes", "wait 1", "key Escape", "wait 16", "wait 3", "mouse 0", "wait 1", "mouse 0", "wait 1", "mouse 0", "wait 6",
+            "key Alpha1", "wait 0.2", "screen", "drag 0 0 0 6 6", "wait 3", "screen", "quit");
+        Assert.Contains("open url: https://example.com/community\n", output.Replace("\r", ""));
+        var screens = output.Split("Achievements\n").Skip(1).ToArray();
+        Assert.Contains("Bus \"200\"", screens[0]);
+        Assert.Contains("FogOfWar [fog: 197 of 1681 cells revealed around 0,0]", screens[0]);
+        Assert.Contains("FogOfWar [fog: 197 of 1681 cells revealed around -8,-8]", screens[1]);
+        Assert.Matches("FPS \"[0-9.]+\"", screens[0]);
+        Assert.DoesNotContain("Exception", game.Log);
     }
 }

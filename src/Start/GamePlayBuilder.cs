@@ -31,7 +31,16 @@ public static class GamePlayBuilder
             if (model.transform.childCount > 0) continue;
             Make("Mesh", model.transform, typeof(MeshRenderer), typeof(Animator), typeof(Optimisation.AnimatorSoftCuller));
             if (name.StartsWith("Heart")) model.AddComponent<AnimatorTriggerThrower>().Set("Index", name == "HeartA" ? 0 : 1).Set("animator", model.GetComponentInChildren<Animator>(true));
-            if (name == "Lights") model.AddComponent<BuildingAnimationSequences>();
+            if (name == "Lights") Lights(model);
+            if (name is "House" or "Factory" or "Office") model.AddComponent<BuildingPlaceAnimator>();
+            if (name == "neutralGray") model.transform.Find("Mesh").gameObject.AddComponent<Optimisation.OffAnimatorByTime>().Set("workTime", 2f);
+            if (name is "Bonus" or "BonusDataCube") Make("Icon", model.transform, typeof(SpriteRenderer), typeof(FloatingUpSprite));
+            if (name is "Mayor" or "UnionLeader") // a person shows the card it takes above its head, turned to the camera
+            {
+                Make("Direction", Make("CardPoint", model.transform).transform, typeof(DirectionToMainCamera));
+                var shower = name == "Mayor" ? model.AddComponent<CardShower>() : model.AddComponent<CardShowerOffset>().Set("_offset", new Vector3(0, 2, 0));
+                shower.Set("card", Load<Card>(name == "Mayor" ? "Cards/MeetMayor" : "Cards/MeetUnion")).Set("passiveCardUIPrefab", PassiveCard());
+            }
         }
     }
 
@@ -50,6 +59,10 @@ public static class GamePlayBuilder
         var camera = Make("Main Camera", rig.transform, typeof(Camera), typeof(UniversalAdditionalCameraData), typeof(AudioListener));
         camera.tag = "MainCamera";
         camera.transform.localPosition = new Vector3(0, 20, -10);
+        var fog = Make("FogOfWar", null, typeof(csFogWar), typeof(RefreshFogPosition)); // the level around the camera's start, seen from the rig
+        var fogMidPoint = Make("MidPoint", fog.transform).transform;
+        fog.GetComponent<csFogWar>().Set("levelData", new csFogWar.LevelData(41, 41)).Set("levelMidPoint", fogMidPoint).Set("revealer", rig.transform).Set("sightRange", 8);
+        fog.GetComponent<RefreshFogPosition>().Set("_midPoint", fogMidPoint).Set("_camera", rig.transform);
 
         var frame = Make("LightFrame", prefabs.transform, typeof(LightFrame));
         var particle = Make("BuildParticle", prefabs.transform, typeof(ParticleSystem), typeof(PEDestoryTimed));
@@ -116,6 +129,13 @@ public static class GamePlayBuilder
             var warning = Make(name + "Warning", text.transform, typeof(TextMeshProUGUI), typeof(GameValueToTextBacklight));
             warning.GetComponent<GameValueToTextBacklight>().Set("gameValue", Value(name)).Set("subGameValue", Value("Spendings/" + name + "Spending"));
         }
+        foreach (var name in Fractions) // the fraction's name shows while the pointer is over its value
+        {
+            var bubble = Make(name + "Bubble", values.transform.Find(name), typeof(TextMeshProUGUI));
+            bubble.GetComponent<TextMeshProUGUI>().text = name;
+            bubble.SetActive(false);
+            values.transform.Find(name).gameObject.AddComponent<ResourceBubble>().Set("_bubble", bubble);
+        }
         Make("Week", values.transform, typeof(TextMeshProUGUI), typeof(GameValueToText)).GetComponent<GameValueToText>()
             .Set("gameValue", Value("Week")).Set("Format", "Week {0:0}");
         Make("DataCubes", values.transform, typeof(TextMeshProUGUI), typeof(GameValueToText)).GetComponent<GameValueToText>().Set("gameValue", Value("DataCubes"));
@@ -136,6 +156,7 @@ public static class GamePlayBuilder
             .Set("scores", Fractions.Select(f => Make("Red" + f, red.transform)).ToArray())
             .Set("scoreValues", Fractions.Select(f => Value(f)).ToArray())
             .Set("spendingValues", Fractions.Select(f => Value("Spendings/" + f + "Spending")).ToArray());
+        red.transform.Find("RedDays").gameObject.AddComponent<Image>().gameObject.AddComponent<UIImageLoopFade>(); // the red days blink
         var deck = Make("Deck", canvas.transform, typeof(Button));
         dialogPanel.Set("flyingCardPrefab", flyingCard).Set("deckTransform", deck.transform).Views();
         Make("IncomeVisualizator", canvas.transform, typeof(UIIncomeVisualizator)).GetComponent<UIIncomeVisualizator>()
@@ -167,6 +188,9 @@ public static class GamePlayBuilder
         endWeek.GetComponent<EndWeekPanel>().Set("weekCounter", Value("Week")).Set("dayCounter", days.GetComponent<UIDayCounter>())
             .Set("endOfWeekKey", ContextKey.Get("EndOfWeek")).Set("EnableTime", 3f).Views();
         Make("Text", endWeek.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "Week over";
+        var weekOver = endWeek.transform.Find("Text").gameObject.AddComponent<UIGameValueTextReplacer>();
+        weekOver.keyString = "Week [0] over";
+        weekOver.gameValues.Add(Value("Week"));
 
         // Events, quick events and news
         var events = Make("EventPanel", canvas.transform, typeof(Image), typeof(UIEventPanel));
@@ -199,6 +223,7 @@ public static class GamePlayBuilder
         taskView.image = Make("Image", taskView.transform, typeof(Image)).GetComponent<Image>();
         Make("Tasks", canvas.transform, typeof(TaskManager)).GetComponent<TaskManager>()
             .Set("taskVeiwPrefab", taskView).Set("heartBuildingsController", heart);
+        canvas.transform.Find("Tasks").gameObject.AddComponent<TaskEffector>().Set("targetTask", Load<TaskLine>("TaskLines/Main"));
 
         // Deck, end of game, pause with settings
         var deckCard = Make("DeckCard", prefabs.transform, typeof(DeckCardView)).GetComponent<DeckCardView>().Views();
@@ -265,6 +290,18 @@ public static class GamePlayBuilder
             .Set("cameraTransform", camera.transform).Set("cameraSquareBorders", 10f).Set("grid", grid).Set("TargetTransform", camera.transform);
         settings.SetActive(false);
 
+        // Cheats: keys 1-7 add to the values below (Shift takes away), V/B/N/M put cards first in the deck, G/H/J/K/L
+        // complete the current task of a task line, Y starts the next text event; a menu of building cards and the FPS
+        var cheats = Make("Cheats", canvas.transform, typeof(LevelCheats), typeof(CheatMenuBuilding), typeof(FPSCouter));
+        cheats.GetComponent<LevelCheats>()
+            .Set("gameValues", Fractions.Concat(new[] { "DataCubes", "LevelValues/Statuses/Crime", "LevelValues/Statuses/Happiness" }).Select(Value).ToArray())
+            .Set("taskLines", All<TaskLine>("TaskLines/Main", "TaskLines/Build", "TaskLines/Final", "Quests/QuestsBusiness", "Quests/QuestsWorker"))
+            .Set("VCards", All<Card>("Cards/House")).Set("BCards", All<Card>("Cards/Factory")).Set("NCards", All<Card>("Cards/Office"))
+            .Set("MCards", All<Card>("Cards/MeetMayor", "Cards/MeetUnion")).Set("events", All<TextGameEvent>("TextGameEvents/Blackout", "TextGameEvents/Strike"));
+        cheats.GetComponent<CheatMenuBuilding>().Set("_cardPrefab", CheatCard()).Set("_cardHolder", Make("CheatCards", cheats.transform).transform)
+            .Set("Cards", All<Card>("Cards/House", "Cards/Factory", "Cards/Office").ToList());
+        cheats.GetComponent<FPSCouter>().Set("_fpsCounterText", Make("FPS", cheats.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>());
+
         // The run itself
         var startAnimation = Make("StartGame", canvas.transform, typeof(Animator));
         Make("fill", Make("Fill_BG", startAnimation.transform).transform, typeof(Image)).GetComponent<Image>().fillAmount = 0;
@@ -285,6 +322,44 @@ public static class GamePlayBuilder
                 new AddQuestNews { newsItem = Load<NewsItem>("News/Welcome") }, new AddQuestNews { newsItem = Load<NewsItem>("News/Harbor") },
                 new ActivateQuestLine().Set("questLine", Load<TaskLine>("TaskLines/Main")),
                 new SetValue().Set("gameValue", Value("Hearts/Heart0")).Set("Value", 1f) }.ToList());
+    }
+
+    /// <summary>A lamp turned four ways: the side that faces the building's rotation counts its lights.</summary>
+    static void Lights(GameObject model)
+    {
+        model.AddComponent<RotationBuildingAnimationSequences>();
+        var counter = Make("Counter", model.transform, typeof(TextMeshPro), typeof(AnimationCounter)).GetComponent<AnimationCounter>();
+        counter.Set("text", counter.GetComponent<TextMeshPro>()).Set("onZero", new UnityEngine.Events.UnityEvent());
+        for (int i = 0; i < 4; i++)
+        {
+            var next = new UnityEngine.Events.UnityEvent();
+            next.AddPersistentListener(counter, "Add");
+            var side = Make("Side" + i, model.transform, typeof(BuildingAnimationSequences));
+            side.transform.localRotation = Quaternion.Euler(0, 90 * i, 0);
+            side.GetComponent<BuildingAnimationSequences>().Set("sequences", new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<UnityEngine.Events.UnityEvent>> { ["Next"] = new() { next } });
+        }
+    }
+
+    /// <summary>The card a person shows above its head (a kept asset like the models), made once.</summary>
+    static PassiveCardUI PassiveCard()
+    {
+        var card = Resources.Load<GameObject>("Prefabs/PassiveCard");
+        if (card.transform.childCount > 0) return card.GetComponent<PassiveCardUI>();
+        var bubble = Make("Bubble", card.transform, typeof(TextMeshProUGUI), typeof(Bubble)).GetComponent<Bubble>();
+        bubble.Set("bubbleText", bubble.GetComponent<TextMeshProUGUI>()).Set("fractionColorDictionary", Load<FractionColorDictionary>("FractionColors"));
+        return card.AddComponent<PassiveCardUI>().Set("bubble", bubble).Set("defaultCardBack", Load<Sprite>("Sprites/Cards/Back")).Views();
+    }
+
+    /// <summary>The cheat menu's card, a kept asset (as a prefab, no CardUI of the scene), made once.</summary>
+    static CardUIForCheat CheatCard()
+    {
+        var card = Resources.Load<GameObject>("Prefabs/CheatCard");
+        if (card.transform.childCount > 0) return card.GetComponent<CardUIForCheat>();
+        var bubble = Make("Bubble", card.transform, typeof(TextMeshProUGUI), typeof(Bubble)).GetComponent<Bubble>();
+        bubble.Set("bubbleText", bubble.GetComponent<TextMeshProUGUI>()).Set("fractionColorDictionary", Load<FractionColorDictionary>("FractionColors"))
+            .Set("bubbleCardPrefab", Resources.Load<GameObject>("Prefabs/CheatBubbleCard").AddComponent<BubbleCard>().Views());
+        card.AddComponent<Button>();
+        return card.AddComponent<CardUIForCheat>().Set("bubble", bubble).Set("button", card.GetComponent<Button>()).Set("defaultCardBack", Load<Sprite>("Sprites/Cards/Back")).Views();
     }
 
     static object Gray(string type, string model)

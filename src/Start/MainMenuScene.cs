@@ -36,6 +36,10 @@ public static class MainMenuScene
         ButtonWithLabel(menu.transform, "Profiles", "Profiles").onClick.AddPersistentListener(profileMenu, "OpenPanel");
         ButtonWithLabel(menu.transform, "Settings", "Settings").onClick.AddPersistentListener(mainMenu, "OpenSettingMenu");
         ButtonWithLabel(menu.transform, "Exit", "Exit").onClick.AddPersistentListener(mainMenu, "ExitGame");
+        foreach (var button in menu.GetComponentsInChildren<Button>(true)) // a label lights up under the pointer
+            button.gameObject.AddComponent<ButtonHiliter>().Set("_textHighlite", button.GetComponentInChildren<TextMeshProUGUI>()).Set("_changeColor", Color.yellow);
+        var links = Make("Links", canvas.transform, typeof(UrlController)).GetComponent<UrlController>();
+        ButtonWithLabel(links.transform, "Community", "Community").onClick.AddPersistentListener(links, "OpenUrl", "https://example.com/community");
 
         var accept = Make("AcceptWindow", canvas.transform);
         Label(accept.transform, "Text", "NewRunQuestion");

@@ -51,6 +51,7 @@ public static class TutorialScene
         // The message panel, the hint and the way back to the menu
         var view = Make("TutorialView", canvas, typeof(TutorialView));
         view.GetComponent<TutorialView>().Views();
+        Make("Frame", view.transform, typeof(Image), typeof(AnimatedTutorialFrame)); // a frame that pulses round the message
         view.SetActive(false);
         var hint = Make("Hint", canvas, typeof(Image), typeof(TutorialHint));
         Make("Text", hint.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "Tutorial_Hint";

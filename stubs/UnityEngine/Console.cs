@@ -1,6 +1,6 @@
 // Stand-in for the Unity player's window and input: the console. Between frames it reads commands
 // from a reader, one a line (click, key, mouse, drag, scroll, set, wait, screen, quit), and `screen` prints the
-// active objects of the loaded scenes as an indented tree with their texts and control values.
+// active objects of the loaded scenes as an indented tree with their texts, control values and the fog's revealed cells.
 using System;
 using System.Globalization;
 using System.IO;
@@ -145,6 +145,8 @@ namespace UnityEngine
                     case Slider s: sb.Append(" [slider ").Append(s.value.ToString(CultureInfo.InvariantCulture)).Append(']'); break;
                     case TMP_Dropdown d: sb.Append(" [dropdown ").Append(d.value).Append(d.value < d.options.Count ? ": " + d.options[d.value].text : "").Append(']'); break;
                     case TMP_InputField i: sb.Append(" [input \"").Append(i.text).Append("\"]"); break;
+                    case csFogWar f when f.revealer: sb.Append(" [fog: ").Append(f.RevealedCount).Append(" of ").Append(f.fogColors.Length)
+                        .Append(" cells revealed around ").Append(Mathf.RoundToInt(f.revealer.position.x)).Append(',').Append(Mathf.RoundToInt(f.revealer.position.z)).Append(']'); break;
                     case Image im when im.fillAmount < 1: sb.Append(" [fill ").Append(im.fillAmount.ToString("0.##", CultureInfo.InvariantCulture)).Append(']'); break;
                 }
             }
