@@ -25,6 +25,7 @@ public class ProgressManager
     public static void SetDefaultScenes()
     {
         Debug.Log("SetDefaultScenes Start");
+        activeScenes.Clear();
         activeScenes.AddRange(Resources.LoadAll<Scene>("Scenes/Default"));
         Debug.Log("SetDefaultScenes End");
 

@@ -66,4 +66,15 @@ public class RunJobs
         foreach (var key in new[] { "Scene", "TaskManagerTaskLine", "BuildingProgresSaverConstructionPlan", "BuildingProgresSaverDeckSaver", "TextGameEventControllerSaveLoaderDeck" })
             Assert.Equal(save[key], Save(game)[key]);
     }
+
+    [Fact]
+    public void ANewRunOverARecordedOneStartsFresh()
+    {
+        using var game = new GameRun();
+        Assert.Contains("House(Clone)", Screens(game.Run(Then("click Canvas/Cards/Card0", "wait 0.1", "mouse 0 1 0", "wait 1", "screen")))[2]);
+        var fresh = Screens(game.Run(NewRun.Append("screen").Append("quit").ToArray()))[2];
+        Assert.DoesNotContain("House(Clone)", fresh);
+        Assert.Contains("Bus \"100\"", fresh);
+        Assert.Equal("[\"GamePlay\",\"MainMenu\",\"MetaProgression\"]", (string)Save(game)["Scene"]);
+    }
 }

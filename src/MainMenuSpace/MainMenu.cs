@@ -59,9 +59,10 @@ namespace MainMenuSpace
 
         public void LoadNextScene()
         {
-            // Resets to the default scene list before loading, so this starts a fresh run rather
-            // than continuing.
+            // Resets to the default scene list and drops the recorded run before loading, so this
+            // starts a fresh run rather than continuing.
             ProgressManager.SetDefaultScenes();
+            BuildingProgresSaver.Reset();
             ProgressManager.LoadNextScene();
         }
 
