@@ -147,13 +147,29 @@ public class GamePlay
     }
 
     [Fact]
-    public void J20_TheFinalComicEndsWithTheEndPanelInTheRun()
+    public void J20_TheMainLineLeadsToTheFinalLineWhoseEndShowsTheFinalComicTheCreditsAndTheEndPanel()
     {
         if (Isolated.Fork(this)) return;
         NewRun();
-        new ShowFinalComics().Activate();
-        Assert.Contains("Text \"FinalComics_1\"", Run("wait 0.5", "screen"));
-        var end = Run("key Escape", $"wait {FinalComicsPanel.CreditsSeconds + 1}", "screen");
+        var main = Resources.Load<TaskLine>("TaskLines/Main");
+        for (int i = 0; i < 3; i++) main.GetCurrentTask().ForceComplete();
+        Assert.Contains("Text \"Reach workers: 100/1000\"", Run("screen"));
+        Resources.Load<GameValue>("GameValues/Work").Set(1000);
+        var first = Run("wait 0.5", "screen");
+        Assert.Contains("Page1", first);
+        Assert.Contains("Text \"FinalComics_1\"", first);
+        Assert.Contains("Text \"FinalComics_1\"", Run("key Space", "wait 0.2", "screen"));
+        Assert.Contains("Text \"FinalComics_2\"", Run("mouse 0", "wait 0.2", "screen"));
+        var third = Run("key Space", "wait 0.2", "screen");
+        Assert.Contains("Text \"FinalComics_3\"", third);
+        Assert.DoesNotContain("Page1", third);
+
+        var credits = Run("key Escape", "wait 0.2", "screen");
+        Assert.Contains("Credits", credits);
+        Assert.DoesNotContain("Captions", credits);
+        Assert.DoesNotContain("EndGamePanel", credits);
+
+        var end = Run($"wait {FinalComicsPanel.CreditsSeconds}", "screen");
         Assert.DoesNotContain("FinalComics", end);
         Assert.Contains("EndGamePanel", end);
     }

@@ -41,12 +41,19 @@ public class MetaProgression
     static MetaProgressionBonusAsset Bonus(string name) => Resources.Load<MetaProgressionBonusAsset>("MetaBonuses/" + name);
 
     [Fact]
-    public void AfterARunTheMetaSceneShowsTheRunAndUnlocksBonusesThatTheSaveKeepsForTheNextRun()
+    public void J19_ScoresPlayedInARunCountIntoTheMetaSceneAndUnlockBonusesThatTheSaveKeepsForTheNextRun()
     {
         if (Isolated.Fork(this)) return;
-        LoadSave(new[] { new { Key = "ScoreBusiness", Value = 160 }, new { Key = "ScoreWorker", Value = 20 } },
-            taskLines: new[] { new { Key = "QuestsBusiness", Value = 2 }, new { Key = "QuestsWorker", Value = 100000 } },
+        LoadSave(new[] { new { Key = "MetaElite", Value = 45 } },
+            taskLines: new[] { new { Key = "QuestsElite", Value = 0 }, new { Key = "QuestsWorker", Value = 100000 } },
             events: new[] { new { Key = "Strike", Value = 1 }, new { Key = "Investor", Value = 0 } });
+        BuildingProgresSaver.Reset();
+        SceneManager.Load(GamePlayBuilder.Name);
+        Player.Frame();
+        Run("wait 1");
+        CardManager.AddFirst(Resources.Load<Card>("Cards/Grant"));
+        Run("click Canvas/Cards/Card1", "wait 1", "click Canvas/Cards/Card1", "wait 1"); // the Grant of the hand, then the one stacked on the deck
+        Assert.Equal(10, Value("GameValues/LevelValues/Score/ScoreElite"));
         Resources.Load<MetaDialogHolder>("Dialogs/MetaDialogHolder").dialog = Resources.Load<DialogPart>("Dialogs/End/Bankrupt");
         SceneManager.Load(MetaProgressionScene.Name);
         try
@@ -56,9 +63,9 @@ public class MetaProgression
 
             var quests = Run("key Space", "wait 5", "screen");
             Assert.DoesNotContain("DialogPanel", quests);
-            Assert.Contains("\"Task_Business_2\"", quests);
-            Assert.DoesNotContain("Task_Business_3", quests);
-            Assert.Contains("\"Task_Worker_4\"", quests);
+            Assert.Contains("\"Elite score 10\"", quests);
+            Assert.DoesNotContain("Elite score 20", quests);
+            Assert.Contains("\"Workers score 40\"", quests);
 
             var events = Run("mouse 0", "wait 4", "screen");
             Assert.DoesNotContain("QuestProgress", events);
@@ -68,15 +75,12 @@ public class MetaProgression
 
             var counting = Run("click Canvas/LastRunEvents/Continue", "wait 2.5", "screen");
             Assert.DoesNotContain("LastRunEvents", counting);
-            Assert.DoesNotContain("Score \"160\"", counting);
-            Assert.Contains("Score \"160\"", Run("mouse 0", "mouse 0", "screen"));
+            Assert.Contains("Score \"55\"", Run("mouse 0", "mouse 0", "screen")); // counted up from the save's 45
 
             var end = Run("wait 5", "screen");
-            Assert.Contains("Business [fill 0.6]", end);
-            Assert.Contains("Worker [fill 0.4]", end);
-            Assert.Contains("bonusTitleText \"Bonus_BusinessPatron\"", end);
-            Assert.Contains("bonusTitleText \"Bonus_BusinessMagnate\"", end);
-            Assert.DoesNotContain("Bonus_WorkerUnion", end);
+            Assert.Contains("Elite [fill 0.1]", end);
+            Assert.Contains("bonusTitleText \"Bonus_EliteSalon\"", end);
+            Assert.DoesNotContain("Bonus_BusinessPatron", end);
         }
         finally
         {
@@ -86,13 +90,12 @@ public class MetaProgression
         var save = GameSerializer.Serialize();
         GameSerializer.Deserialize("");
         GameSerializer.Deserialize(save);
-        Assert.Equal(160, Value("GameValues/MetaValues/MetaBusiness"));
-        Assert.Equal(20, Value("GameValues/MetaValues/MetaWorker"));
-        Assert.Equal(0, Value("GameValues/LevelValues/Score/ScoreBusiness"));
-        Assert.True(Bonus("BusinessMagnate").IsActivated);
-        Assert.False(Bonus("WorkerUnion").IsActivated);
+        Assert.Equal(55, Value("GameValues/MetaValues/MetaElite"));
+        Assert.Equal(0, Value("GameValues/LevelValues/Score/ScoreElite"));
+        Assert.True(Bonus("EliteSalon").IsActivated);
+        Assert.False(Bonus("BusinessPatron").IsActivated);
         MetaProgressionBonusAsset.ApplyAllActive();
-        Assert.Equal(15, Value("GameValues/LevelValues/Score/ScoreBusiness"));
+        Assert.Equal(5, Value("GameValues/LevelValues/Score/ScoreElite"));
     }
 
     [Fact]

@@ -228,7 +228,7 @@ public static class GamePlayBuilder
             .Set("allDataCubeCount", Value("Bonuses/CubeBonuses")).Set("allDataHouseCount", Value("Bonuses/HouseBonuses"))
             .Set("bonusInGameUI", bonuses.GetComponent<BonusInGameUI>())
             .Set("cubeBonusAssetSets", All<BonusAssetSet>("BonusSets/CubesA", "BonusSets/CubesB"))
-            .Set("houseBonusAssetSets", All<BonusAssetSet>("BonusSets/CubesB"));
+            .Set("houseBonusAssetSets", All<BonusAssetSet>("BonusSets/Buildings"));
         var endGame = Make("EndGamePanel", canvas.transform, typeof(EndGamePanel));
         var endGamePanel = endGame.GetComponent<EndGamePanel>().Set("resourses", Fractions.Select(f => Value(f)).ToArray())
             .Set("endDialogs", All<DialogPart>("Dialogs/End/Bankrupt", "Dialogs/End/Riot", "Dialogs/End/Scandal", "Dialogs/End/Exodus"))
