@@ -153,8 +153,8 @@ public class GamePlay
         NewRun();
         var main = Resources.Load<TaskLine>("TaskLines/Main");
         for (int i = 0; i < 3; i++) main.GetCurrentTask().ForceComplete();
-        Assert.Contains("Text \"Reach workers: 100/1000\"", Run("screen"));
-        Resources.Load<GameValue>("GameValues/Work").Set(1000);
+        Assert.Contains("Text \"Reach workers: 100/200\"", Run("screen"));
+        Resources.Load<GameValue>("GameValues/Work").Set(200);
         var first = Run("wait 0.5", "screen");
         Assert.Contains("Page1", first);
         Assert.Contains("Text \"FinalComics_1\"", first);

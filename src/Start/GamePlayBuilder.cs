@@ -25,7 +25,7 @@ public static class GamePlayBuilder
     /// <summary>Fills the building model prefabs under Prefabs/Buildings (kept assets) once.</summary>
     static void BuildingModels()
     {
-        foreach (var name in new[] { "MainBuilding", "House", "Factory", "Office", "Garden", "neutralGray", "Bonus", "BonusDataCube", "Sensor", "HeartA", "HeartB", "Lights", "Mayor", "UnionLeader" })
+        foreach (var name in new[] { "MainBuilding", "House", "Factory", "Office", "Garden", "neutralGray", "BonusDataCube", "Sensor", "HeartA", "HeartB", "Lights", "Mayor", "UnionLeader" })
         {
             var model = Resources.Load<GameObject>("Prefabs/Buildings/" + name);
             if (model.transform.childCount > 0) continue;
