@@ -147,14 +147,15 @@ public class GamePlay
     }
 
     [Fact]
-    public void J20_TheMainLineLeadsToTheFinalLineWhoseEndShowsTheFinalComicTheCreditsAndTheEndPanel()
+    public void J20_TheBuildLineLeadsToTheFinalLineWhoseEndShowsTheFinalComicTheCreditsAndTheEndPanel()
     {
         if (Isolated.Fork(this)) return;
-        NewRun();
-        var main = Resources.Load<TaskLine>("TaskLines/Main");
-        for (int i = 0; i < 3; i++) main.GetCurrentTask().ForceComplete();
-        Assert.Contains("Text \"Reach workers: 100/200\"", Run("screen"));
-        Resources.Load<GameValue>("GameValues/Work").Set(200);
+        NewRun("click Canvas/Cards/Card2", "wait 2", "key Space", "wait 1", "key Space", "wait 1",
+            "click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)", "wait 1", "click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2"); // the mayor's "The government" starts the build line
+        var build = Resources.Load<TaskLine>("TaskLines/Build");
+        for (int i = 0; i < 3; i++) build.GetCurrentTask().ForceComplete();
+        Assert.Contains("Text \"Reach workers: 100/120\"", Run("screen"));
+        Resources.Load<GameValue>("GameValues/Work").Set(120);
         var first = Run("wait 0.5", "screen");
         Assert.Contains("Page1", first);
         Assert.Contains("Text \"FinalComics_1\"", first);
