@@ -25,7 +25,7 @@ public static class GamePlayBuilder
     /// <summary>Fills the building model prefabs under Prefabs/Buildings (kept assets) once.</summary>
     static void BuildingModels()
     {
-        foreach (var name in new[] { "MainBuilding", "House", "Factory", "Office", "Garden", "neutralGray", "Bonus", "BonusDataCube", "Sensor", "HeartA", "HeartB", "Lights", "Mayor", "UnionLeader" })
+        foreach (var name in new[] { "MainBuilding", "House", "Factory", "Office", "Garden", "neutralGray", "BonusDataCube", "Sensor", "HeartA", "HeartB", "Lights", "Mayor", "UnionLeader" })
         {
             var model = Resources.Load<GameObject>("Prefabs/Buildings/" + name);
             if (model.transform.childCount > 0) continue;
@@ -254,7 +254,7 @@ public static class GamePlayBuilder
             .Set("allDataCubeCount", Value("Bonuses/CubeBonuses")).Set("allDataHouseCount", Value("Bonuses/HouseBonuses"))
             .Set("bonusInGameUI", bonuses.GetComponent<BonusInGameUI>())
             .Set("cubeBonusAssetSets", All<BonusAssetSet>("BonusSets/CubesA", "BonusSets/CubesB"))
-            .Set("houseBonusAssetSets", All<BonusAssetSet>("BonusSets/CubesB"));
+            .Set("houseBonusAssetSets", All<BonusAssetSet>("BonusSets/Buildings"));
         var endGame = Make("EndGamePanel", canvas.transform, typeof(EndGamePanel));
         var endGamePanel = endGame.GetComponent<EndGamePanel>().Set("resourses", Fractions.Select(f => Value(f)).ToArray())
             .Set("endDialogs", All<DialogPart>("Dialogs/End/Bankrupt", "Dialogs/End/Riot", "Dialogs/End/Scandal", "Dialogs/End/Exodus"))
