@@ -30,7 +30,7 @@ public class GamePlay
         }
     }
 
-    static string NewRun(params string[] commands)
+    internal static string NewRun(params string[] commands)
     {
         BuildingProgresSaver.Reset();
         Resources.Load<GameValue>("GameValues/RunIndex").Set(0);

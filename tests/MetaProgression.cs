@@ -47,10 +47,7 @@ public class MetaProgression
         LoadSave(new[] { new { Key = "MetaElite", Value = 45 } },
             taskLines: new[] { new { Key = "QuestsElite", Value = 0 }, new { Key = "QuestsWorker", Value = 100000 } },
             events: new[] { new { Key = "Strike", Value = 1 }, new { Key = "Investor", Value = 0 } });
-        BuildingProgresSaver.Reset();
-        SceneManager.Load(GamePlayBuilder.Name);
-        Player.Frame();
-        Run("wait 1");
+        GamePlay.NewRun();
         CardManager.AddFirst(Resources.Load<Card>("Cards/Grant"));
         Run("click Canvas/Cards/Card1", "wait 1", "click Canvas/Cards/Card1", "wait 1"); // the Grant of the hand, then the one stacked on the deck
         Assert.Equal(10, Value("GameValues/LevelValues/Score/ScoreElite"));

@@ -34,7 +34,7 @@ public static class GamePlayBuilder
             if (name == "Lights") Lights(model);
             if (name is "House" or "Factory" or "Office") model.AddComponent<BuildingPlaceAnimator>();
             if (name == "neutralGray") model.transform.Find("Mesh").gameObject.AddComponent<Optimisation.OffAnimatorByTime>().Set("workTime", 2f);
-            if (name is "Bonus" or "BonusDataCube") Make("Icon", model.transform, typeof(SpriteRenderer), typeof(FloatingUpSprite));
+            if (name == "BonusDataCube") Make("Icon", model.transform, typeof(SpriteRenderer), typeof(FloatingUpSprite));
             if (name is "Mayor" or "UnionLeader") // a person shows the card it takes above its head, turned to the camera
             {
                 Make("Direction", Make("CardPoint", model.transform).transform, typeof(DirectionToMainCamera));
@@ -131,10 +131,11 @@ public static class GamePlayBuilder
         }
         foreach (var name in Fractions) // the fraction's name shows while the pointer is over its value
         {
-            var bubble = Make(name + "Bubble", values.transform.Find(name), typeof(TextMeshProUGUI));
+            var value = values.transform.Find(name);
+            var bubble = Make(name + "Bubble", value, typeof(TextMeshProUGUI));
             bubble.GetComponent<TextMeshProUGUI>().text = name;
             bubble.SetActive(false);
-            values.transform.Find(name).gameObject.AddComponent<ResourceBubble>().Set("_bubble", bubble);
+            value.gameObject.AddComponent<ResourceBubble>().Set("_bubble", bubble);
         }
         Make("Week", values.transform, typeof(TextMeshProUGUI), typeof(GameValueToText)).GetComponent<GameValueToText>()
             .Set("gameValue", Value("Week")).Set("Format", "Week {0:0}");
@@ -187,11 +188,12 @@ public static class GamePlayBuilder
         var endWeek = Make("EndWeekPanel", canvas.transform, typeof(EndWeekPanel));
         endWeek.GetComponent<EndWeekPanel>().Set("weekCounter", Value("Week")).Set("dayCounter", days.GetComponent<UIDayCounter>())
             .Set("endOfWeekKey", ContextKey.Get("EndOfWeek")).Set("EnableTime", 3f).Views();
-        Make("Text", endWeek.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "Week over";
-        Button(endWeek.transform, "Exit", endWeek.GetComponent<EndWeekPanel>().Exit);
-        var weekOver = endWeek.transform.Find("Text").gameObject.AddComponent<UIGameValueTextReplacer>();
+        var weekOverText = Make("Text", endWeek.transform, typeof(TextMeshProUGUI));
+        weekOverText.GetComponent<TextMeshProUGUI>().text = "Week over";
+        var weekOver = weekOverText.AddComponent<UIGameValueTextReplacer>();
         weekOver.keyString = "Week [0] over";
         weekOver.gameValues.Add(Value("Week"));
+        Button(endWeek.transform, "Exit", endWeek.GetComponent<EndWeekPanel>().Exit);
 
         // Events, quick events and news
         var events = Make("EventPanel", canvas.transform, typeof(Image), typeof(UIEventPanel));
@@ -222,9 +224,9 @@ public static class GamePlayBuilder
         var taskView = Make("TaskView", prefabs.transform, typeof(TaskView)).GetComponent<TaskView>();
         taskView.text = Make("Text", taskView.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
         taskView.image = Make("Image", taskView.transform, typeof(Image)).GetComponent<Image>();
-        Make("Tasks", canvas.transform, typeof(TaskManager)).GetComponent<TaskManager>()
-            .Set("taskVeiwPrefab", taskView).Set("heartBuildingsController", heart);
-        canvas.transform.Find("Tasks").gameObject.AddComponent<TaskEffector>().Set("targetTask", Load<TaskLine>("TaskLines/Main"));
+        var tasks = Make("Tasks", canvas.transform, typeof(TaskManager));
+        tasks.GetComponent<TaskManager>().Set("taskVeiwPrefab", taskView).Set("heartBuildingsController", heart);
+        tasks.AddComponent<TaskEffector>().Set("targetTask", Load<TaskLine>("TaskLines/Main"));
 
         // Deck, end of game, pause with settings
         var deckCard = Make("DeckCard", prefabs.transform, typeof(DeckCardView)).GetComponent<DeckCardView>().Views();
@@ -343,8 +345,7 @@ public static class GamePlayBuilder
     {
         var card = Resources.Load<GameObject>("Prefabs/PassiveCard");
         if (card.transform.childCount > 0) return card.GetComponent<PassiveCardUI>();
-        var bubble = Make("Bubble", card.transform, typeof(TextMeshProUGUI), typeof(Bubble)).GetComponent<Bubble>();
-        bubble.Set("bubbleText", bubble.GetComponent<TextMeshProUGUI>()).Set("fractionColorDictionary", Load<FractionColorDictionary>("FractionColors"));
+        var bubble = CardBubble(card.transform, null);
         return card.AddComponent<PassiveCardUI>().Set("bubble", bubble).Set("defaultCardBack", Load<Sprite>("Sprites/Cards/Back")).Views();
     }
 
@@ -353,9 +354,7 @@ public static class GamePlayBuilder
     {
         var card = Resources.Load<GameObject>("Prefabs/CheatCard");
         if (card.transform.childCount > 0) return card.GetComponent<CardUIForCheat>();
-        var bubble = Make("Bubble", card.transform, typeof(TextMeshProUGUI), typeof(Bubble)).GetComponent<Bubble>();
-        bubble.Set("bubbleText", bubble.GetComponent<TextMeshProUGUI>()).Set("fractionColorDictionary", Load<FractionColorDictionary>("FractionColors"))
-            .Set("bubbleCardPrefab", Resources.Load<GameObject>("Prefabs/CheatBubbleCard").AddComponent<BubbleCard>().Views());
+        var bubble = CardBubble(card.transform, Resources.Load<GameObject>("Prefabs/CheatBubbleCard").AddComponent<BubbleCard>().Views());
         card.AddComponent<Button>();
         return card.AddComponent<CardUIForCheat>().Set("bubble", bubble).Set("button", card.GetComponent<Button>()).Set("defaultCardBack", Load<Sprite>("Sprites/Cards/Back")).Views();
     }
@@ -374,12 +373,18 @@ public static class GamePlayBuilder
     static void Card(string name, Transform parent, BubbleCard bubbleCard)
     {
         var card = Make(name, parent, typeof(Button), typeof(CardUI));
-        var bubble = Make("Bubble", card.transform, typeof(TextMeshProUGUI), typeof(Bubble)).GetComponent<Bubble>();
-        bubble.Set("bubbleText", bubble.GetComponent<TextMeshProUGUI>())
-            .Set("bubbleCardPrefab", bubbleCard).Set("fractionColorDictionary", Load<FractionColorDictionary>("FractionColors"));
+        var bubble = CardBubble(card.transform, bubbleCard);
         card.GetComponent<CardUI>().Set("bubble", bubble).Set("button", card.GetComponent<Button>())
             .Set("cardRect", Make("Rect", card.transform, typeof(RectTransform)).GetComponent<RectTransform>())
             .Set("defaultCardBack", Load<Sprite>("Sprites/Cards/Back")).Views();
+    }
+
+    /// <summary>A card's text bubble, in the fraction's colours.</summary>
+    static Bubble CardBubble(Transform card, BubbleCard bubbleCard)
+    {
+        var bubble = Make("Bubble", card, typeof(TextMeshProUGUI), typeof(Bubble)).GetComponent<Bubble>();
+        return bubble.Set("bubbleText", bubble.GetComponent<TextMeshProUGUI>())
+            .Set("bubbleCardPrefab", bubbleCard).Set("fractionColorDictionary", Load<FractionColorDictionary>("FractionColors"));
     }
 
     static FlyingObject Flying(string name, Transform parent)
