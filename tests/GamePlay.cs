@@ -154,7 +154,7 @@ public class GamePlay
             "click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)", "wait 1", "click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2"); // the mayor's "The government" starts the build line
         var build = Resources.Load<TaskLine>("TaskLines/Build");
         for (int i = 0; i < 3; i++) build.GetCurrentTask().ForceComplete();
-        Assert.Contains("Text \"Reach workers: 100/120\"", Run("screen"));
+        Assert.Contains("Text \"Reach workers: 100/120\"", Run("click Canvas/Bonuses/Choice/Bonus(Clone)", "screen")); // the mayor's worker score ended the workers' first quest step: a card to choose
         Resources.Load<GameValue>("GameValues/Work").Set(120);
         var first = Run("wait 0.5", "screen");
         Assert.Contains("Page1", first);

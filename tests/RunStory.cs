@@ -39,7 +39,7 @@ public class RunStory
     public void J10_ATextEventOffersSolutionsAndAppliesTheResolve()
     {
         if (Isolated.Fork(this)) return;
-        new PlayRandomTextEvent().Activate();
+        TextGameEventController.Instance.PlayTextEvent(Resources.Load<TextGameEvent>("TextGameEvents/Blackout"));
         var screen = Run("wait 1", "screen");
         Assert.Contains("EventText(Clone) \"Blackout\"", screen);
         Assert.Contains("Solution(Clone) \"Wait it out\" [button]", screen);

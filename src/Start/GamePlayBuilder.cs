@@ -321,6 +321,8 @@ public static class GamePlayBuilder
             .Set("onFirstRunStarted", new EventResult[] {
                 new AddQuestNews { newsItem = Load<NewsItem>("News/Welcome") }, new AddQuestNews { newsItem = Load<NewsItem>("News/Harbor") },
                 new ActivateQuestLine().Set("questLine", Load<TaskLine>("TaskLines/Main")),
+                new ActivateQuestLine().Set("questLine", Load<TaskLine>("Quests/QuestsBusiness")), new ActivateQuestLine().Set("questLine", Load<TaskLine>("Quests/QuestsElite")),
+                new ActivateQuestLine().Set("questLine", Load<TaskLine>("Quests/QuestsGovernment")), new ActivateQuestLine().Set("questLine", Load<TaskLine>("Quests/QuestsWorker")),
                 new SetValue().Set("gameValue", Value("Hearts/Heart0")).Set("Value", 1f) }.ToList());
     }
 
