@@ -319,11 +319,10 @@ public static class GamePlayBuilder
             .Set("events", new IGameEvent[] { Load<HardEvent>("HardEvents/EndOfTurn"), Load<HardEvent>("HardEvents/EndOfWeek"),
                 Load<GameEvent>("GameEvents/StartValues"), Load<GameEvent>("GameEvents/CrimeWave") }.ToList())
             .Set("onFirstRunStarted", new EventResult[] {
-                new AddQuestNews { newsItem = Load<NewsItem>("News/Welcome") }, new AddQuestNews { newsItem = Load<NewsItem>("News/Harbor") },
-                new ActivateQuestLine().Set("questLine", Load<TaskLine>("TaskLines/Main")),
-                new ActivateQuestLine().Set("questLine", Load<TaskLine>("Quests/QuestsBusiness")), new ActivateQuestLine().Set("questLine", Load<TaskLine>("Quests/QuestsElite")),
-                new ActivateQuestLine().Set("questLine", Load<TaskLine>("Quests/QuestsGovernment")), new ActivateQuestLine().Set("questLine", Load<TaskLine>("Quests/QuestsWorker")),
-                new SetValue().Set("gameValue", Value("Hearts/Heart0")).Set("Value", 1f) }.ToList());
+                new AddQuestNews { newsItem = Load<NewsItem>("News/Welcome") }, new AddQuestNews { newsItem = Load<NewsItem>("News/Harbor") } }
+                .Concat(All<TaskLine>("TaskLines/Main", "Quests/QuestsBusiness", "Quests/QuestsElite", "Quests/QuestsGovernment", "Quests/QuestsWorker")
+                    .Select(line => new ActivateQuestLine().Set("questLine", line)))
+                .Append(new SetValue().Set("gameValue", Value("Hearts/Heart0")).Set("Value", 1f)).ToList());
     }
 
     /// <summary>A lamp turned four ways: the side that faces the building's rotation counts its lights.</summary>
