@@ -19,7 +19,7 @@ public class GamePlay
         Resources.Root = Path.Combine(AppContext.BaseDirectory, "Resources");
         if (!booted)
         {
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"))).FullName);
+            Isolated.NewConfigFolder();
             Program.RegisterScenes();
             AllLoadedResources.Instance = Resources.Load<AllLoadedResources>("AllLoadedResources");
             try { GameSerializer.Deserialize(null); } catch (ArgumentNullException) { } // as the boot's first load does

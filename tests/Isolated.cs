@@ -38,6 +38,11 @@ public static class Isolated
         return true;
     }
 
+    /// <summary>Gives the saves and settings a new empty folder (XDG_CONFIG_HOME, which the process shares), so a
+    /// test reads no profile or Config.dat that another test left.</summary>
+    public static void NewConfigFolder() =>
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"))).FullName);
+
     class FreshLoad : AssemblyLoadContext
     {
         public FreshLoad() : base(isCollectible: true) { }

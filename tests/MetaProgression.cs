@@ -16,6 +16,7 @@ public class MetaProgression
     {
         if (!Isolated.Inside) return;
         Resources.Root = Path.Combine(AppContext.BaseDirectory, "Resources");
+        Isolated.NewConfigFolder();
         Program.RegisterScenes();
         AllLoadedResources.Instance ??= Resources.Load<AllLoadedResources>("AllLoadedResources");
         GameValueSaveSystem.Init();

@@ -16,7 +16,7 @@ public class RunStory
     {
         if (!Isolated.Inside) return;
         Resources.Root = Path.Combine(AppContext.BaseDirectory, "Resources");
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"))).FullName);
+        Isolated.NewConfigFolder();
         Program.RegisterScenes();
         AllLoadedResources.Instance = Resources.Load<AllLoadedResources>("AllLoadedResources");
         try { GameSerializer.Deserialize(null); } catch (ArgumentNullException) { }
