@@ -55,14 +55,17 @@ public class RunJobs
     public void J17_LeavingAndStartingAgainRestoresTheRun()
     {
         using var game = new GameRun();
-        var left = Screens(game.Run(Then("click Canvas/Cards/Card0", "wait 0.1", "mouse 0 1 0", "wait 1", "screen")))[2];
+        var left = Screens(game.Run(Then("click Canvas/Cards/Card0", "wait 0.1", "mouse 0 1 0", "wait 1",
+            "click Canvas/Cheats/CheatCards/CheatCard(Clone)#2", "wait 0.1", "mouse 0 1 1", "wait 1", "screen")))[2]; // a factory beside the house makes a garden
         var save = Save(game);
         Assert.Contains("\"Main\"", (string)save["TaskManagerTaskLine"]);
         var back = Screens(game.Run("wait 10", "click Canvas/Menu/Play", "wait 3", "screen", "quit"))[0];
-        foreach (var shown in new[] { "House(Clone)", "Bus \"103\"", "text \"Festival\"", "text \"Grant\"", "text \"Meet the mayor\"", "Reach business: 103/150" })
+        foreach (var shown in new[] { "House(Clone)", "Bus \"104\"", "text \"Festival\"", "text \"Grant\"", "text \"Meet the mayor\"", "Reach business: 104/150" })
             Assert.Contains(shown, back);
         Assert.Equal(left.Split("\n").Count(l => l.Contains("text \"")), back.Split("\n").Count(l => l.Contains("text \"")));
         Assert.Equal(left.Split("\n").Count(l => l.Contains("Gray(Clone)")), back.Split("\n").Count(l => l.Contains("Gray(Clone)"))); // the same map
+        Assert.Contains("Garden(Clone)", left);
+        Assert.Equal(left.Split("\n").Count(l => l.Contains("Garden(Clone)")), back.Split("\n").Count(l => l.Contains("Garden(Clone)")));
         foreach (var key in new[] { "Scene", "TaskManagerTaskLine", "BuildingProgresSaverConstructionPlan", "BuildingProgresSaverDeckSaver", "TextGameEventControllerSaveLoaderDeck" })
             Assert.Equal(save[key], Save(game)[key]);
     }
