@@ -62,10 +62,9 @@ public class RunJobs
         var back = Screens(game.Run("wait 10", "click Canvas/Menu/Play", "wait 3", "screen", "quit"))[0];
         foreach (var shown in new[] { "House(Clone)", "Bus \"104\"", "text \"Festival\"", "text \"Grant\"", "text \"Meet the mayor\"", "Reach business: 104/150" })
             Assert.Contains(shown, back);
-        Assert.Equal(left.Split("\n").Count(l => l.Contains("text \"")), back.Split("\n").Count(l => l.Contains("text \"")));
-        Assert.Equal(left.Split("\n").Count(l => l.Contains("Gray(Clone)")), back.Split("\n").Count(l => l.Contains("Gray(Clone)"))); // the same map
         Assert.Contains("Garden(Clone)", left);
-        Assert.Equal(left.Split("\n").Count(l => l.Contains("Garden(Clone)")), back.Split("\n").Count(l => l.Contains("Garden(Clone)")));
+        foreach (var kept in new[] { "text \"", "Gray(Clone)", "Garden(Clone)" }) // the same card texts, map and gardens
+            Assert.Equal(left.Split("\n").Count(l => l.Contains(kept)), back.Split("\n").Count(l => l.Contains(kept)));
         foreach (var key in new[] { "Scene", "TaskManagerTaskLine", "BuildingProgresSaverConstructionPlan", "BuildingProgresSaverDeckSaver", "TextGameEventControllerSaveLoaderDeck" })
             Assert.Equal(save[key], Save(game)[key]);
     }
