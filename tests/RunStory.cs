@@ -21,6 +21,7 @@ public class RunStory
         AllLoadedResources.Instance = Resources.Load<AllLoadedResources>("AllLoadedResources");
         try { GameSerializer.Deserialize(null); } catch (ArgumentNullException) { }
         ProjectInitializer.Init();
+        Player.Frame(); // the profile manager's object (its saves put off) keeps itself past scene loads in its Start
         ProgressManager.SetDefaultScenes();
         PlayerPrefs.SetString("CurrentPlayer", "Player");
         BuildingProgresSaver.Reset();
@@ -135,13 +136,30 @@ public class RunStory
         Assert.DoesNotContain("Talk to the union", Run("screen"));
     }
 
+    /// <summary>The program's frames wait for the game's background saves (Player.Frame); these frames do not, so a
+    /// test waits here until the running and the put-off saves are written (before leaving a scene, so that its own
+    /// save starts at once, and after it, before the restore reads it).</summary>
+    static void AwaitSaves()
+    {
+        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+        var running = (System.Collections.Generic.Dictionary<string, System.Threading.Tasks.Task>)typeof(ProfileManager).GetField("saveTasks", flags).GetValue(null);
+        var putOff = (System.Collections.IDictionary)typeof(ProfileManager).GetField("needToSaveData", flags).GetValue(null);
+        while (running.Values.Any(t => !t.IsCompleted) || putOff.Count > 0)
+        {
+            System.Threading.Tasks.Task.WaitAll(running.Values.ToArray());
+            Player.Frame();
+        }
+    }
+
     [Fact]
     public void QuestProgressSurvivesAReloadOfTheRun()
     {
         if (Isolated.Fork(this)) return;
         new ActivateQuestLine().Set("questLine", Resources.Load<TaskLine>("TaskLines/Build")).Activate();
         Run("wait 1", "click Canvas/Cards/Card0", "mouse 0 1 0", "wait 1");
+        AwaitSaves();
         SceneManager.Load(GamePlayBuilder.Name);
+        AwaitSaves();
         Assert.Contains("Text \"Build factories: 0/2\"", Run("wait 3", "screen"));
     }
 
