@@ -57,7 +57,7 @@ public class AchievementManager : MonoBehaviour
 
     public void ReCheckAchivement()
     {
-        foreach (Achievement achievement in _currentAchivments)
+        foreach (Achievement achievement in _currentAchivments.ToArray())
         {
             achievement.SubscribeAndRecheck();
         }

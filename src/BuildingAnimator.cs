@@ -83,7 +83,8 @@ public class BuildingAnimator : MonoBehaviour
         {
             DoTask(position);
         }
-        var instance = Instantiate(Instance.FramePrefab, Instance.buildings[new Key(position)]);
+        if (!Instance.buildings.TryGetValue(new Key(position), out var holder)) return;
+        var instance = Instantiate(Instance.FramePrefab, holder);
         instance.name = frameName;
         instance.localPosition = Instance.FramePrefab.position;
     }
@@ -179,7 +180,7 @@ public class BuildingAnimator : MonoBehaviour
 
     private static void DoTask(Vector2Int position)
     {
-        while (DoNextTask().position != position);
+        while (tasks.Count > 0 && DoNextTask().position != position);
     }
 
     private static Task DoNextTask()

@@ -37,14 +37,15 @@ public class CardPanelUI : MonoBehaviour, IGameValueListener
         }
     }
 
-    public void CheckCards()
+    public void CheckCards(Card removedCard)
     {
         var pool = CardManager.GetBasePool();
         foreach (CardUI button in buttons)
         {
-            if (!pool.CardIsInPool(button.Card))
+            if (button.Card == removedCard && !pool.CardIsInPool(button.Card))
             {
-                button.GetCard();
+                button.Card = CardManager.GetNext();
+                button.Card.OnGetInHand?.Invoke();
             }
         }
     }

@@ -34,6 +34,10 @@ public class Cell
         }
         types.Add(type);
         BuildingAnimator.SetTrigger(position, type.Model, rotation, trigger);
+        if(IsEmpty == true && type.IsCapital()){
+            BuildingAnimator.RemoveBuilding(position, null);
+        }
+        IsEmpty = IsEmpty && !type.IsCapital();
     }
 
     public void Add(BuildingType type, Quaternion rotation){

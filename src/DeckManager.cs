@@ -53,9 +53,7 @@ public class DeckManager : MonoBehaviour
         //check and sort by RndOrder
         for (int i = 0; i < deckedCards.Count; i++) { //remove all unactive and sets new
             if (deckedCards[i].card.isCardTieToDistrict) {//if card is cosmetic
-                colonyCards.Sort(delegate (Card x, Card y) {
-                    return RndOrder() - RndOrder();
-                });
+                colonyCards = colonyCards.OrderBy(c => RndOrder() + UnityEngine.Random.value).ToList();
 
                 Card cardToAdd = colonyCards[0]; //rnd card that tie to district
                 colonyCards.RemoveAt(0); 
@@ -84,9 +82,7 @@ public class DeckManager : MonoBehaviour
                 deckedCards[i] = new DeckedCard { card = cardToAdd, state = CardState.Active };
             } else if (i >= 3 && !deckedCards[i].card.isCardTieToDistrict)
             {
-                allCards.Sort(delegate (Card x, Card y) {
-                    return RndOrder() - RndOrder();
-                });
+                allCards = allCards.OrderBy(c => RndOrder() + UnityEngine.Random.value).ToList();
 
                 Card cardToAdd = allCards[0]; //rnd card that not tie to district
                 allCards.RemoveAt(0);

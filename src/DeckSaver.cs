@@ -64,7 +64,7 @@ public class DeckSaver
                 basePool.Add(item.Key);
             }
             var toArray = (cards.FirstOrDefault((g) => g.Key == CardSaveType.Hand) ?? emptyIterator).ToArray();
-            for (var i = 0; i < cardUIs.Length; i++)
+            for (var i = 0; i < cardUIs.Length && i < toArray.Length; i++)
             {
                 cardUIs[i].Card = toArray[i].Key;
             }

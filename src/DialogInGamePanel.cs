@@ -40,7 +40,7 @@ public class DialogInGamePanel : MonoBehaviour
 
     private void Update()
     {
-        if (isDialogActive)
+        if (isDialogActive && replicaIndex >= 0)
         {
             if (Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.Space))
             {

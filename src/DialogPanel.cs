@@ -43,7 +43,7 @@ public class DialogPanel : MonoBehaviour
 
     private void Update()
     {
-        if (isDialogActive)
+        if (isDialogActive && replicaIndex >= 0)
         {
             if (Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.Space))
             {

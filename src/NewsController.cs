@@ -91,8 +91,8 @@ public class NewsController : MonoBehaviour
         foreach (var item in currentPool)
         {
             string chance = item.ChanceString;
-            statuses.ForEach(s => chance = chance.Replace(s.name, s.Get().ToString()));
-            chance.Replace("\r", "");
+            statuses.ForEach(s => chance = chance.Replace(s.name, s.Get().ToString(System.Globalization.CultureInfo.InvariantCulture)));
+            chance = chance.Replace("\r", "");
 
             float chancesValue = float.Parse(table.Compute(chance, "").ToString());
             chancesValue = Mathf.Max(0, chancesValue);
@@ -144,8 +144,8 @@ public class NewsController : MonoBehaviour
         foreach (var item in defaultNewsPool)
         {
             string chance = item.ChanceString;
-            statuses.ForEach(s => chance = chance.Replace(s.name, s.Get().ToString()));
-            chance.Replace("\r", "");
+            statuses.ForEach(s => chance = chance.Replace(s.name, s.Get().ToString(System.Globalization.CultureInfo.InvariantCulture)));
+            chance = chance.Replace("\r", "");
 
             float chancesValue = float.Parse(table.Compute(chance, "").ToString());
             if (chancesValue < 0) chancesValue = 0;

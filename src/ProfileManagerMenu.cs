@@ -17,7 +17,8 @@ public class ProfileManagerMenu : MonoBehaviour
 
     void Start()
     {
-        int.TryParse(PlayerPrefs.GetString("CurrentPlayer", "-1"), out _currentProfile);
+        if (!int.TryParse(PlayerPrefs.GetString("CurrentPlayer", "-1"), out _currentProfile))
+            _currentProfile = -1;
         InitProfile();
         _holderProfile.SetActive(true);
         UpdateProfile();
@@ -106,6 +107,7 @@ public class ProfileManagerMenu : MonoBehaviour
                 RecreateProfile(-1, item);
                 continue;
             }
+            while (saveMames.Contains(recreateCount.ToString())) recreateCount += 1;
             RecreateProfile(recreateCount, item); 
             recreateCount += 1;
         }

@@ -254,8 +254,9 @@ public class SaveLoaderChildType<TData> : SaveLoader where TData : ScriptableObj
     public override void Deserialize(string value)
     {
         var allDataRelation = JsonConvert.DeserializeObject<Dictionary<System.Type, IEnumerable<string>>>(value)
+            .Where(typeNames => typeToNameToData.ContainsKey(typeNames.Key))
             .Select(typeNames => new { typeNames, NameToData = typeToNameToData[typeNames.Key] })
-            .SelectMany(a => a.typeNames.Value, (a, name) => a.NameToData[name]);
+            .SelectMany(a => a.typeNames.Value.Where(a.NameToData.ContainsKey), (a, name) => a.NameToData[name]);
 
         list.Set(allDataRelation);
     }

@@ -45,8 +45,8 @@ public class TaskLine : SerializedScriptableObject
             onLineStarted.Activate();
         }
 
-        // Outside a load, an unsavable current task is started from the task before it.
-        if (!isLoad && tasks[taskIndex].IsUnsavable)
+        // Outside a load, an unsavable current task past the first is started from the task before it.
+        if (!isLoad && taskIndex > 0 && tasks[taskIndex].IsUnsavable)
         {
             taskIndex--;
         }

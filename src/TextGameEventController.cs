@@ -100,8 +100,8 @@ public class TextGameEventController : MonoBehaviour
         foreach (var evt in textGameEvents)
         {
             string chance = evt.ChanceString;
-            statuses.ForEach(s => chance = chance.Replace(s.name, s.Get().ToString()));
-            chance.Replace("\r", "");
+            statuses.ForEach(s => chance = chance.Replace(s.name, s.Get().ToString(System.Globalization.CultureInfo.InvariantCulture)));
+            chance = chance.Replace("\r", "");
 	        var chanceFloat = float.Parse (dt.Compute (chance, "").ToString ());
             chanceFloat = Mathf.Max(0, chanceFloat);
             chances.Add(chanceFloat);
@@ -156,8 +156,8 @@ public class TextGameEventSolution
         foreach (var evt in EventSolutionResolveVariants)
         {
             string chance = evt.ChanceString;
-            statuses.ForEach(s => chance = chance.Replace(s.name, s.Get().ToString()));
-            chance.Replace("\r", "");
+            statuses.ForEach(s => chance = chance.Replace(s.name, s.Get().ToString(System.Globalization.CultureInfo.InvariantCulture)));
+            chance = chance.Replace("\r", "");
             var chanceFloat = float.Parse(dt.Compute(chance, "").ToString());
             chances.Add(chanceFloat);
             totalChanceSum += chanceFloat;

@@ -37,7 +37,7 @@ public class TutorialHint : MonoBehaviour, IPointerDownHandler
 
     public void ShowHint()
     {
-        GetComponentsInChildren<TextMeshProUGUI>()
+        GetComponentsInChildren<TextMeshProUGUI>(true)
             .ToList()
             .ForEach((t) => t.DOFade(1, 1));
         gameObject.SetActive(true);

@@ -103,7 +103,7 @@ public class UIDeckPanel : MonoBehaviour
     public void DeleteButtonYes()
     {
         CardManager.RemoveCard(deleteCardView.GetCard());
-        cardPanelUI.CheckCards();
+        cardPanelUI.CheckCards(deleteCardView.GetCard());
         deleteConfirmationRoot.gameObject.SetActive(false);
         HidePannel();
     }

@@ -98,6 +98,11 @@ public class ExtrasRules
             Assert.False(achievements["Builder"].isComplete);
             buildings.Add(1); // the fiftieth change
             Assert.True(achievements["Builder"].isComplete);
+            allRuns.Set(500);
+            manager.ReCheckAchivement(); // as the store's stats callback does: the last one completes and leaves the list
+            Assert.True(achievements["DataHoarder"].isComplete);
+            achievements["DataHoarder"].isComplete = false;
+            allRuns.Set(150);
             UnityEngine.Object.DestroyImmediate(kept);
 
             var galaxy = Make("Galaxy", null, typeof(GogGalaxyManager)).GetComponent<GogGalaxyManager>();

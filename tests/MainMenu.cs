@@ -56,12 +56,19 @@ public class MainMenuJobs
         Assert.DoesNotContain("Slot1\n        Create [button]\n          Label \"New profile\"\n        Profile", screens[1]);
         Assert.True(File.Exists(Path.Combine(game.SavesFolder, "0.save")));
         Assert.False(File.Exists(Path.Combine(game.SavesFolder, "1.save")));
-        Assert.Contains("\"CurrentPlayer\":\"0\"", File.ReadAllText(Path.Combine(game.ConfigHome, "unity3d", "GameStudio", "CityBuilder", "PlayerPrefs.json")));
+        var prefs = Path.Combine(game.ConfigHome, "unity3d", "GameStudio", "CityBuilder", "PlayerPrefs.json");
+        Assert.Contains("\"CurrentPlayer\":\"0\"", File.ReadAllText(prefs));
 
+        File.Copy(Path.Combine(game.SavesFolder, "0.save"), Path.Combine(game.SavesFolder, "7.save")); // a save of another name takes the first free slot
         screens = Screens(game.Run(Boot, "click Canvas/Menu/Profiles", "screen", "click " + Profiles + "Slot0/Profile/Delete", "wait 1", "screen", "quit"));
         Assert.Contains("PlayerName \"001\"", screens[0]);
         Assert.Contains("Slot0\n        Create [button]\n          Label \"New profile\"\n        Profile", screens[0]);
         Assert.Contains("PlayerName \"\"", screens[1]);
+        Assert.False(File.Exists(Path.Combine(game.SavesFolder, "0.save")));
+        Assert.True(File.Exists(Path.Combine(game.SavesFolder, "1.save")));
+
+        File.WriteAllText(prefs, File.ReadAllText(prefs).Replace("\"CurrentPlayer\":\"-1\"", "\"CurrentPlayer\":\"Player\"")); // the default save's name
+        Assert.Contains("PlayerName \"\"", game.Run(Boot, "screen", "quit"));
         Assert.False(File.Exists(Path.Combine(game.SavesFolder, "0.save")));
     }
 

@@ -67,8 +67,11 @@ public class RunStory
         Run("click Canvas/Dialog/DialogPanel/Content/DialogButton(Clone)#2"); // Close, after the hidden choice
         Assert.Null(DialogController.Instance.CurrentDialog);
         Assert.Equal(101, Value("Gover").Get()); // the end event
+        Run("wait 1");
         new StartDialog().Set("dialogPart", Resources.Load<DialogPart>("DialogParts/Mayor")).Activate(); // a second dialog in the run
-        Assert.Contains("Replica(Clone) \"I have a proposal.\"", Run("wait 2", "screen"));
+        var screen2 = Run("wait 0.1", "key Space", "wait 2", "screen"); // a press while the panel slides in skips no line
+        Assert.Contains("Replica(Clone) \"I have a proposal.\"", screen2);
+        Assert.DoesNotContain("Whom do we back?", screen2);
     }
 
     [Fact]
@@ -109,7 +112,10 @@ public class RunStory
         Assert.DoesNotContain("<b>Strike", screen);
         NewsController.Instance.HideFreshNews();
         Run("wait 2");
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        Value("LevelValues/Statuses/Crime").Set(0.5f); // the strike's chance 1 + Crime, on a system with a decimal comma
         NewsController.Instance.ShowFreshNews(1);
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         Assert.Contains("newsDescription \"<b>Strike\\n<color=#F4C09D>Refuse", Run("wait 2", "screen"));
         Assert.Equal(100 + 1 - 2, Value("Work").Get()); // the harbor quest news, then the strike news
         NewsController.Instance.HideFreshNews();
@@ -164,6 +170,19 @@ public class RunStory
     }
 
     [Fact]
+    public void ASavedHandSmallerThanTheSceneCardsRestoresIntoTheFirstCards()
+    {
+        if (Isolated.Fork(this)) return;
+        var saver = (ISimpleCollection<System.Collections.Generic.KeyValuePair<Card, DeckSaver.CardSaveType>>)typeof(DeckSaver)
+            .GetMethod("GetSaveLoadedMediator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+        var house = Resources.Load<Card>("Cards/House");
+        var tax = Resources.Load<Card>("Cards/Tax");
+        saver.Set(new[] { new System.Collections.Generic.KeyValuePair<Card, DeckSaver.CardSaveType>(house, DeckSaver.CardSaveType.Deck), new(tax, DeckSaver.CardSaveType.Hand) });
+        Assert.Equal(new[] { house }, CardManager.GetBasePool().GetDeck());
+        Assert.Contains(UnityEngine.Object.FindObjectsByType<CardUI>(FindObjectsInactive.Include, FindObjectsSortMode.None), c => c.Card == tax);
+    }
+
+    [Fact]
     public void ValueAndActivationTasksCompleteInTurnAndTheLastEndsTheLine()
     {
         if (Isolated.Fork(this)) return;
@@ -177,6 +196,10 @@ public class RunStory
         Assert.Contains("Text \"Wake the heart: 0/1\"", Run("wait 1", "screen"));
         Resources.Load<ActivateBuildingType>("BuildingTypes/HeartA").OnBuildingActivated.Invoke();
         Assert.Equal(100000, line.GetTaskIndex());
+        var build = Resources.Load<TaskLine>("TaskLines/Build");
+        Field<System.Collections.Generic.List<Task>>(build, "tasks")[0].IsUnsavable = true; // started outside a load, it starts at itself
+        new ActivateQuestLine().Set("questLine", build).Activate();
+        Assert.Contains("Text \"Build a house\"", Run("wait 1", "screen"));
     }
 
     [Fact]
@@ -245,8 +268,11 @@ public class RunStory
         Assert.Contains("Yes [button]", Run("click Canvas/DeckPanel/contentRoot/DeckCard(Clone)", "screen"));
         Run("click Canvas/DeckPanel/DeleteConfirmation/No");
         Assert.Equal(factories, Count("Factory"));
+        string Hand() => string.Join(" ", GameObject.Find("Canvas/Cards").GetComponentsInChildren<CardUI>().Select(c => c.Card.name));
+        var hand = Hand();
         Assert.DoesNotContain("DeckPanel", Run("click Canvas/DeckPanel/contentRoot/DeckCard(Clone)", "click Canvas/DeckPanel/DeleteConfirmation/Yes", "screen"));
         Assert.Equal(factories - 1, Count("Factory"));
+        Assert.Equal(hand, Hand()); // the hand holds none of the deleted card and keeps its cards
     }
 
     [Fact]

@@ -34,4 +34,23 @@ public class TutorialRules
         Player.Wait(1);
         Assert.DoesNotContain("\"Second\"", Player.Screen());
     }
+
+    [Fact]
+    public void AHintShownAgainAfterItWasHiddenShowsItsText()
+    {
+        if (Isolated.Fork(this)) return;
+        GameObject hint = null;
+        Player.Build(() => // as the tutorial scene makes it
+        {
+            hint = Make("Hint", Make("Canvas").transform, typeof(UnityEngine.UI.Image), typeof(TutorialHint));
+            Make("Text", hint.transform, typeof(TMPro.TextMeshProUGUI));
+            hint.GetComponent<TutorialHint>().Set("hintImage", hint.GetComponent<UnityEngine.UI.Image>());
+        });
+        hint.GetComponent<TutorialHint>().HideHint();
+        Player.Wait(2);
+        Assert.False(hint.activeSelf);
+        hint.GetComponent<TutorialHint>().ShowHint();
+        Player.Wait(2);
+        Assert.Equal(1, hint.GetComponentInChildren<TMPro.TextMeshProUGUI>().color.a);
+    }
 }

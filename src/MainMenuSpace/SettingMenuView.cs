@@ -119,7 +119,7 @@ namespace MainMenuSpace
         public void SetLanguage(int language)
         {
             _languageDropDown.value = language;
-            onLanguageChange(this, language);
+            onLanguageChange?.Invoke(this, language);
         }
 
         private void SubscribeGameSetting()
@@ -209,7 +209,7 @@ namespace MainMenuSpace
 
         public void OnVsyns(bool val)
         {
-            onVsyn(this, val);
+            onVsyn?.Invoke(this, val);
         }
 
         private void OnResolutionChange(int val)
