@@ -43,9 +43,11 @@ public class BonusInGameUI : MonoBehaviour
     /// <param name="onHideBonuses">after bonus choose</param>
     public void ShowBonuses(IEnumerable<BonusAsset> bonusAssets, System.Action onHideBonuses)
     {
-        panelQueue.TryShow(() => RealShowBonuses(bonusAssets, onHideBonuses));
-        
-        shadeText.text = LocalizationSettings.StringDatabase.GetLocalizedString("Upgrade");
+        panelQueue.TryShow(() =>
+        {
+            shadeText.text = LocalizationSettings.StringDatabase.GetLocalizedString("Upgrade");
+            RealShowBonuses(bonusAssets, onHideBonuses);
+        });
     }
     
     /// <summary>
@@ -55,9 +57,11 @@ public class BonusInGameUI : MonoBehaviour
     /// <param name="onHideBonuses">after bonus choose</param>
     public void ShowBonuses(IEnumerable<Card> cards, System.Action onHideBonuses)
     {
-        panelQueue.TryShow(() => RealShowBonuses(cards, onHideBonuses));
-        
-        shadeText.text = LocalizationSettings.StringDatabase.GetLocalizedString("Upgrade");
+        panelQueue.TryShow(() =>
+        {
+            shadeText.text = LocalizationSettings.StringDatabase.GetLocalizedString("Upgrade");
+            RealShowBonuses(cards, onHideBonuses);
+        });
     }
 
     /// <summary>
@@ -68,9 +72,11 @@ public class BonusInGameUI : MonoBehaviour
     /// <param name="titleStringKey">localization key of the title</param>
     public void ShowBonuses(IEnumerable<BonusAsset> bonusAssets, System.Action onHideBonuses, string titleStringKey)
     {
-        panelQueue.TryShow(() => RealShowBonuses(bonusAssets, onHideBonuses));
-
-        shadeText.text = LocalizationSettings.StringDatabase.GetLocalizedString(titleStringKey);
+        panelQueue.TryShow(() =>
+        {
+            shadeText.text = LocalizationSettings.StringDatabase.GetLocalizedString(titleStringKey);
+            RealShowBonuses(bonusAssets, onHideBonuses);
+        });
     }
     
     /// <summary>
@@ -81,9 +87,11 @@ public class BonusInGameUI : MonoBehaviour
     /// <param name="titleStringKey">localization key of the title</param>
     public void ShowBonuses(IEnumerable<Card> cards, System.Action onHideBonuses, string titleStringKey)
     {
-        panelQueue.TryShow(() => RealShowBonuses(cards, onHideBonuses));
-
-        shadeText.text = LocalizationSettings.StringDatabase.GetLocalizedString(titleStringKey);
+        panelQueue.TryShow(() =>
+        {
+            shadeText.text = LocalizationSettings.StringDatabase.GetLocalizedString(titleStringKey);
+            RealShowBonuses(cards, onHideBonuses);
+        });
     }
 
     //show upgrades animation
