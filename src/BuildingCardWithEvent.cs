@@ -12,8 +12,8 @@ public class BuildingCardWithEvent : BuildingCard
     protected override void TryAddResourse(Vector3 position)
     {
         base.TryAddResourse(position);
-        onBuild.Activate();
-        if (onBuild != null & onBuild.GetEventResults().Count > 0)
+        onBuild?.Activate();
+        if (onBuild != null && onBuild.GetEventResults().Count > 0)
         {
             foreach (EventResult result in onBuild.GetEventResults())
             {
