@@ -119,7 +119,7 @@ public class Crossway
     {
         Vector3 deltaPosition = other.position - position;
         Vector3 direction = deltaPosition.normalized;
-        if(!TryDisconect(direction))
+        if(other.InOuts[-direction].Out.GetBlock() || !TryDisconect(direction))
         {
             return false;
         }
