@@ -95,13 +95,15 @@ public class UIIncomeVisualizator : SerializedMonoBehaviour
     private IEnumerator ManyCardsVisualize(Vector3 startPosition, Action onAnimationFinished, List<Card> cards)
     {
         yield return null;
+        int flying = cards.Count;
         foreach (Card card in cards)
         {
             yield return new WaitForSeconds(0.1f);
-            VisualizeIncomeCard(startPosition, null, card);
+            VisualizeIncomeCard(startPosition, () => { if (--flying == 0) onAnimationFinished?.Invoke(); }, card);
         }
         
-        onAnimationFinished?.Invoke();
+        if (cards.Count == 0)
+            onAnimationFinished?.Invoke();
     }
     
     private FlyingObject GetAvaliableFlyingObject(List<FlyingObject> flyingObjects)
