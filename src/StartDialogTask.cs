@@ -31,7 +31,7 @@ public class StartDialogTask : Task
 
     public override void Reset()
     {
-        DialogController.Instance.OnDialogEnded.RemoveListener(Check);
+        DialogController.Instance.OnDialogEnded.RemoveListener(Complete);
         DialogController.Instance.OnDialogStarted.RemoveListener(Check);
         base.Reset();
     }
