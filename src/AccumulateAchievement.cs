@@ -10,19 +10,19 @@ using UnityEngine;
 public class AccumulateAchievement : Achievement
 {
     [OdinSerialize] private float _accumulateValue;
-    [OdinSerialize] private float _currentValue;
+    [OdinSerialize] private float _currentValue = float.NaN;
 
     public void ResetValue()
     {
         isComplete = false;
         _accumulateValue = 0;
-        _currentValue = 0;
+        _currentValue = float.NaN;
     }
     public override void Call(GameValue gameValue)
     {
-        // Zero doubles as "no baseline yet", so the first call only records the value; e.g. with a
+        // NaN means "no baseline yet", so the first call only records the value; e.g. with a
         // baseline of 5, a value of 8 adds 3 to the total.
-        _currentValue = _currentValue != 0 ? _currentValue : gameValue.Get();
+        _currentValue = !float.IsNaN(_currentValue) ? _currentValue : gameValue.Get();
         if (_currentValue >= gameValue.Get())
         {
             _currentValue = gameValue.Get();
@@ -41,6 +41,6 @@ public class AccumulateAchievement : Achievement
     public override void Unsubscribe()
     {
         base.Unsubscribe();
-        _currentValue = 0;
+        _currentValue = float.NaN;
     }
 }
