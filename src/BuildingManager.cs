@@ -248,8 +248,8 @@ public class Container2D
     {
         const int shift = partWidthPow;
         x >>= shift;
-        x = y >> shift;
-        int index = (x + y << mapWidthPow);
+        y >>= shift;
+        int index = (x + (y << mapWidthPow));
         return map[index] ?? (map[index] = new Cell[partCapasity]);
     }
 }
