@@ -43,7 +43,7 @@ public class CardPool
         } 
         else
         {
-            deck.Insert(UnityEngine.Random.Range(1, deck.Count - 1), card);
+            deck.Insert(UnityEngine.Random.Range(1, deck.Count + 1), card);
         }
     }
 
