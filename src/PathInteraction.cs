@@ -94,7 +94,7 @@ public class PathInteraction
             {
                 return false;
             }
-            if (!pathPart.IsCrossway)
+            if (!curr.IsCrossway)
             {
                 return true;
             }
@@ -109,7 +109,7 @@ public class PathInteraction
         for (int i = 0; i < 3; i++)
         {
             AddPartPath(curr);
-            if (!pathPart.IsCrossway)
+            if (!curr.IsCrossway)
             {
                 break;
             }
