@@ -140,10 +140,12 @@ public class SoundController : MonoBehaviour
         if (isMute)
         {
             sfxSource.volume = 0;
+            textTypingSource.volume = 0;
         }
         else
         {
             sfxSource.volume = 1;
+            textTypingSource.volume = 1;
         }
     }
 }
