@@ -30,4 +30,9 @@ public class UIImageLoopFade : MonoBehaviour
     {
         sequence.Pause();
     }
+
+    private void OnDestroy()
+    {
+        sequence?.Kill();
+    }
 }
