@@ -2,11 +2,12 @@
  * Adds every increase of the watched values into a separate GameValue and completes once that
  * running total reaches the threshold.
  */
+using System.Collections.Generic;
 using UnityEngine;
 
 public class AchievementSaveAll : Achievement
 {
-    private float _currentValue;
+    private Dictionary<GameValue, float> _currentValue = new Dictionary<GameValue, float>();
     [SerializeField]
                               GameValue achivevementGameValue;
 
@@ -15,18 +16,19 @@ public class AchievementSaveAll : Achievement
         foreach (GameValue gameValue in _value)
         {
             gameValue.Subscribe(this);
-            // Baseline snapshot; with several values, it ends up holding the last one's value.
-            _currentValue = gameValue.Get();
+            // Baseline snapshot of each watched value.
+            _currentValue[gameValue] = gameValue.Get();
         }
     }
 
     public override void Call(GameValue gameValue)
     {
-        if (gameValue.Get() > _currentValue)
+        _currentValue.TryGetValue(gameValue, out float currentValue);
+        if (gameValue.Get() > currentValue)
         {
             // E.g. with a baseline of 3, a value of 5 adds 2; a drop adds nothing but still lowers
             // the baseline.
-            achivevementGameValue.Set(achivevementGameValue.Get() + (gameValue.Get() - _currentValue));
+            achivevementGameValue.Set(achivevementGameValue.Get() + (gameValue.Get() - currentValue));
         }
 
         if (achivevementGameValue.Get() >= _valueToComplete && isComplete == false)
@@ -34,6 +36,6 @@ public class AchievementSaveAll : Achievement
             CompleteAchivment();
         }
 
-        _currentValue = gameValue.Get();
+        _currentValue[gameValue] = gameValue.Get();
     }
 }
