@@ -81,9 +81,10 @@ public class ProfileManager
         
         if (File.Exists(fullPathSave))
         {
-            var reader = new StreamReader(fullPathSave); 
-            GameSerializer.Deserialize(reader.ReadToEnd()); 
-            reader.Close();
+            using (var reader = new StreamReader(fullPathSave))
+            {
+                GameSerializer.Deserialize(reader.ReadToEnd());
+            }
         }
         else Create();
     }
@@ -159,6 +160,7 @@ public class ProfileManager
                     {
                         Debug.Log("Save Not Ok " + exceptionContaner.SaveName);
                         Debug.LogException(exceptionContaner.Exception);
+                        SaveIfNeeded(exceptionContaner.SaveName);
                     }
                 }
             }
@@ -181,6 +183,7 @@ public class ProfileManager
         writer.Flush();
         writer.Close();
 
+        int attempts = 0;
         while (true)
         {
             try
@@ -197,6 +200,10 @@ public class ProfileManager
             catch (Exception e)
             {
                 gloabalExceptions.Enqueue(new ExceptionContainer(e, name));
+                if (++attempts == 10)
+                {
+                    return;
+                }
                 Thread.Sleep(100);
                 continue;
             }
