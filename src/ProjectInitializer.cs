@@ -34,7 +34,7 @@ public class ProjectInitializer : MonoBehaviour
 
     static T Create<T>() where T : MonoBehaviour
     {
-        var go = new GameObject("T");
+        var go = new GameObject(typeof(T).Name);
         DontDestroyOnLoad(go);
         return go.AddComponent<T>();
     }
