@@ -11,18 +11,23 @@ public class TutorialView : MonoBehaviour
     [SerializeField] UnityEngine.UI.Image image;
 
     private System.Action onClick;
+    private Coroutine enableAfter;
 
     void Awake()
     {
     }
     public void HideMessage()
     {
+        if (enableAfter != null)
+        {
+            transform.parent.GetComponent<MonoBehaviour>().StopCoroutine(enableAfter);
+        }
         gameObject.SetActive(false);
     }
 
     public void ShowMessage(string textKey = null, Sprite sprite = null, float wateTime = 0)
     {
-        transform.parent.GetComponent<MonoBehaviour>().StartCoroutine(EnableAfter(wateTime));
+        enableAfter = transform.parent.GetComponent<MonoBehaviour>().StartCoroutine(EnableAfter(wateTime));
         text.text = textKey == null ? "" : LocalizationSettings.StringDatabase.GetLocalizedString(textKey);
         image.sprite = sprite;
     }
