@@ -11,6 +11,6 @@ public class VersionNumber : MonoBehaviour
     
     private void Start()
     {
-        versionText.text = Application.version;
+        versionText.text = Application.version + appendix;
     }
 }
