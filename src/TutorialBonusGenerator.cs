@@ -65,7 +65,7 @@ internal class TutorialBonusGenerator : SerializedMonoBehaviour
         {
             if (grayTypes[index.x, index.y] == null)
                 continue;
-            var pos = index - new Vector2Int(4, 4);
+            var pos = new Vector2Int(index.x - 4, 4 - index.y);
             grid.AddBannedPlace(Vector2IntAdd.Around(pos));
         }
     }
