@@ -64,6 +64,7 @@ public class BuildingCard : Card, IGameValueListener
     {
         if (ButtonText != null)
         {
+            LocalizationSettings.SelectedLocaleChanged -= Call;
             LocalizationSettings.SelectedLocaleChanged += Call;
         }
         else
