@@ -34,7 +34,7 @@ public class QuickTextGameEvent : SerializedScriptableObject
         foreach (string key in Keys)
         {
             var words = key.Split('_');
-            if(words.Length > 0)
+            if(words.Length > 1)
             {
                 if(words[0] == "QuickEventTitle" && words[1] == name)
                 {
