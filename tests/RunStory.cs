@@ -112,10 +112,11 @@ public class RunStory
         Assert.DoesNotContain("<b>Strike", screen);
         NewsController.Instance.HideFreshNews();
         Run("wait 2");
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
         System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         Value("LevelValues/Statuses/Crime").Set(0.5f); // the strike's chance 1 + Crime, on a system with a decimal comma
         NewsController.Instance.ShowFreshNews(1);
-        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        System.Globalization.CultureInfo.CurrentCulture = culture;
         Assert.Contains("newsDescription \"<b>Strike\\n<color=#F4C09D>Refuse", Run("wait 2", "screen"));
         Assert.Equal(100 + 1 - 2, Value("Work").Get()); // the harbor quest news, then the strike news
         NewsController.Instance.HideFreshNews();
