@@ -170,8 +170,7 @@ public class BuildingAdjuster : MonoBehaviour
         var ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         if (!groundPlane.Raycast(ray, out var distance))
             return false;
-        var vec = ray.GetPoint(distance);
-        position = gridUnity.WorldToCell(vec);
+        position = gridUnity.WorldToCell(ray.GetPoint(distance));
         return true;
     }
 

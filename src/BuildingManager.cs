@@ -240,7 +240,7 @@ public class Container2D
     private Cell GetCell(Vector2Int position, Func<Cell> createNewCell)
     {
         int x = position.x + offset; int y = position.y + offset;
-        var partArray = GetPart(x, y);
+        GetPart(x, y);
         return createNewCell();
     }
 

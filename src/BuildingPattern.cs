@@ -93,9 +93,7 @@ public class BuildingPattern : SerializedScriptableObject
       Debug.Log("Apply pattern " + name);
       if(TryAddResourse())
       {
-         var uiPosition = gridPosition;
-
-         UIIncomeVisualizator.Instance.VisualizeIncomeGameValue((Vector3Int)uiPosition, destination, income.Get());
+         UIIncomeVisualizator.Instance.VisualizeIncomeGameValue((Vector3Int)gridPosition, destination, income.Get());
          SoundController.PlaySfx((int)SoundType.PatternApply);
 
       }

@@ -18,8 +18,7 @@ public class BuildingPlaceAnimator : MonoBehaviour
         for (int i = 0; i < transform.childCount; i++)
         {
             Transform child = transform.GetChild(i);
-            Vector3 value = child.localPosition;
-            allChild.Add(new KeyValuePair<Transform, Vector3>(child, value));
+            allChild.Add(new KeyValuePair<Transform, Vector3>(child, child.localPosition));
         }
 
         if (gameObject.activeInHierarchy)

@@ -20,8 +20,7 @@ public class BuildingProgresSaver
 
    public static void Add(Vector2Int lastPosition, ConstructionPlan plan, int rotateCount){
       if(!IsEnable) return;
-      var matrix = new Vector3Int(lastPosition.x, lastPosition.y, rotateCount); 
-      progress.Add(new KeyValuePair<ConstructionPlan, Vector3Int>(plan, matrix));
+      progress.Add(new KeyValuePair<ConstructionPlan, Vector3Int>(plan, new Vector3Int(lastPosition.x, lastPosition.y, rotateCount)));
    } 
 
    public static IEnumerator Restore(Action callback, Action<float> setProgress){

@@ -29,9 +29,7 @@ public class CardPanelUI : MonoBehaviour, IGameValueListener
 
     private void ResetAllCard()
     {
-        var buttons = GetComponentsInChildren<CardUI>();
-        
-        foreach (var button in buttons)
+        foreach (var button in GetComponentsInChildren<CardUI>())
         {
             button.ResetCard();
         }

@@ -18,9 +18,7 @@ public class DirectionToMainCamera : MonoBehaviour
     {
         transform.LookAt(target);
 
-        var distance = target.position - transform.position;
-        float size = 1 / distance.magnitude;
-        float scale = size < maxSize ? 1f : maxSize / size;
-        transform.localScale = baseScale * scale;
+        float size = 1 / (target.position - transform.position).magnitude;
+        transform.localScale = baseScale * (size < maxSize ? 1f : maxSize / size);
     }
 }

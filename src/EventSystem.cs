@@ -23,14 +23,12 @@ public class EventSystem
 
     internal static void Set(IGameEvent gameEvent, float value = 100)
     {
-        var eventContextKey = gameEvent.GetContext().GetKey();
-        activeEventCollections.GetOrCreate(eventContextKey)[gameEvent] = value;
+        activeEventCollections.GetOrCreate(gameEvent.GetContext().GetKey())[gameEvent] = value;
     }
 
     public static void Add(IGameEvent gameEvent, float value)
     {
-        var eventContextKey = gameEvent.GetContext().GetKey();
-        var events = activeEventCollections.GetOrCreate(eventContextKey);
+        var events = activeEventCollections.GetOrCreate(gameEvent.GetContext().GetKey());
         events[gameEvent] = events.GetValueOrDefault(gameEvent) + value;
     }
 

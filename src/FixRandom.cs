@@ -22,14 +22,12 @@ public class FixRandom
     
     public T Element<T>(T[] array)
     {
-        var randomIndex = randomSourse.Next(0, array.Length);
-        return array[randomIndex];
+        return array[randomSourse.Next(0, array.Length)];
     }
 
     public T Element<T>(List<T> list)
     {
-        var randomIndex = randomSourse.Next(0, list.Count);
-        return list[randomIndex];
+        return list[randomSourse.Next(0, list.Count)];
     }
 
     internal void Skip(int times)

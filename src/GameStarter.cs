@@ -34,8 +34,7 @@ public class GameStarter : SerializedMonoBehaviour
     {
         float fromTime = Time.realtimeSinceStartup;
         ProfileManager.Save();
-        float deltaTime = Time.realtimeSinceStartup- fromTime;
-        Debug.Log($"SAVE time {deltaTime}");
+        Debug.Log($"SAVE time {Time.realtimeSinceStartup- fromTime}");
     }
 
     void Awake()
@@ -103,8 +102,7 @@ public class GameStarter : SerializedMonoBehaviour
             {
                 var fill = startGameAnimator.transform.Find("Fill_BG").Find("fill").GetComponent<UnityEngine.UI.Image>();
                 AchievementManager.Instance?.OnLoadStarted();
-                IEnumerator it = BuildingProgresSaver.Restore(OnRestoreComleate, (t) => fill.fillAmount = t);
-                StartCoroutine(it);
+                StartCoroutine(BuildingProgresSaver.Restore(OnRestoreComleate, (t) => fill.fillAmount = t));
             }
             else
             {

@@ -43,8 +43,7 @@ public class GameValueSaveSystem
 
         public void Set(IEnumerable<KeyValuePair<GameValue, float>> collection)
         {
-            var usedValue = collection.Select(kv => kv.Key);
-            foreach(var valueWhichNotInList in allGameValue.Except(usedValue))
+            foreach(var valueWhichNotInList in allGameValue.Except(collection.Select(kv => kv.Key)))
             {
                 valueWhichNotInList.Set(0);
             }

@@ -16,8 +16,7 @@ public class GameValueToText : MonoBehaviour, IGameValueListener
         if (curentValue != gameValue.Get())
         {
             Sequence mySequence = DOTween.Sequence();
-            var targetColor = curentValue > gameValue.Get() ? Color.red : Color.white;
-            mySequence.Append(text.DOColor(targetColor, 1.5f));
+            mySequence.Append(text.DOColor(curentValue > gameValue.Get() ? Color.red : Color.white, 1.5f));
             mySequence.Append(text.DOColor(textStartColor, 1.5f));
         } 
         text.text = string.Format(Format, gameValue.Get());

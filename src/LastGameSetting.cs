@@ -24,8 +24,7 @@ public class LastGameSetting
 
     public void Save()
     {
-        var json = JsonConvert.SerializeObject(this, Formatting.Indented); 
-        ProfileManager.SaveToFile(fileName, json);
+        ProfileManager.SaveToFile(fileName, JsonConvert.SerializeObject(this, Formatting.Indented));
     }
 
     public static LastGameSetting Load()

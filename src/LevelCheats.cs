@@ -49,8 +49,7 @@ public class LevelCheats : MonoBehaviour
                 targetValue = 100;
             if (Input.GetKeyDown(keyCods[i]))
             {
-                var delta = Input.GetKey(KeyCode.LeftShift) ? -targetValue : targetValue;
-                gameValues[i].Add(delta);
+                gameValues[i].Add(Input.GetKey(KeyCode.LeftShift) ? -targetValue : targetValue);
             }
         }
 

@@ -29,8 +29,7 @@ public class PathPartRound : PathPart
         isRight = !(isRight ^ isLeft);
         startDirection = isRight ? vertical   : horisontal;
         endDirection   = isRight ? horisontal : vertical;
-        var part = Mathf.Abs(delta.x);
-        length = part * Mathf.PI / 2;
+        length = Mathf.Abs(delta.x) * Mathf.PI / 2;
         positions = new Vector3[] { start, end };
     }
 

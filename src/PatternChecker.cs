@@ -33,8 +33,7 @@ public class PatternChecker
             return;
         }
         allPatterns = AddIndex(PatternSystem.GetSimplePatterns()).ToList();
-        var allPatternsToQueue = GetAllPatterns(city, position, planIterator).OrderBy((i) => i.index);
-        queue = allPatternsToQueue.ToList();
+        queue = GetAllPatterns(city, position, planIterator).OrderBy((i) => i.index).ToList();
         CheckStart(city);
     }
 
@@ -87,8 +86,7 @@ public class PatternChecker
 
     private static void AddNewPatternToQueue(Dictionary<Vector2Int, Cell> city, Vector2Int position, IEnumerable<ConstructionPlan.OffsetTypePair> planIterator)
     {
-        var allPatternsToQueue = GetAllPatterns(city, position, planIterator);
-        queue = queue.Concat(allPatternsToQueue).OrderBy((i) => i.index).ToList();
+        queue = queue.Concat(GetAllPatterns(city, position, planIterator)).OrderBy((i) => i.index).ToList();
     }
     private static void CheckStart(Dictionary<Vector2Int, Cell> city)
     {

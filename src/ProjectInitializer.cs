@@ -24,8 +24,7 @@ public class ProjectInitializer : MonoBehaviour
 		ProgressManager.Init ();
 		var soundSettings = Resources.Load<SoundControllerSettings> ("Settings/SoundControllerSettings");
 		Create<SoundController> ().Init (soundSettings);
-		var obj = new GameObject ($"ForProfileManager").AddComponent<EmptyMonoBehaviour>();
-		ProfileManager.Instantiate(obj);
+		ProfileManager.Instantiate(new GameObject ($"ForProfileManager").AddComponent<EmptyMonoBehaviour>());
 		ProfileManager.Load (null);
 		if (!Application.isEditor) {
 			ProfileManager.Save ();

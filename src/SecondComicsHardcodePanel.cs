@@ -92,8 +92,7 @@ public class SecondComicsHardcodePanel : MonoBehaviour
 
         IsActive = false;
 
-        EndGame endGameEvent = new EndGame();
-        endGameEvent.Activate();
+        new EndGame().Activate();
     }
 
     IEnumerator CancelableWaitForSeconds(float seconds)

@@ -131,8 +131,7 @@ public class SoundController : MonoBehaviour
     public static void FadeMusic(bool IsFadeOff)
     {
         // true fades music volume to 0 over one second; false fades it back to 1.
-        float time = IsFadeOff == true ? 0 : 1;
-        musicSource.DOFade(time, 1f);
+        musicSource.DOFade(IsFadeOff == true ? 0 : 1, 1f);
     }
 
     public static void SetSFXMute(bool isMute)

@@ -16,9 +16,7 @@ public class StringMathParseExample : SerializedScriptableObject
 
     public void Calculate()
     {
-        DataTable dt = new DataTable();
-        
-        Output = dt.Compute(Input, "").ToString();
+        Output = new DataTable().Compute(Input, "").ToString();
     }
 
     public void ReplaceVariables()

@@ -88,8 +88,7 @@ public class TaskManager : SerializedMonoBehaviour
         // Prevents a second view for a line already running in this scene.
         if (activeTaskLines.Contains(newLine)) return;
         activeTaskLines.Add(newLine);
-        var taskLineView = Instantiate(taskVeiwPrefab, transform);
-        newLine.StartTaskLine(taskLineView, isLoad);
+        newLine.StartTaskLine(Instantiate(taskVeiwPrefab, transform), isLoad);
     }
 
     public void TryCompleteTaskLine(TaskLine taskLine)

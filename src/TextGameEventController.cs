@@ -173,8 +173,7 @@ public class TextGameEventSolution
                 break;
             }
         }
-        var result = EventSolutionResolveVariants[resultIndex];
-        return result;
+        return EventSolutionResolveVariants[resultIndex];
     }
 }
 

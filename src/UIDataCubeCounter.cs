@@ -87,8 +87,7 @@ public class UIDataCubeCounter : MonoBehaviour
             index %= set.Count;
             if (set[index].GetType() == typeof(BuildingBonusAssetSet))
             {
-                BuildingBonusAssetSet buildingBonusAssetSet = (BuildingBonusAssetSet)set[index];
-                BonusInGameUI.Instance.ShowBonuses(buildingBonusAssetSet.BonusSet.Get(), Call);
+                BonusInGameUI.Instance.ShowBonuses(((BuildingBonusAssetSet)set[index]).BonusSet.Get(), Call);
             }
             else
             {

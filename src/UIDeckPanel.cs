@@ -58,8 +58,7 @@ public class UIDeckPanel : MonoBehaviour
         {
             if (cardSlots.Count <= i)
             {
-                DeckCardView newCard = Instantiate(cardPrefab, contentRoot);
-                cardSlots.Add(newCard);
+                cardSlots.Add(Instantiate(cardPrefab, contentRoot));
             }
 
             cardSlots[i].gameObject.SetActive(true);

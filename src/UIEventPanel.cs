@@ -215,8 +215,7 @@ public class UIEventPanel : MonoBehaviour
         newButton.onClick.AddListener(resolveVariant.OnVariantSelected.Activate);
         if (action != null)
             newButton.onClick.AddListener(action.Invoke);
-        var cards = GenerateCards(resolveVariant);
-        AddAnimationEventToButton(resolveVariant, newButton, cards);
+        AddAnimationEventToButton(resolveVariant, newButton, GenerateCards(resolveVariant));
     }
 
     private void AddAnimationEventToButton(EventSolutionResolveVariant resolveVariant, Button newButton, List<FlyingObject> cards)

@@ -54,7 +54,6 @@ public class WeatherController : MonoBehaviour
 
     private void ActivateState()
     {
-        var currentStateWork = _currentState.ActiveState();
-        _currentStateWork = StartCoroutine(currentStateWork);
+        _currentStateWork = StartCoroutine(_currentState.ActiveState());
     }
 }
