@@ -102,12 +102,12 @@ class BonusPersonGenerator : MonoBehaviour
                     continue;
                 }
 
-                if (IsValidPosition(position, out bool isBigPlan))
+                if (IsValidPosition(position, out bool isPlanIteratorReject))
                 {
                     failCount = 0;
                     yield return position;
                 }
-                else if(isBigPlan)
+                else if(isPlanIteratorReject)
                 {
                     failCount++;
                     if(failCount % 1000 == 0)

@@ -22,9 +22,9 @@ public class CarsHolder : MonoBehaviour
 
     private void Awake()
     {
-        var carCountHalf = carMaxCount / 4;
-        carCountHalf = (int)Mathf.Sqrt(carCountHalf);//сколько машин в 1 строке
-        carCountHalf -= (carCountHalf + 1) % 2;  //нечетное ближайшее к строке
+        var carsPerRow = carMaxCount / 4;
+        carsPerRow = (int)Mathf.Sqrt(carsPerRow);//сколько машин в 1 строке
+        carsPerRow -= (carsPerRow + 1) % 2;  //нечетное ближайшее к строке
         var currentRotation = Quaternion.identity;
         Vector3 startOffset = new Vector3(0, 0, halfRoadShift);
 
@@ -35,16 +35,16 @@ public class CarsHolder : MonoBehaviour
             Transform holder = new GameObject(pool.ToString()).transform;
             holder.parent = transform;
             carPools[pool].self = holder;
-            carPools[pool].carCount = carCountHalf;
+            carPools[pool].carCount = carsPerRow;
 
-            Transform[] carLines = new Transform[carCountHalf];
-            int carHalfCount = carCountHalf / 2;
-            for (int i = 0; i < carCountHalf; i++)
+            Transform[] carLines = new Transform[carsPerRow];
+            int carHalfCount = carsPerRow / 2;
+            for (int i = 0; i < carsPerRow; i++)
             {
                 Transform holderRow = new GameObject("row").transform;
                 holderRow.parent = holder;
 
-                for (int z = 0; z < carCountHalf; z++)
+                for (int z = 0; z < carsPerRow; z++)
                 {
                     Transform car = Instantiate(carPrefabs[Random.Range(0, carPrefabs.Count)], holderRow);
                     car.localPosition = new Vector3(0, 0, (carHalfCount - z) * roadDelta);

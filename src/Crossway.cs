@@ -39,7 +39,7 @@ public class Crossway
         public PathPart GetIn => bottomIn;
         public PathPart GetOut => rightOut;
 
-        public Intersection(System.Func<Vector3, Vector3> Set) {
+        public Intersection(System.Func<Vector3, Vector3> toWorld) {
             List<PathInteraction> cars = new List<PathInteraction>();
             Vector3 leftDown = new Vector3(0, 0, -InnerRadius);
             Vector3 leftUp = leftDown + new Vector3(InnerRadius + OtherRadius, 0);
@@ -48,14 +48,14 @@ public class Crossway
             Vector3 upLeft = rightDown + new Vector3(0, 0, -InnerRadius - OtherRadius);
             Vector3 downLeft = upLeft + new Vector3(0, 0, -PartLength);
 
-            bottomIn = new PathPartStrait(new List<PathInteraction>(), Set(downLeft), Set(upLeft));
-            upOut = new PathPartStrait(cars, Set(upLeft), Set(rightDown), true);
+            bottomIn = new PathPartStrait(new List<PathInteraction>(), toWorld(downLeft), toWorld(upLeft));
+            upOut = new PathPartStrait(cars, toWorld(upLeft), toWorld(rightDown), true);
             
-            rightTurn = new PathPartRound(cars, Set(upLeft), Set(leftUp), false, true);
-            leftTurn = new PathPartRound(cars, Set(leftDown), Set(rightDown), true, true);
+            rightTurn = new PathPartRound(cars, toWorld(upLeft), toWorld(leftUp), false, true);
+            leftTurn = new PathPartRound(cars, toWorld(leftDown), toWorld(rightDown), true, true);
 
-            leftIn = new PathPartStrait(cars, Set(leftDown), Set(leftUp), true);
-            rightOut = new PathPartStrait(cars, Set(leftUp), Set(rightUp), true);
+            leftIn = new PathPartStrait(cars, toWorld(leftDown), toWorld(leftUp), true);
+            rightOut = new PathPartStrait(cars, toWorld(leftUp), toWorld(rightUp), true);
             
             bottomIn.AddNext(upOut);
             bottomIn.AddNext(rightTurn);

@@ -63,10 +63,10 @@ public class DeckSaver
             {
                 basePool.Add(item.Key);
             }
-            var toArray = (cards.FirstOrDefault((g) => g.Key == CardSaveType.Hand) ?? emptyIterator).ToArray();
-            for (var i = 0; i < cardUIs.Length && i < toArray.Length; i++)
+            var handCards = (cards.FirstOrDefault((g) => g.Key == CardSaveType.Hand) ?? emptyIterator).ToArray();
+            for (var i = 0; i < cardUIs.Length && i < handCards.Length; i++)
             {
-                cardUIs[i].Card = toArray[i].Key;
+                cardUIs[i].Card = handCards[i].Key;
             }
         }
 

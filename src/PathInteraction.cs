@@ -18,7 +18,7 @@ public class PathInteraction
         AddPartPath(carSpawnPoint);
         self = car;
         RecalculateCarIndex();
-        next = GetNextPart2(carSpawnPoint);
+        next = ChooseNextPart(carSpawnPoint);
         self.StartCoroutine(WaitFree(next));
     }
 
@@ -37,13 +37,13 @@ public class PathInteraction
             interactedPathPartsIndex.Remove(privPart);
             privPart.RemoveCar(this);
         }
-        var curentPart = GetNextPart2(privPart);
+        var curentPart = ChooseNextPart(privPart);
         if (next != null && next != curentPart)
         {
             Debug.Log("!!");
         }
         AddPartPath(curentPart);
-        next = GetNextPart2(curentPart);
+        next = ChooseNextPart(curentPart);
         self.StartCoroutine(WaitFree(next));
         return curentPart;
     }
@@ -61,7 +61,7 @@ public class PathInteraction
         carindexPriv = 0;
     }
 
-    private PathPart GetNextPart2(PathPart curentPart)
+    private PathPart ChooseNextPart(PathPart curentPart)
     {
         var interactedPath = curentPart.NextPaths.Where(p => interactedPathPartsIndex.ContainsKey(p)).FirstOrDefault();
         if (interactedPath != null)
@@ -98,7 +98,7 @@ public class PathInteraction
             {
                 return true;
             }
-            curr = GetNextPart2(curr);
+            curr = ChooseNextPart(curr);
         }
         return true;
     }
@@ -113,15 +113,15 @@ public class PathInteraction
             {
                 break;
             }
-            curr = GetNextPart2(curr);
+            curr = ChooseNextPart(curr);
         }
     }
 
-    private void AddPartPath(PathPart carSpawnPoint)
+    private void AddPartPath(PathPart pathPart)
     {
-        if (!interactedPathPartsIndex.ContainsKey(carSpawnPoint))
+        if (!interactedPathPartsIndex.ContainsKey(pathPart))
         {
-            interactedPathPartsIndex.Add(carSpawnPoint, carSpawnPoint.AddCar(this));
+            interactedPathPartsIndex.Add(pathPart, pathPart.AddCar(this));
         }
     }
 

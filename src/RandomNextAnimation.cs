@@ -33,15 +33,15 @@ public class RandomNextAnimation : StateMachineBehaviour
             return;
 
         float random = Random.Range(0, probabilitiesSum[count - 1]);
-        int currentProbability = 0;
+        int chosenIndex = 0;
         for (int i = 0; i < count; i++)
         {
             if (random < probabilitiesSum[i])
             {
-                currentProbability = i;
+                chosenIndex = i;
                 break;
             }
         }
-        animator.SetInteger("transitionIndex", currentProbability + 1); // see animator config
+        animator.SetInteger("transitionIndex", chosenIndex + 1); // see animator config
     }
 }

@@ -75,20 +75,20 @@ public abstract class Task : SerializedScriptableObject
 		{
 			switch (eventResult)
 			{
-				case AddCard replicaCard:
-					if (replicaCard.Card.GetType() == typeof(DialogCard))
+				case AddCard addCard:
+					if (addCard.Card.GetType() == typeof(DialogCard))
 						continue;
-					cards.Add(replicaCard.Card);
+					cards.Add(addCard.Card);
 					break;
-                case AddCardFirst replicaCard:
-                    if (replicaCard.Card.GetType() == typeof(DialogCard))
+                case AddCardFirst addCardFirst:
+                    if (addCardFirst.Card.GetType() == typeof(DialogCard))
                         continue;
-                    cards.Add(replicaCard.Card);
+                    cards.Add(addCardFirst.Card);
                     break;
-                case AddCardRandom replicaCard:
-	                if (replicaCard.Card.GetType() == typeof(DialogCard)) //по задумке доменом не должен быть диалог, но мало ли что случится
+                case AddCardRandom addCardRandom:
+	                if (addCardRandom.Card.GetType() == typeof(DialogCard)) //по задумке доменом не должен быть диалог, но мало ли что случится
 		                continue;
-	                cards.Add(replicaCard.Card);
+	                cards.Add(addCardRandom.Card);
 	                break;
 				case AddValue addValue:
 					UIIncomeVisualizator.Instance.VisualizeIncomeGameValue(taskText.transform.position, addValue.GetGameValue(), addValue.GetValue());

@@ -57,8 +57,8 @@ internal class TutorialBonusGenerator : SerializedMonoBehaviour
     private void Awake()
     {
         Instance = this;
-        var grid = GetComponentInChildren<BonusGenerator>(true);
-        if (grid == null)
+        var bonusGenerator = GetComponentInChildren<BonusGenerator>(true);
+        if (bonusGenerator == null)
             return;
 
         foreach (var index in Vector2IntAdd.IterateTo(Vector2Int.zero, grayTypes.GetLength2D()))
@@ -66,7 +66,7 @@ internal class TutorialBonusGenerator : SerializedMonoBehaviour
             if (grayTypes[index.x, index.y] == null)
                 continue;
             var pos = new Vector2Int(index.x - 4, 4 - index.y);
-            grid.AddBannedPlace(Vector2IntAdd.Around(pos));
+            bonusGenerator.AddBannedPlace(Vector2IntAdd.Around(pos));
         }
     }
 }

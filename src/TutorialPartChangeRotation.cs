@@ -18,12 +18,12 @@ public class TutorialPartChangeRotation : TutorialPartTask
 
     private IEnumerator DetectChanges()
     {
-        var oldPosition = target.rotation;
+        var oldRotation = target.rotation;
         while (!Complete())
         {
             yield return new WaitForFixedUpdate();
-            AddValue(Quaternion.Angle(target.rotation, oldPosition));
-            oldPosition = target.rotation;
+            AddValue(Quaternion.Angle(target.rotation, oldRotation));
+            oldRotation = target.rotation;
         }
     }
 }

@@ -130,10 +130,10 @@ namespace Optimisation
 
             private void LateUpdate()
             {
-                var isScheduleAnimatorActivated = 0;
-                while (stack.Count > 0 && isScheduleAnimatorActivated < ActivateInFrame)
+                var activatedCount = 0;
+                while (stack.Count > 0 && activatedCount < ActivateInFrame)
                     if (stack.Pop().ActivateAnimator())
-                        isScheduleAnimatorActivated++;
+                        activatedCount++;
             }
 
             private void OnDestroy()
