@@ -21,9 +21,9 @@ public class Bubble : MonoBehaviour, IGameValueListener
     {
         if (currentCard == card) return true;
         bubbleText.text = "";
-        foreach (Transform transform in transform)
+        foreach (Transform child in transform)
         {
-            Destroy(transform.gameObject);
+            Destroy(child.gameObject);
         }
         Unsubscribe();
         currentCard = card;
@@ -37,9 +37,9 @@ public class Bubble : MonoBehaviour, IGameValueListener
         {
             var buildingCard = (BuildingCard)currentCard;
             bubbleText.text = "";
-            foreach (Transform transform in transform)
+            foreach (Transform child in transform)
             {
-                Destroy(transform.gameObject);
+                Destroy(child.gameObject);
             }
             AddBuildingTexts(buildingCard);
         }
@@ -57,16 +57,16 @@ public class Bubble : MonoBehaviour, IGameValueListener
                 Activate(quickEvent);
                 break;
             
-            case BuildingCardWithEvent replicaCardWithEvent:
-                Activate(replicaCardWithEvent);
+            case BuildingCardWithEvent buildingCardWithEvent:
+                Activate(buildingCardWithEvent);
                 break;
             
-            case BuildingCard replicaCard:
-                Activate(replicaCard);
+            case BuildingCard buildingCard:
+                Activate(buildingCard);
                 break;
 
-            case ActionCard startBattleCard:
-                Activate(startBattleCard);
+            case ActionCard actionCard:
+                Activate(actionCard);
                 break;
         }
     }
@@ -127,8 +127,7 @@ public class Bubble : MonoBehaviour, IGameValueListener
 
     private TextMeshProUGUI AddLocalizedText(string key)
     {
-        var text = LocalizationSettings.StringDatabase.GetLocalizedString(key);
-        return AddText(text);
+        return AddText(LocalizationSettings.StringDatabase.GetLocalizedString(key));
     }
 
     private TextMeshProUGUI AddText(string text)
@@ -170,7 +169,7 @@ public class Bubble : MonoBehaviour, IGameValueListener
     {
         switch (currentCard)
         {
-            case BuildingCard replicaCard:
+            case BuildingCard buildingCard:
                 UpdateCardText();
                 break;
         }
@@ -183,10 +182,10 @@ public class Bubble : MonoBehaviour, IGameValueListener
         if (currentCard == null) return;
         switch (currentCard)
         {
-            case BuildingCard replicaCard:
-                if (replicaCard.income != null && replicaCard.destination != null)
+            case BuildingCard buildingCard:
+                if (buildingCard.income != null && buildingCard.destination != null)
                 {
-                    replicaCard.income.Subscribe(this);
+                    buildingCard.income.Subscribe(this);
                 }
                 break;
         }
@@ -197,10 +196,10 @@ public class Bubble : MonoBehaviour, IGameValueListener
         if (currentCard == null) return;
         switch (currentCard)
         {
-            case BuildingCard replicaCard:
-                if (replicaCard.income != null && replicaCard.destination != null)
+            case BuildingCard buildingCard:
+                if (buildingCard.income != null && buildingCard.destination != null)
                 {
-                    replicaCard.income.Unsubscribe(this);
+                    buildingCard.income.Unsubscribe(this);
                 }
                 break;
         }
