@@ -69,9 +69,9 @@ public class BuildingAnimator : MonoBehaviour
 
     public void ShowEmpty(Vector2Int position, bool active)
     {
-        if (buildings.TryGetValue(new Key(position), out var transform))
+        if (buildings.TryGetValue(new Key(position), out var holder))
         {
-            transform.gameObject.SetActive(active);
+            holder.gameObject.SetActive(active);
         }
     }
 
@@ -91,9 +91,9 @@ public class BuildingAnimator : MonoBehaviour
 
     public static void RemoveFrame(Vector2Int position)
     {
-        if (Instance.buildings.TryGetValue(new Key(position), out var transform))
+        if (Instance.buildings.TryGetValue(new Key(position), out var holder))
         {
-            if (transform.Find(frameName) is Transform light)
+            if (holder.Find(frameName) is Transform light)
             {
                 Destroy(light.gameObject);
             }
@@ -102,7 +102,7 @@ public class BuildingAnimator : MonoBehaviour
 
     public Transform Build(Vector2Int position, Transform prefab, Transform link, Quaternion rotation)
     {
-        var cellPosition = gridUnity.GetCellCenterWorld((Vector3Int)position);
+        var cellPosition = gridUnity.GetCellCenterWorld(position);
         if (prefab.name == nameof(AllDirectionRoad) && rotation.eulerAngles != Vector3.zero)
         {
             Debug.Log("Alarm");
@@ -112,7 +112,7 @@ public class BuildingAnimator : MonoBehaviour
         holder.parent = transform;
         if (link != null && !prefab.name.Contains("neutral") && !prefab.name.Contains(nameof(BonusDataCube)))
         {
-            var part = Instantiate(particle, holder, false);
+            Instantiate(particle, holder, false);
         }
         var instance = Instantiate(prefab, Vector3.zero, prefab.rotation, holder);
         instance.localPosition = prefab.localPosition;
@@ -124,11 +124,11 @@ public class BuildingAnimator : MonoBehaviour
 
     private void TrySetTrigger(Vector2Int position, Transform prefab, Quaternion rotation, string trigger)
     {
-        if (!buildings.TryGetValue(new Key(position, prefab), out var gameObject))
+        if (!buildings.TryGetValue(new Key(position, prefab), out var holder))
         {
-            gameObject = Build(position, prefab, prefab, Quaternion.identity);
+            holder = Build(position, prefab, prefab, Quaternion.identity);
         }
-        var component = gameObject.GetComponentInChildren<ScriptBuildingAnimation>();
+        var component = holder.GetComponentInChildren<ScriptBuildingAnimation>();
         if (!component) return;
         component.SetTriggers(trigger, rotation);
     }
