@@ -154,7 +154,7 @@ public class CameraController : MonoBehaviour
     public void MoveToPosition(Vector2Int newGridPositionToMove)
     {
         IsPaused = true;
-        Vector3 newPositionToMove = grid.CellToWorld((Vector3Int)newGridPositionToMove);
+        Vector3 newPositionToMove = grid.CellToWorld(newGridPositionToMove);
         newPositionToMove.y = 0;
         currentMovementTween = transform.DOMove(newPositionToMove, 1f).OnComplete(() => { currentMovementTween = null; IsPaused = false; });
         newPosition = newPositionToMove;
@@ -175,13 +175,13 @@ public class CameraController : MonoBehaviour
             dragStartPosition = _default;
             return;
         }
-        bool isMouseOnUI = !IsMouseOnUI();
+        bool isMouseOffUI = !IsMouseOnUI();
         if (Input.mouseScrollDelta.y != 0)
         {
             newZoom += Input.mouseScrollDelta.y * zoomAmount * _setting.LastGameSetting.Zoom;
         }
 
-        if (isMouseOnUI && Input.GetMouseButtonDown(0))
+        if (isMouseOffUI && Input.GetMouseButtonDown(0))
         {
             Plane plane = new Plane(Vector3.up, Vector3.zero);
 
@@ -217,7 +217,7 @@ public class CameraController : MonoBehaviour
             dragStartPosition = _default;
         }
 
-        if (isMouseOnUI && Input.GetMouseButtonDown(1))
+        if (isMouseOffUI && Input.GetMouseButtonDown(1))
         {
             rotateStartPosition = Input.mousePosition;
         }
