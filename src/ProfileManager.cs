@@ -54,11 +54,11 @@ public class ProfileManager
 
     public static void Create()
     {
-        var doubles = copiedGameValue.Select(v => v.Get()).ToArray();
+        var values = copiedGameValue.Select(v => v.Get()).ToArray();
         GameSerializer.Deserialize("");
-        for (int i = 0; i < doubles.Length; i++)
+        for (int i = 0; i < values.Length; i++)
         {
-            copiedGameValue[i].Set(doubles[i]);
+            copiedGameValue[i].Set(values[i]);
         }
 
         Save();
@@ -126,8 +126,7 @@ public class ProfileManager
     {
         string name = PlayerPrefs.GetString("CurrentPlayer", "Player");
         Debug.Log("Save "+ name);
-        Func<string> getSaveData = GameSerializer.AsyncSerialize();
-        Save(name, getSaveData);
+        Save(name, GameSerializer.AsyncSerialize());
     }
 
     private static void Save(string name, Func<string> getSavedData)

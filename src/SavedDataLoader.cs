@@ -33,7 +33,7 @@ public class SaveLoader<TData> : SaveLoader where TData : ScriptableObject
 
     public override void Deserialize(string value)
     {
-        var allRelics = JsonConvert.DeserializeObject<IEnumerable<string>>(value)
+        var allData = JsonConvert.DeserializeObject<IEnumerable<string>>(value)
             .Select(n =>
              {
                  nameToData.TryGetValue(n, out var data);
@@ -41,7 +41,7 @@ public class SaveLoader<TData> : SaveLoader where TData : ScriptableObject
              })
             .Where(r => r != null);
 
-        list.Set(allRelics);
+        list.Set(allData);
     }
 
     public override SavedDataContainer SaveData()
@@ -134,9 +134,7 @@ public class SaveLoaderIndexValue<TData, TValue> : SaveLoader
     {
         var data = list.Get().Select(o => DataToString(o));
 
-        var value = CreateContainer(data);
-
-        return JsonConvert.SerializeObject(value);
+        return JsonConvert.SerializeObject(CreateContainer(data));
     }
 
     KeyValuePair<string, TValue> DataToString(KeyValuePair<TData, TValue> data)

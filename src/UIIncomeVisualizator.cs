@@ -42,8 +42,7 @@ public class UIIncomeVisualizator : SerializedMonoBehaviour
 
     public void VisualizeIncomeGameValue(Vector3Int gridPosition, GameValue gameValue, float value, Action onAnimationFinished = null)
     {
-        Vector3 startPosition = Camera.main.WorldToScreenPoint(grid.CellToWorld(gridPosition));
-        VisualizeIncomeGameValue(startPosition, gameValue, value, onAnimationFinished);
+        VisualizeIncomeGameValue(Camera.main.WorldToScreenPoint(grid.CellToWorld(gridPosition)), gameValue, value, onAnimationFinished);
     }
 
     public void VisualizeIncomeGameValue(Vector3 startPosition, GameValue gameValue, float value, Action onAnimationFinished = null)
@@ -71,9 +70,9 @@ public class UIIncomeVisualizator : SerializedMonoBehaviour
         if (set == null)
             return;
         
-        foreach (GameValue value2 in set.GameValues)
+        foreach (GameValue memberValue in set.GameValues)
         {
-            VisualizeIncomeGameValue(startPosition, value2, value, onAnimationFinished);
+            VisualizeIncomeGameValue(startPosition, memberValue, value, onAnimationFinished);
         }
     }
 
