@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using static UnityEngine.SceneBuilding;
 
-/// <summary>Achievements (J22), sound (J23), links and extras (J24). Sound belongs to no scene here yet,
+/// <summary>Achievements, sound, links and extras. Sound belongs to no scene here yet,
 /// so it is made as its scene would make it and run frame by frame; the extras are played from the start.</summary>
 public class Extras
 {

@@ -46,7 +46,7 @@ public class GamePlay
     static float Value(string name) => Resources.Load<GameValue>("GameValues/" + name).Get();
 
     [Fact]
-    public void J6_TheRunStartsWithTheCityTheHeartAndTheHand()
+    public void TheRunStartsWithTheCityTheHeartAndTheHand()
     {
         if (Isolated.Fork(this)) return;
         var screen = NewRun("screen");
@@ -71,7 +71,7 @@ public class GamePlay
     const string Pick = "Canvas/Bonuses/Choice/Bonus(Clone)";
 
     [Fact]
-    public void J8_J9_BuildingsArePlacedAndPaidWhileTheDaysRunTheirNewsEventAndWeekEnd()
+    public void BuildingsArePlacedAndPaidWhileTheDaysRunTheirNewsEventAndWeekEnd()
     {
         if (Isolated.Fork(this)) return;
         NewRun("click Canvas/Cards/Card0", "mouse 2 0 0", "mouse 0 1 0", "wait 0.2");
@@ -101,7 +101,7 @@ public class GamePlay
     }
 
     [Fact]
-    public void J16_TheCameraMovesRotatesAndZoomsWithMouseAndKeysInsideItsBorders()
+    public void TheCameraMovesRotatesAndZoomsWithMouseAndKeysInsideItsBorders()
     {
         if (Isolated.Fork(this)) return;
         NewRun();
@@ -131,7 +131,7 @@ public class GamePlay
     }
 
     [Fact]
-    public void J18_AResourceAtZeroEndsTheRunWithItsDialogThenTheMetaProgression()
+    public void AResourceAtZeroEndsTheRunWithItsDialogThenTheMetaProgression()
     {
         if (Isolated.Fork(this)) return;
         BuildingProgresSaver.Reset();
@@ -147,7 +147,7 @@ public class GamePlay
     }
 
     [Fact]
-    public void J20_TheBuildLineLeadsToTheFinalLineWhoseEndShowsTheFinalComicTheCreditsAndTheEndPanel()
+    public void TheBuildLineLeadsToTheFinalLineWhoseEndShowsTheFinalComicTheCreditsAndTheEndPanel()
     {
         if (Isolated.Fork(this)) return;
         NewRun("click Canvas/Cards/Card2", "wait 2", "key Space", "wait 1", "key Space", "wait 1",

@@ -42,7 +42,7 @@ public class MetaProgression
     static MetaProgressionBonusAsset Bonus(string name) => Resources.Load<MetaProgressionBonusAsset>("MetaBonuses/" + name);
 
     [Fact]
-    public void J19_ScoresPlayedInARunCountIntoTheMetaSceneAndUnlockBonusesThatTheSaveKeepsForTheNextRun()
+    public void ScoresPlayedInARunCountIntoTheMetaSceneAndUnlockBonusesThatTheSaveKeepsForTheNextRun()
     {
         if (Isolated.Fork(this)) return;
         LoadSave(new[] { new { Key = "MetaElite", Value = 45 } },

@@ -17,7 +17,7 @@ public class RunJobs
     static JObject Save(GameRun game) => JObject.Parse(File.ReadAllText(Path.Combine(game.SavesFolder, "-1.save")));
 
     [Fact]
-    public void J5_NewRunGoesThroughTheIntroIntoTheRunAndDropsTheIntroFromTheSceneList()
+    public void NewRunGoesThroughTheIntroIntoTheRunAndDropsTheIntroFromTheSceneList()
     {
         using var game = new GameRun();
         var screens = Screens(game.Run(Then("screen")));
@@ -28,7 +28,7 @@ public class RunJobs
     }
 
     [Fact]
-    public void J7_ActionDialogAndQuickEventCardsPlayFromTheHand()
+    public void ActionDialogAndQuickEventCardsPlayFromTheHand()
     {
         using var game = new GameRun();
         var screens = Screens(game.Run(Then("click Canvas/Cards/Card1", "click Canvas/Cards/Card2", "wait 2", "mouse 0", "wait 1", "mouse 0", "wait 1",
@@ -41,7 +41,7 @@ public class RunJobs
     }
 
     [Fact]
-    public void J16_EscapePausesAndThePauseMenuLeavesForTheMainMenu()
+    public void EscapePausesAndThePauseMenuLeavesForTheMainMenu()
     {
         using var game = new GameRun();
         var screens = Screens(game.Run(Then("key Escape", "screen", "key Escape", "screen", "key Escape",
@@ -52,7 +52,7 @@ public class RunJobs
     }
 
     [Fact]
-    public void J17_LeavingAndStartingAgainRestoresTheRun()
+    public void LeavingAndStartingAgainRestoresTheRun()
     {
         using var game = new GameRun();
         var left = Screens(game.Run(Then("click Canvas/Cards/Card0", "wait 0.1", "mouse 0 1 0", "wait 1",

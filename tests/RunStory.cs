@@ -37,7 +37,7 @@ public class RunStory
         (T)target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
 
     [Fact]
-    public void J10_ATextEventOffersSolutionsAndAppliesTheResolve()
+    public void ATextEventOffersSolutionsAndAppliesTheResolve()
     {
         if (Isolated.Fork(this)) return;
         TextGameEventController.Instance.PlayTextEvent(Resources.Load<TextGameEvent>("TextGameEvents/Blackout"));
@@ -55,7 +55,7 @@ public class RunStory
     }
 
     [Fact]
-    public void J11_ADialogTypesItsLinesAndItsChoiceRunsItsEvent()
+    public void ADialogTypesItsLinesAndItsChoiceRunsItsEvent()
     {
         if (Isolated.Fork(this)) return;
         new StartDialog().Set("dialogPart", Resources.Load<DialogPart>("DialogParts/Union")).Activate();
@@ -75,7 +75,7 @@ public class RunStory
     }
 
     [Fact]
-    public void J11_ABonusPersonTakesItsCardAndStartsItsDialogWhenBuiltOn()
+    public void ABonusPersonTakesItsCardAndStartsItsDialogWhenBuiltOn()
     {
         if (Isolated.Fork(this)) return;
         var mayor = Resources.Load<PersonBonus>("BuildingTypes/Mayor");
@@ -102,7 +102,7 @@ public class RunStory
     }
 
     [Fact]
-    public void J12_EventNewsShowsAfterItsLatencyAndAppliesItsEffects()
+    public void EventNewsShowsAfterItsLatencyAndAppliesItsEffects()
     {
         if (Isolated.Fork(this)) return;
         NewsController.Instance.AddEventNewsToPool(Resources.Load<EventNewsItem>("News/StrikeNews"));
@@ -124,7 +124,7 @@ public class RunStory
     }
 
     [Fact]
-    public void J13_AQuestLineShowsItsTasksAdvancesAndLeadsTheCamera()
+    public void AQuestLineShowsItsTasksAdvancesAndLeadsTheCamera()
     {
         if (Isolated.Fork(this)) return;
         new ActivateQuestLine().Set("questLine", Resources.Load<TaskLine>("TaskLines/Build")).Activate();
@@ -204,7 +204,7 @@ public class RunStory
     }
 
     [Fact]
-    public void J14_RisingDataCubesOfferABonusAndThePickAppliesIt()
+    public void RisingDataCubesOfferABonusAndThePickAppliesIt()
     {
         if (Isolated.Fork(this)) return;
         Value("DataCubes").Set(1);
@@ -217,7 +217,7 @@ public class RunStory
     }
 
     [Fact]
-    public void J14_BonusEventsPlaceBuildingsAndWeeksPlaceDataCubes()
+    public void BonusEventsPlaceBuildingsAndWeeksPlaceDataCubes()
     {
         if (Isolated.Fork(this)) return;
         var factories = Resources.Load<BuildingType>("BuildingTypes/Factory");
@@ -234,7 +234,7 @@ public class RunStory
     }
 
     [Fact]
-    public void J14_ChoiceEventsOfferBonusesAndCardsPreviewedOnHover()
+    public void ChoiceEventsOfferBonusesAndCardsPreviewedOnHover()
     {
         if (Isolated.Fork(this)) return;
         new ShowBonusesChoise().Set("bonusTitleKey", "Title_Bonus").Set("bonusAssets", Resources.Load<BonusAssetSet>("BonusSets/CubesA").Get().ToList()).Activate();
@@ -256,7 +256,7 @@ public class RunStory
     }
 
     [Fact]
-    public void J15_TheDeckPanelDeletesACardOnYesOnly()
+    public void TheDeckPanelDeletesACardOnYesOnly()
     {
         if (Isolated.Fork(this)) return;
         var pool = CardManager.GetBasePool();

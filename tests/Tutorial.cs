@@ -11,7 +11,7 @@ public class Tutorial
         cells.SelectMany(c => new[] { "Card0", "Card1", "Card2" }.SelectMany(card => new[] { "click Canvas/Cards/" + card, $"mouse 0 {c.x} {c.y}", "wait 0.5", "mouse 2" }));
 
     [Fact]
-    public void J21_TheTutorialRunsEveryPartAndReturnsToTheMenuPassed()
+    public void TheTutorialRunsEveryPartAndReturnsToTheMenuPassed()
     {
         using var game = new GameRun();
         var commands = new List<string> { "wait 10", "click Canvas/Disclaimer/Window/Accept", "click Canvas/Menu/TutorialMenu/Tutorial", "wait 2" };
